@@ -1,0 +1,26 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System;
+
+public class FBHelper
+{
+    public static void GetFBProfiePicWithID(string facebookId, Action<Texture2D> callback)
+    {
+        var imgUrl = "https://graph.facebook.com/v3.1/" + facebookId + "/picture?width=200&height=200";
+
+        Coroutiner.StartCoroutine(LoadImgEnumerator(imgUrl, callback));
+    }
+
+    static IEnumerator LoadImgEnumerator(string imgURL, Action<Texture2D> callback)
+    {
+        WWW www = new WWW(imgURL);
+        yield return www;
+
+        // On a download error the callback is never invoked, so callers must not wait on it.
+        if (www.error != null)
+            yield break;
+
+        callback.Invoke(www.texture);
+    }
+}

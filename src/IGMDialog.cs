@@ -1,0 +1,87 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class IGMDialog : MonoBehaviour {
+    Button btnMenu;
+    Button btnResume;
+
+    UIBtnVolumn[] toggles;
+
+    [HideInInspector]
+    public Image progressMission;
+    public TMPro.TextMeshProUGUI target1;
+    public TMPro.TextMeshProUGUI target2;
+    public TMPro.TextMeshProUGUI target3;
+    [HideInInspector]
+    public TMPro.TextMeshProUGUI detailMission;
+    public Image iconMission;
+    void Awake() {
+        Transform willSavedIGM = transform.Find("Frame").Find("BotBar");
+
+        btnMenu = willSavedIGM.Find("btn_menu").GetComponent<Button>();
+        btnResume = willSavedIGM.Find("btn_resume").GetComponent<Button>();
+
+        toggles = transform.Find("Frame").Find("MidBar").GetComponentsInChildren<UIBtnVolumn>();
+
+        btnMenu.onClick.AddListener(HandleBtnMenu);
+        btnResume.onClick.AddListener(HandleBtnResume);
+
+        Transform topBar = transform.Find("TopBar").Find("FrameProgressBar");
+        progressMission = topBar.Find("Progress").GetComponent<Image>();
+        detailMission = progressMission.transform.Find("Detail").GetComponent<TMPro.TextMeshProUGUI>();
+    }
+
+    /// <summary>
+    /// Volume toggles and mission progress refresh each time the pause menu opens.
+    /// </summary>
+    void OnEnable() {
+        for(int i = 0; i < toggles.Length; i++) {
+            toggles[i].UpdateBtn();
+        }
+
+        ShowMissionProgress();
+    }
+
+    void HandleBtnMenu() {
+        Gameplay.Instance.BackFromIGM();
+    }
+
+    void HandleBtnResume() {
+        Gameplay.Instance.ResumeFromIGM();
+    }
+
+    void ShowMissionProgress() {
+        MissionInfo misionTarget = MissionTargetManager.Instance.CurrentMissionTarget;
+
+        string detail = misionTarget.detailProgress;
+        // The bar always fills against target3, the final target. For example, doing 5 with
+        // target3 20 gives 0.25 at every stage, while the text shows progress against the current
+        // stage's target.
+        int score = misionTarget.target3;
+
+        target1.text = misionTarget.target1.ToString();
+        target2.text = misionTarget.target2.ToString();
+        target3.text = misionTarget.target3.ToString();
+
+        switch (misionTarget.currentTarget) {
+            case 1:
+               
+                // "%d" in detailProgress is replaced with "doing/target", for example "5/10".
+                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target1);
+                
+                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                break;
+            case 2:
+
+                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target2);
+
+                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                break;
+            case 3:
+                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target3);
+
+                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                break;
+        }
+    }
+}

@@ -1,0 +1,112 @@
+using System.Collections.Generic;
+using TMPro;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public class UIBuffLayout : MonoBehaviour
+{
+    private bool hasAddListener = false;
+    private List<int> selectedBuff = new List<int>();
+
+    public List<int> SelectedBuff
+    {
+        get { return selectedBuff; }
+        set { selectedBuff = value; }
+    }
+
+    // Start is called before the first frame update
+    void Start()
+    {
+
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+
+    }
+    public void InitItem(List<int> buffIndex, List<Sprite> buffSprite)
+    {
+        int length = buffIndex.Count;
+
+        for (int i = 0; i < length; i++)
+        {
+            int buffId = buffIndex[i];
+            // Slot i of this layout takes the i-th owned buff, so the layout needs at least as
+            // many children as buffs.
+            Transform slot = transform.GetChild(i);
+            Transform icon = slot.Find("IconBuff");
+            Transform lblNum = slot.Find("lblNum");
+            Transform select = slot.Find("select");
+            TextMeshProUGUI lblName = slot.Find("lblName").GetComponent<TextMeshProUGUI>();
+            if(buffId == 0)
+            {
+                lblName.text = "Human Pack";
+            }
+            else if(buffId == 1)
+            {
+                lblName.text = "X2 Monsters";
+            }
+            else if(buffId == 2)
+            {
+                lblName.text = "Bonus + 10s";
+            }
+            else if(buffId == 3)
+            {
+                lblName.text = "Coins Bomb";
+            }
+            else if(buffId == 4)
+            {
+                lblName.text = "Coins Car";
+            }
+
+            Button btnSelect = select.GetComponent<Button>();
+            select.gameObject.SetActive(false);
+
+            Button btnItem = icon.GetComponentInChildren<Button>();
+            int buffNum = LocalPlayerProfile.Instance.gameData.consumeObjects[buffId];
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + buffNum.ToString();
+            icon.GetComponent<Image>().sprite = buffSprite[i];
+            // Listeners are added only on the first call; later calls reuse them with the slot and
+            // buff id captured then, so later buff lists reach stale ids.
+            if (!hasAddListener)
+            {
+                btnItem.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
+                btnSelect.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
+            }
+        }
+        hasAddListener = true;
+        // Selection is reset on every fill, while the select markers were hidden above.
+        SelectedBuff.Clear();
+    }
+
+    private void SelectBuffSlot(Transform slot, int index)
+    {
+        int indexSelected = index;
+        Transform rect = slot.Find("Image");
+        Transform lblNum = slot.Find("lblNum");
+        Transform select = slot.Find("select");
+        // The stock shown on screen is the working count: the leading "x" is stripped and the rest
+        // parsed as a number.
+        string numStr = lblNum.GetComponent<TextMeshProUGUI>().text;
+        numStr = numStr.Substring(1, numStr.Length - 1);
+        int num = int.Parse(numStr);
+        // The select marker's state decides the toggle: deselecting gives one back, selecting
+        // takes one away.
+        if (select.gameObject.activeSelf)
+        {
+            SelectedBuff.Remove(indexSelected);
+            num = num + 1;
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + num.ToString();
+            select.gameObject.SetActive(false);
+        }
+        else
+        {
+            SelectedBuff.Add(indexSelected);
+            num = num - 1;
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + num.ToString();
+            select.gameObject.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Empty parameter type that carries no data.
+/// </summary>
+public class ViewParam
+{
+
+}
