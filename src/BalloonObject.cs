@@ -137,7 +137,7 @@ public class BalloonObject : ZombieObject
                 if (isSideCollider)
                     if (vehicle.OnHit(this.m_unitId))
                     {
-                        if( vehicle.vehicleType == VehicleType.MOTORCYCLE)
+                        if( vehicle.vehicleType == VehicleType.DUST_BIN)
                         {
                             LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.Balloons);
                         }
@@ -171,7 +171,7 @@ public class BalloonObject : ZombieObject
                     {
                         if(isSpawnDone)
                         {
-                            Gameplay.Instance.SignalKillZombie(this, car.isHelicopter ? DeathReason.HitByCopter : DeathReason.Obstacle);
+                            Gameplay.Instance.SignalKillZombie(this, car.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                             SFXManager.instance.PlaySound(TypeSound.Death_Zombie_Bonus_Balloon);
                         }
 

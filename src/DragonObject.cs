@@ -157,7 +157,7 @@ public class DragonObject : ZombieObject
                         {
                             if (car.OnHit(i, this))
                             {
-                                if (car.vehicleType == VehicleType.TRUCK)
+                                if (car.vehicleType == VehicleType.DUST_BIN)
                                 {
                                     LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.Dragon);
                                 }
@@ -200,7 +200,7 @@ public class DragonObject : ZombieObject
                             // No kills are signalled before spawning finishes.
                             if (isSpawnDone)
                             {
-                                Gameplay.Instance.SignalKillZombie(this, movingCar.isHelicopter ? DeathReason.MovingVehicleHelicopter : DeathReason.MovingVehicleHummer);
+                                Gameplay.Instance.SignalKillZombie(this, movingCar.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                             }
                         }
                         movingCar.HitByPlayer();

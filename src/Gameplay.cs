@@ -2057,7 +2057,7 @@ public class Gameplay : MonoBehaviour {
 
     public void SignalKillZombie(BasePlayerObject zomObject, DeathReason reason)
 	{
-		if(reason == DeathReason.None)
+		if(reason == DeathReason.Unknown)
 		{
 
 		} else if(reason == DeathReason.Hole)
@@ -2913,7 +2913,7 @@ public class Gameplay : MonoBehaviour {
 		OnGainBonus(BonusType.None);
 	}
 
-	public void GainDiamon(int val, int groupId)
+	public void GainDiamon(int val, int groupId = -1)
 	{
 		m_goldCollected += val;
 		m_goldCollectedText.text = string.Format("{0}", m_goldCollected);

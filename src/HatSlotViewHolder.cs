@@ -5,6 +5,7 @@ using TMPro;
 using frame8.ScrollRectItemsAdapter.Util;
 using SIS;
 using LitJson;
+using DoozyUI;
 using System.Globalization;
 
 /// <summary>
@@ -262,7 +263,7 @@ public class HatSlotViewHolder : CellViewsHolder
             else
             {
                 Singleton<DialogManager>.Instance.ShowDialog(DialogIndex.PopUp);
-                UIPopupToast.Instance.ShowConfirmPopup("Do you want to buy this hat with " + Data.currency.amount.ToString("N0", new CultureInfo("en-US")) + " coins?", action: () =>
+                UIPopupToast.Instance.ShowConfirmPopup("Do you want to buy this hat with " + Data.currency.amount.ToString("N0", new CultureInfo("en-US")) + " coins?", yesCallBack: () =>
                 {
                     // Gold is only taken when the confirm popup's action runs.
                     LocalPlayerProfile.Instance.gameData.gold -= Data.currency.amount;
@@ -293,7 +294,7 @@ public class HatSlotViewHolder : CellViewsHolder
             else
             {
                 Singleton<DialogManager>.Instance.ShowDialog(DialogIndex.PopUp);
-                UIPopupToast.Instance.ShowConfirmPopup("Do you want to buy this hat with " + Data.currency.amount.ToString("N0", new CultureInfo("en-US")) + " diamonds?", action: () =>
+                UIPopupToast.Instance.ShowConfirmPopup("Do you want to buy this hat with " + Data.currency.amount.ToString("N0", new CultureInfo("en-US")) + " diamonds?", yesCallBack: () =>
                 {
                     LocalPlayerProfile.Instance.gameData.gem -= Data.currency.amount;
                     LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex] = true;

@@ -550,95 +550,95 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                     // Each character-specific id reads one fixed BonusType slot. The id names and
                     // the BonusType names do not match one to one, so both sides must change
                     // together.
-                    return destroyBom[(int)BonusType.Tor];
+                    return destroyBom[(int)BonusType.Tsunami];
                 case idQuest.Des_Bomb_Ninja:
                     return destroyBom[(int)BonusType.Ninja];
                 case idQuest.Des_Bomb_Dragon:
-                    return destroyBom[(int)BonusType.Pineapple];
+                    return destroyBom[(int)BonusType.GiantZ];
                 case idQuest.Des_Bomb_Ghost:
-                    return destroyBom[(int)BonusType.Ghost];
+                    return destroyBom[(int)BonusType.Dragon];
                 case idQuest.Des_Bomb_King:
-                    return destroyBom[(int)BonusType.Mario];
+                    return destroyBom[(int)BonusType.Quarterback];
                 case idQuest.Des_Bomb_Balloon:
-                    return destroyBom[(int)BonusType.Hampter];
+                    return destroyBom[(int)BonusType.Balloons];
                 case idQuest.Des_Bomb_Midas:
-                    return destroyBom[(int)BonusType.Viking];
+                    return destroyBom[(int)BonusType.GoldZ];
                 case idQuest.Des_Bomb_Rider:
-                    return destroyBom[(int)BonusType.Bunny];
+                    return destroyBom[(int)BonusType.RiderZ];
                 case idQuest.Des_Vehile_Tor:
                     // Per-character vehicle progress adds the four flip lists for that character's
                     // slot.
-                    return (flipVehicleTime[(int)BonusType.Tor] +
-                       flipCarTime[(int)BonusType.Tor] +
-                       flipTankTime[(int)BonusType.Tor] +
-                       flipBusTime[(int)BonusType.Tor]);
+                    return (flipVehicleTime[(int)BonusType.Tsunami] +
+                       flipCarTime[(int)BonusType.Tsunami] +
+                       flipTankTime[(int)BonusType.Tsunami] +
+                       flipBusTime[(int)BonusType.Tsunami]);
                 case idQuest.Des_Vehile_Ninja:
                     return (flipVehicleTime[(int)BonusType.Ninja] +
                        flipCarTime[(int)BonusType.Ninja] +
                        flipTankTime[(int)BonusType.Ninja] +
                        flipBusTime[(int)BonusType.Ninja]);
                 case idQuest.Des_Vehile_Dragon:
-                    return (flipVehicleTime[(int)BonusType.Pineapple] +
-                       flipCarTime[(int)BonusType.Pineapple] +
-                       flipTankTime[(int)BonusType.Pineapple] +
-                       flipBusTime[(int)BonusType.Pineapple]);
+                    return (flipVehicleTime[(int)BonusType.GiantZ] +
+                       flipCarTime[(int)BonusType.GiantZ] +
+                       flipTankTime[(int)BonusType.GiantZ] +
+                       flipBusTime[(int)BonusType.GiantZ]);
                 case idQuest.Des_Vehile_Ghost:
-                    return (flipVehicleTime[(int)BonusType.Ghost] +
-                       flipCarTime[(int)BonusType.Ghost] +
-                       flipTankTime[(int)BonusType.Ghost] +
-                       flipBusTime[(int)BonusType.Ghost]);
+                    return (flipVehicleTime[(int)BonusType.Dragon] +
+                       flipCarTime[(int)BonusType.Dragon] +
+                       flipTankTime[(int)BonusType.Dragon] +
+                       flipBusTime[(int)BonusType.Dragon]);
                 case idQuest.Des_Vehile_King:
-                    return (flipVehicleTime[(int)BonusType.Mario] +
-                       flipCarTime[(int)BonusType.Mario] +
-                       flipTankTime[(int)BonusType.Mario] +
-                       flipBusTime[(int)BonusType.Mario]);
+                    return (flipVehicleTime[(int)BonusType.Quarterback] +
+                       flipCarTime[(int)BonusType.Quarterback] +
+                       flipTankTime[(int)BonusType.Quarterback] +
+                       flipBusTime[(int)BonusType.Quarterback]);
                 case idQuest.Des_Vehile_Balloon:
-                    return (flipVehicleTime[(int)BonusType.Hampter] +
-                       flipCarTime[(int)BonusType.Hampter] +
-                       flipTankTime[(int)BonusType.Hampter] +
-                       flipBusTime[(int)BonusType.Hampter]);
+                    return (flipVehicleTime[(int)BonusType.Balloons] +
+                       flipCarTime[(int)BonusType.Balloons] +
+                       flipTankTime[(int)BonusType.Balloons] +
+                       flipBusTime[(int)BonusType.Balloons]);
                 case idQuest.Des_Vehile_Midas:
-                    return (flipVehicleTime[(int)BonusType.Viking] +
-                       flipCarTime[(int)BonusType.Viking] +
-                       flipTankTime[(int)BonusType.Viking] +
-                       flipBusTime[(int)BonusType.Viking]);
+                    return (flipVehicleTime[(int)BonusType.GoldZ] +
+                       flipCarTime[(int)BonusType.GoldZ] +
+                       flipTankTime[(int)BonusType.GoldZ] +
+                       flipBusTime[(int)BonusType.GoldZ]);
                 case idQuest.Des_Vehile_Rider:
-                    return (flipVehicleTime[(int)BonusType.Bunny] +
-                       flipCarTime[(int)BonusType.Bunny] +
-                       flipTankTime[(int)BonusType.Bunny] +
-                       flipBusTime[(int)BonusType.Bunny]);
+                    return (flipVehicleTime[(int)BonusType.RiderZ] +
+                       flipCarTime[(int)BonusType.RiderZ] +
+                       flipTankTime[(int)BonusType.RiderZ] +
+                       flipBusTime[(int)BonusType.RiderZ]);
                 case idQuest.Eat_Human_Tor:
-                    return eatHumanTime[(int)BonusType.Tor];
+                    return eatHumanTime[(int)BonusType.Tsunami];
                 case idQuest.Eat_Human_Ninja:
                     return eatHumanTime[(int)BonusType.Ninja];
                 case idQuest.Eat_Human_Dragon:
-                    return eatHumanTime[(int)BonusType.Pineapple];
+                    return eatHumanTime[(int)BonusType.GiantZ];
                 case idQuest.Eat_Human_Ghost:
-                    return eatHumanTime[(int)BonusType.Ghost];
+                    return eatHumanTime[(int)BonusType.Dragon];
                 case idQuest.Eat_Human_King:
-                    return eatHumanTime[(int)BonusType.Mario];
+                    return eatHumanTime[(int)BonusType.Quarterback];
                 case idQuest.Eat_Human_Balloon:
-                    return eatHumanTime[(int)BonusType.Hampter];
+                    return eatHumanTime[(int)BonusType.Balloons];
                 case idQuest.Eat_Human_Midas:
-                    return eatHumanTime[(int)BonusType.Viking];
+                    return eatHumanTime[(int)BonusType.GoldZ];
                 case idQuest.Eat_Human_Rider:
-                    return eatHumanTime[(int)BonusType.Bunny];
+                    return eatHumanTime[(int)BonusType.RiderZ];
                 case idQuest.Col_Coin_Tor:
-                    return collectCoinTime[(int)BonusType.Tor];
+                    return collectCoinTime[(int)BonusType.Tsunami];
                 case idQuest.Col_Coin_Ninja:
                     return collectCoinTime[(int)BonusType.Ninja];
                 case idQuest.Col_Coin_Dragon:
-                    return collectCoinTime[(int)BonusType.Pineapple];
+                    return collectCoinTime[(int)BonusType.GiantZ];
                 case idQuest.Col_Coin_Ghost:
-                    return collectCoinTime[(int)BonusType.Ghost];
+                    return collectCoinTime[(int)BonusType.Dragon];
                 case idQuest.Col_Coin_Kingr:
-                    return collectCoinTime[(int)BonusType.Mario];
+                    return collectCoinTime[(int)BonusType.Quarterback];
                 case idQuest.Col_Coin_Balloon:
-                    return collectCoinTime[(int)BonusType.Hampter];
+                    return collectCoinTime[(int)BonusType.Balloons];
                 case idQuest.Col_Coin_Midas:
-                    return collectCoinTime[(int)BonusType.Viking];
+                    return collectCoinTime[(int)BonusType.GoldZ];
                 case idQuest.Col_Coin_Rider:
-                    return collectCoinTime[(int)BonusType.Bunny];
+                    return collectCoinTime[(int)BonusType.RiderZ];
 
                 case idQuest.Buy_Hat:
                     return buyHatTime;
@@ -913,93 +913,93 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 case idQuest.Des_Bomb_1_Game:
                     return TotalBombGetInDay();
                 case idQuest.Des_Bomb_Tor_1_Game:
-                    return destroyBom[(int)BonusType.Tor];
+                    return destroyBom[(int)BonusType.Tsunami];
                 case idQuest.Des_Bomb_Ninja_1_Game:
                     return destroyBom[(int)BonusType.Ninja];
                 case idQuest.Des_Bomb_Dragon_1_Game:
-                    return destroyBom[(int)BonusType.Pineapple];
+                    return destroyBom[(int)BonusType.GiantZ];
                 case idQuest.Des_Bomb_Ghost_1_Game:
-                    return destroyBom[(int)BonusType.Ghost];
+                    return destroyBom[(int)BonusType.Dragon];
                 case idQuest.Des_Bomb_King_1_Game:
-                    return destroyBom[(int)BonusType.Mario];
+                    return destroyBom[(int)BonusType.Quarterback];
                 case idQuest.Des_Bomb_Balloon_1_Game:
-                    return destroyBom[(int)BonusType.Hampter];
+                    return destroyBom[(int)BonusType.Balloons];
                 case idQuest.Des_Bomb_Midas_1_Game:
-                    return destroyBom[(int)BonusType.Viking];
+                    return destroyBom[(int)BonusType.GoldZ];
                 case idQuest.Des_Bomb_Rider_1_Game:
-                    return destroyBom[(int)BonusType.Bunny];
+                    return destroyBom[(int)BonusType.RiderZ];
                 case idQuest.Des_Vehile_Tor_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Tor] +
-                       flipCarTime[(int)BonusType.Tor] +
-                       flipTankTime[(int)BonusType.Tor] +
-                       flipBusTime[(int)BonusType.Tor]);
+                    return (flipVehicleTime[(int)BonusType.Tsunami] +
+                       flipCarTime[(int)BonusType.Tsunami] +
+                       flipTankTime[(int)BonusType.Tsunami] +
+                       flipBusTime[(int)BonusType.Tsunami]);
                 case idQuest.Des_Vehile_Ninja_1_Game:
                     return (flipVehicleTime[(int)BonusType.Ninja] +
                        flipCarTime[(int)BonusType.Ninja] +
                        flipTankTime[(int)BonusType.Ninja] +
                        flipBusTime[(int)BonusType.Ninja]);
                 case idQuest.Des_Vehile_Dragon_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Pineapple] +
-                       flipCarTime[(int)BonusType.Pineapple] +
-                       flipTankTime[(int)BonusType.Pineapple] +
-                       flipBusTime[(int)BonusType.Pineapple]);
+                    return (flipVehicleTime[(int)BonusType.GiantZ] +
+                       flipCarTime[(int)BonusType.GiantZ] +
+                       flipTankTime[(int)BonusType.GiantZ] +
+                       flipBusTime[(int)BonusType.GiantZ]);
                 case idQuest.Des_Vehile_Ghost_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Ghost] +
-                       flipCarTime[(int)BonusType.Ghost] +
-                       flipTankTime[(int)BonusType.Ghost] +
-                       flipBusTime[(int)BonusType.Ghost]);
+                    return (flipVehicleTime[(int)BonusType.Dragon] +
+                       flipCarTime[(int)BonusType.Dragon] +
+                       flipTankTime[(int)BonusType.Dragon] +
+                       flipBusTime[(int)BonusType.Dragon]);
                 case idQuest.Des_Vehile_King_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Mario] +
-                       flipCarTime[(int)BonusType.Mario] +
-                       flipTankTime[(int)BonusType.Mario] +
-                       flipBusTime[(int)BonusType.Mario]);
+                    return (flipVehicleTime[(int)BonusType.Quarterback] +
+                       flipCarTime[(int)BonusType.Quarterback] +
+                       flipTankTime[(int)BonusType.Quarterback] +
+                       flipBusTime[(int)BonusType.Quarterback]);
                 case idQuest.Des_Vehile_Balloon_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Hampter] +
-                       flipCarTime[(int)BonusType.Hampter] +
-                       flipTankTime[(int)BonusType.Hampter] +
-                       flipBusTime[(int)BonusType.Hampter]);
+                    return (flipVehicleTime[(int)BonusType.Balloons] +
+                       flipCarTime[(int)BonusType.Balloons] +
+                       flipTankTime[(int)BonusType.Balloons] +
+                       flipBusTime[(int)BonusType.Balloons]);
                 case idQuest.Des_Vehile_Midas_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Viking] +
-                       flipCarTime[(int)BonusType.Viking] +
-                       flipTankTime[(int)BonusType.Viking] +
-                       flipBusTime[(int)BonusType.Viking]);
+                    return (flipVehicleTime[(int)BonusType.GoldZ] +
+                       flipCarTime[(int)BonusType.GoldZ] +
+                       flipTankTime[(int)BonusType.GoldZ] +
+                       flipBusTime[(int)BonusType.GoldZ]);
                 case idQuest.Des_Vehile_Rider_1_Game:
-                    return (flipVehicleTime[(int)BonusType.Bunny] +
-                       flipCarTime[(int)BonusType.Bunny] +
-                       flipTankTime[(int)BonusType.Bunny] +
-                       flipBusTime[(int)BonusType.Bunny]);
+                    return (flipVehicleTime[(int)BonusType.RiderZ] +
+                       flipCarTime[(int)BonusType.RiderZ] +
+                       flipTankTime[(int)BonusType.RiderZ] +
+                       flipBusTime[(int)BonusType.RiderZ]);
                 case idQuest.Eat_Human_Tor_1_Game:
-                    return eatHumanTime[(int)BonusType.Tor];
+                    return eatHumanTime[(int)BonusType.Tsunami];
                 case idQuest.Eat_Human_Ninja_1_Game:
                     return eatHumanTime[(int)BonusType.Ninja];
                 case idQuest.Eat_Human_Dragon_1_Game:
-                    return eatHumanTime[(int)BonusType.Pineapple];
+                    return eatHumanTime[(int)BonusType.GiantZ];
                 case idQuest.Eat_Human_Ghost_1_Game:
-                    return eatHumanTime[(int)BonusType.Ghost];
+                    return eatHumanTime[(int)BonusType.Dragon];
                 case idQuest.Eat_Human_King_1_Game:
-                    return eatHumanTime[(int)BonusType.Mario];
+                    return eatHumanTime[(int)BonusType.Quarterback];
                 case idQuest.Eat_Human_Balloon_1_Game:
-                    return eatHumanTime[(int)BonusType.Hampter];
+                    return eatHumanTime[(int)BonusType.Balloons];
                 case idQuest.Eat_Human_Midas_1_Game:
-                    return eatHumanTime[(int)BonusType.Viking];
+                    return eatHumanTime[(int)BonusType.GoldZ];
                 case idQuest.Eat_Human_Rider_1_Game:
-                    return eatHumanTime[(int)BonusType.Bunny];
+                    return eatHumanTime[(int)BonusType.RiderZ];
                 case idQuest.Col_Coin_Tor_1_Game:
-                    return collectCoinTime[(int)BonusType.Tor];
+                    return collectCoinTime[(int)BonusType.Tsunami];
                 case idQuest.Col_Coin_Ninja_1_Game:
                     return collectCoinTime[(int)BonusType.Ninja];
                 case idQuest.Col_Coin_Dragon_1_Game:
-                    return collectCoinTime[(int)BonusType.Pineapple];
+                    return collectCoinTime[(int)BonusType.GiantZ];
                 case idQuest.Col_Coin_Ghost_1_Game:
-                    return collectCoinTime[(int)BonusType.Ghost];
+                    return collectCoinTime[(int)BonusType.Dragon];
                 case idQuest.Col_Coin_Kingr_1_Game:
-                    return collectCoinTime[(int)BonusType.Mario];
+                    return collectCoinTime[(int)BonusType.Quarterback];
                 case idQuest.Col_Coin_Balloon_1_Game:
-                    return collectCoinTime[(int)BonusType.Hampter];
+                    return collectCoinTime[(int)BonusType.Balloons];
                 case idQuest.Col_Coin_Midas_1_Game:
-                    return collectCoinTime[(int)BonusType.Viking];
+                    return collectCoinTime[(int)BonusType.GoldZ];
                 case idQuest.Col_Coin_Rider_1_Game:
-                    return collectCoinTime[(int)BonusType.Bunny];
+                    return collectCoinTime[(int)BonusType.RiderZ];
                 default:
                     return -1;
             }

@@ -163,9 +163,9 @@ public class MissionConfig : Singleton<MissionConfig>
 	/// </summary>
 	public int AllTypeMission()
 	{
-		IEnumerable<jf<int, int>> source = from e in m_missionConfigs
+		var source = from e in m_missionConfigs
 										   group e by e.type into g
-										   select new jf<int, int>(g.Key, g.Count());
+										   select new { g.Key, Count = g.Count() };
 
 		return source.Count();
 	}

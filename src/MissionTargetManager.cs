@@ -9,33 +9,6 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Values are compared against CurrentMissionTarget.type as ints in TriggerMission, so each
-/// member's number must match the mission data's type ids, not its position.
-/// </summary>
-public enum MissionTrigger
-{
-	StartMissionTimerFromStartGame = 3,
-	CheckCurrentMeter = 1,
-	CheckLessMeter = 2,
-	RunLessTime = 4,
-	CheckBonus = 5,
-	CollectCoin = 6,
-	GetMonster = 7,
-	PearlCollect = 8,
-	DoubleCoin = 9,
-	BonusTimeLine = 10,
-	BonusMeter = 11,
-	/// <summary>
-	/// Hex 0x25 is 37, the value handled by case 37 in TriggerMission.
-	/// </summary>
-	RunLongestMeter = 0x25,
-	RunFristToMeter = 12,
-	RunFristToSecond = 13,
-	RunFristToMinute = 14,
-	RunOutBagoes = 15,
-	BlowObject = 16
-}
-/// <summary>
 /// Drives the current mission's three stages: counts progress per trigger type, updates the in-game
 /// bar and stars, and grants each stage's reward.
 /// </summary>

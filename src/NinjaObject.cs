@@ -118,7 +118,7 @@ public class NinjaObject : ZombieObject
                     if (Gameplay.Instance.GetBonusLevel(BonusType.Ninja) < 2) {
                         if(vb.OnHit(m_unitId))
                         {
-                            if (vb.vehicleType == VehicleType.VEHICLE)
+                            if (vb.vehicleType == VehicleType.DUST_BIN)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.Ninja);
                             }
@@ -186,7 +186,7 @@ public class NinjaObject : ZombieObject
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_TANK, null, BonusType.Ninja);
                             }
 
-                            DieWithReason(mc.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingCar);
+                            DieWithReason(mc.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                         }
                     } else {
                         // This branch adds a diamond here and BuffTurnGold adds another, so one

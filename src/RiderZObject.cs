@@ -158,7 +158,7 @@ public class RiderZObject : ZombieObject
                     // Flip stats are recorded only when OnHit reports that the vehicle reacted.
                     if (carObject.OnHit(m_unitId))
                     {
-                        if (carObject.vehicleType == VehicleType.Vehicle)
+                        if (carObject.vehicleType == VehicleType.DUST_BIN)
                         {
                             Simple_Utility_Template.Singleton_Template<LocalStatisticsTracker>.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.RiderZ);
                         }
@@ -463,7 +463,7 @@ public class RiderZObject : ZombieObject
     {
         if (movingCar != null)
         {
-            Gameplay.Instance.SignalKillZombie(this, movingCar.isHelicopter ? DeathReason.Helicopter : DeathReason.Car);
+            Gameplay.Instance.SignalKillZombie(this, movingCar.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
         }
     }
 }

@@ -6,6 +6,7 @@ using System;
 using frame8.Logic.Misc.Visual.UI;
 using frame8.Logic.Misc.Visual.UI.ScrollRectItemsAdapter;
 using GameUtility;
+using DoozyUI;
 using TMPro;
 using Facebook.Unity;
 

@@ -45,7 +45,7 @@ public class UIPopupToast : Simple_Utility_Template.Singleton_Template<UIPopupTo
         Popup.SetContent(content);
     }
 
-    public void ShowConfirmPopup(string content, Action yesCallBack, Action noCallBack)
+    public void ShowConfirmPopup(string content, Action yesCallBack, Action noCallBack = null)
     {
         UIManager.ShowUiElement("PopUp", "MontersRun");
         Popup.SetConfirmContent(content, yesCallBack, noCallBack);

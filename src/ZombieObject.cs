@@ -242,7 +242,7 @@ public class ZombieObject : BasePlayerObject
 					
 					if (car.OnHit(m_unitId, this))
 					{
-						if (car.vehicleType == VehicleType.MOBILE_TRAILER)
+						if (car.vehicleType == VehicleType.DUST_BIN)
 						{
 							LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE);
 						}
@@ -279,7 +279,7 @@ public class ZombieObject : BasePlayerObject
                     {
                         SFXManager.instance.PlaySound(TypeSound.Exp_Car_4);
                         mCar.HitByPlayer();
-                        DieWithReason(mCar.isHelicopter ? DeathReason.MovingVehicle_Helicopter : DeathReason.MovingVehicle);
+                        DieWithReason(mCar.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                     }
                     else
                     {
