@@ -1,0 +1,7 @@
+/// <summary>
+/// The flat ground of a tunnel between two zones. The transition art is parented under it, it
+/// stretches while the next zone is still loading, and it switches itself off once far behind.
+/// </summary>
+public class GroundTransition : SegmentObject
+{
+}

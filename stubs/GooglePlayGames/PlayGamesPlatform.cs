@@ -1,0 +1,75 @@
+// Stands in for the Google Play Games plugin: initialize/activate are kept and logged; leaderboards answer valid and empty.
+using System;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+
+namespace GooglePlayGames.BasicApi
+{
+    public enum LeaderboardStart { TopScores }
+    public enum LeaderboardCollection { Public }
+    public enum LeaderboardTimeSpan { AllTime }
+
+    public struct PlayGamesClientConfiguration
+    {
+        public class Builder
+        {
+            public PlayGamesClientConfiguration Build()
+            {
+                return new PlayGamesClientConfiguration();
+            }
+        }
+    }
+
+    public class LeaderboardScoreData
+    {
+        public bool Valid;
+        public ulong ApproximateCount;
+        public IScore PlayerScore;
+        public IScore[] Scores = new IScore[0];
+    }
+}
+
+namespace GooglePlayGames
+{
+    using GooglePlayGames.BasicApi;
+
+    // Activate makes it Social.Active; the social calls go to the engine's local platform (signed out, no scores).
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        public static bool DebugLogEnabled;
+        public static PlayGamesPlatform Instance { get; private set; }
+        readonly ISocialPlatform m_local = new Local();
+
+        public static void InitializeInstance(PlayGamesClientConfiguration configuration)
+        {
+            Instance = Instance ?? new PlayGamesPlatform();
+            Debug.Log("[PlayGames] initialize");
+        }
+
+        public static PlayGamesPlatform Activate()
+        {
+            InitializeInstance(new PlayGamesClientConfiguration());
+            Social.Active = Instance;
+            Debug.Log("[PlayGames] activate");
+            return Instance;
+        }
+
+        // A valid board with no scores.
+        public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
+        {
+            Debug.Log("[PlayGames] load scores " + leaderboardId + " " + start + " " + rowCount + " " + collection + " " + timeSpan);
+            callback?.Invoke(new LeaderboardScoreData { Valid = true });
+        }
+
+        public ILocalUser localUser => m_local.localUser;
+        public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) => m_local.LoadUsers(userIDs, callback);
+        public void ReportScore(long score, string board, Action<bool> callback) => m_local.ReportScore(score, board, callback);
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback) => m_local.LoadScores(leaderboardID, callback);
+        public ILeaderboard CreateLeaderboard() => m_local.CreateLeaderboard();
+        public void ShowAchievementsUI() => m_local.ShowAchievementsUI();
+        public void ShowLeaderboardUI() => m_local.ShowLeaderboardUI();
+        public void Authenticate(ILocalUser user, Action<bool> callback) => m_local.Authenticate(user, callback);
+        public void LoadScores(ILeaderboard board, Action<bool> callback) => m_local.LoadScores(board, callback);
+        public bool GetLoading(ILeaderboard board) => m_local.GetLoading(board);
+    }
+}
