@@ -1,8 +1,135 @@
-// The start: plays Unity's part for the game in src/ (filled in with the scenes by a later step).
+// The start: plays Unity's part for the game in src/. It builds the scenes (Scenes.cs), runs the frame loop on
+// typed commands from standard input, one a line, and after each prints the screen as text.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+using DoozyUI;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
 public static class Program
 {
+    // Frames run after each command, so that the UI's animations end.
+    const float Settle = 0.5f;
+
     public static int Main(string[] args)
     {
+        Scenes.Start(new LeaderboardServer.Server().Start(0));
+        // The loading scene frame by frame (each new count), then the main scene once it has settled.
+        string shown = "";
+        for (int i = 0; i < 1800; i++) // at most 30 s (UILoading waits up to 20 s for an ad)
+        {
+            EngineHost.Step();
+            if (Object.FindObjectOfType<ViewManager>() != null)
+                break;
+            string screen = Screen();
+            if (screen != shown)
+                Console.Write(shown = screen);
+        }
+        EngineHost.RunSeconds(2 * Settle);
+        Console.Write(Screen());
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            string[] words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0 || words[0].StartsWith("#"))
+                continue;
+            string arg = words.Length > 1 ? words[1].Trim() : "";
+            Console.WriteLine("> " + line.Trim());
+            switch (words[0])
+            {
+                case "tap": EngineHost.PointerDown(); EngineHost.PointerUp(); break;
+                case "hold": EngineHost.PointerDown(); break;
+                case "release": EngineHost.PointerUp(); break;
+                case "click": if (!EngineHost.Click(arg)) Console.WriteLine("(no button " + arg + ")"); break;
+                case "back": EngineHost.KeyDown(KeyCode.Escape); break;
+                case "wait": EngineHost.RunSeconds(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 0); break;
+                case "screen": Console.Write(Screen()); continue;
+                case "quit": EngineHost.Quit(); return 0;
+                default: Console.WriteLine("commands: tap, hold, release, click NAME, back, wait SECONDS, screen, quit"); continue;
+            }
+            EngineHost.RunSeconds(Settle);
+            Console.Write(Screen());
+        }
+        EngineHost.Quit();
         return 0;
     }
+
+    // The loading UI, or the visible views and dialogs, each with its visible texts and clickable buttons.
+    public static string Screen()
+    {
+        StringBuilder sb = new StringBuilder();
+        ViewManager views = Object.FindObjectOfType<ViewManager>();
+        if (views == null)
+        {
+            foreach (UILoading loading in Object.FindObjectsOfType<UILoading>())
+                Describe(sb, "loading", loading.gameObject);
+            return sb.ToString();
+        }
+        foreach (Transform layer in new[] { views.transform, Object.FindObjectOfType<DialogManager>().transform })
+            foreach (Transform t in Children(layer))
+            {
+                UIElement element = t.GetComponent<UIElement>();
+                if (element != null && element.isVisible && t.gameObject.activeInHierarchy)
+                    Describe(sb, (layer == views.transform ? "view " : "dialog ") + element.elementName, t.gameObject);
+            }
+        return sb.ToString();
+    }
+
+    static void Describe(StringBuilder sb, string title, GameObject root)
+    {
+        List<string> texts = new List<string>(), buttons = new List<string>();
+        Walk(root.transform, texts, buttons, true);
+        sb.Append("== ").Append(title).Append('\n');
+        Lines(sb, texts, " | ");
+        Lines(sb, buttons.Select(b => "[" + b + "]"), " ");
+    }
+
+    // Items joined on lines of about 100 characters.
+    static void Lines(StringBuilder sb, IEnumerable<string> items, string separator)
+    {
+        string line = "";
+        foreach (string item in items)
+        {
+            if (line.Length > 0 && line.Length + item.Length > 100)
+            {
+                sb.Append("  ").Append(line).Append('\n');
+                line = "";
+            }
+            line += (line.Length > 0 ? separator : "") + item;
+        }
+        if (line.Length > 0)
+            sb.Append("  ").Append(line).Append('\n');
+    }
+
+    // Hidden parts: inactive objects, transparent canvas groups, switched-off canvases.
+    static void Walk(Transform t, List<string> texts, List<string> buttons, bool clickable)
+    {
+        GameObject go = t.gameObject;
+        if (!go.activeInHierarchy)
+            return;
+        foreach (CanvasGroup group in go.GetComponents<CanvasGroup>())
+        {
+            if (group.enabled && group.alpha <= 0f)
+                return;
+            clickable &= !group.enabled || group.blocksRaycasts;
+        }
+        Canvas canvas = go.GetComponent<Canvas>();
+        if (canvas != null && !canvas.enabled)
+            return;
+        string text = go.GetComponent<TMPro.TMP_Text>() is TMPro.TMP_Text tmp && tmp.enabled ? tmp.text
+            : go.GetComponent<Text>() is Text ui && ui.enabled ? ui.text : null;
+        if (!string.IsNullOrEmpty(text))
+            texts.Add(text.Replace("\n", " / "));
+        Button button = go.GetComponent<Button>();
+        if (button != null && clickable && button.enabled && button.IsInteractable())
+            buttons.Add(go.name);
+        foreach (Transform child in Children(t))
+            Walk(child, texts, buttons, clickable);
+    }
+
+    static IEnumerable<Transform> Children(Transform t) => Enumerable.Range(0, t.childCount).Select(t.GetChild).ToArray();
 }

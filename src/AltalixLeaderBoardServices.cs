@@ -14,7 +14,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
     Action<bool, LeaderBoardUserData> submitCB;
 
     string fbName = "Anonymous";
-    readonly string apiUrl = "http://leaderboard-server.example:30002/leaderboard?";
+    public string apiUrl = "http://leaderboard-server.example:30002/leaderboard?";
 
     public AltalixLeaderBoardServices() 
     {

@@ -10,6 +10,7 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 	public bool HasInternet{ get { return m_HasInternet; } }
   	bool m_HasCheckNetworkDone = false;
   	DateTime m_dtLastTimeCheckWifi;
+	public string checkInternetUrl = "http://www.google.com";
 	private void Awake(){
 		StartCoroutine(f_Private_CheckWifi());
 	}
@@ -39,7 +40,7 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 		{
 			// Reachability only says that a network link exists. A real request confirms access,
 			// and any error counts as offline.
-			WWW url = new WWW("http://www.google.com");
+			WWW url = new WWW(checkInternetUrl);
 			yield return url;
 			// check for errors
 			if (!string.IsNullOrEmpty(url.error)) {

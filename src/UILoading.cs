@@ -35,6 +35,7 @@ public class UILoading : MonoBehaviour
     int frameCount = 0;
 
     DateTime m_timeCheckLoading;
+    public string checkInternetUrl = "http://www.google.com";
     void InitUI()
     {
         Transform portraitTrans = transform.Find("portrait");
@@ -63,11 +64,10 @@ public class UILoading : MonoBehaviour
         portrail_LoadingProgressBar.GetComponent<Image>().fillAmount = 0;
         landscape_LoadingProgressBar.GetComponent<Image>().fillAmount = 0;
 
-        StartCoroutine(f_Private_CheckWifi());
-        StartCoroutine(LoadingCoroutine());
-
         // Reference time for the 20-second ad timeout.
         m_timeCheckLoading = DateTime.UtcNow;
+        StartCoroutine(f_Private_CheckWifi());
+        StartCoroutine(LoadingCoroutine());
     }
     private void LeaderBoard_initDoneCallback()
     {
@@ -135,9 +135,7 @@ public class UILoading : MonoBehaviour
             if (!isAdInitDone)
             {
                 var subtractDate = DateTime.UtcNow.Subtract(m_timeCheckLoading);
-                // Seconds is the seconds component (0-59), not TotalSeconds, so the timeout only
-                // fires within seconds 21-59 of each minute after the start.
-                if (subtractDate.Seconds > 20)
+                if (subtractDate.TotalSeconds > 20)
                 {
                     isAdInitDone = true;
                 }
@@ -168,9 +166,9 @@ public class UILoading : MonoBehaviour
     IEnumerator LoadMainGame()
     {
         AsyncOperation asyncLoad = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync("MainGame_AfterLoad");
-        // Waits until either the scene finishes loading or LoaderManager reports done, whichever
-        // comes first.
-        while (!asyncLoad.isDone && !LoaderManager.Instance.IsLoadingDone)
+        // Waits until the scene finishes loading (LoaderManager.Instance asked before that would
+        // create a stray, persistent LoaderManager).
+        while (!asyncLoad.isDone)
         {
             yield return new WaitForEndOfFrame();
         }
@@ -208,7 +206,7 @@ public class UILoading : MonoBehaviour
         if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork ||
             Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
         {
-            WWW url = new WWW("http://www.google.com");
+            WWW url = new WWW(checkInternetUrl);
             yield return url;
             if (!string.IsNullOrEmpty(url.error))
             {

@@ -1,4 +1,4 @@
-// Stands in for the legacy AppLovin SDK: ads ready after InitializeSdk; events reach the listener object through SendMessage("onAppLovinEventReceived").
+// Stands in for the legacy AppLovin SDK: ads ready AdPlayback.AdSeconds after InitializeSdk; events reach the listener object through SendMessage("onAppLovinEventReceived").
 using UnityEngine;
 
 public static class AppLovin
@@ -13,7 +13,7 @@ public static class AppLovin
 
     public static void InitializeSdk()
     {
-        s_initialized = true;
+        AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
         Debug.Log("[AppLovin] initialize");
     }
 

@@ -1,4 +1,4 @@
-// Stands in for the IronSource SDK (IronSource.Agent, IronSourceEvents, IronSourcePlacement): ads ready after init, a shown ad ends after AdPlayback.AdSeconds.
+// Stands in for the IronSource SDK (IronSource.Agent, IronSourceEvents, IronSourcePlacement): ads ready AdPlayback.AdSeconds after init, a shown ad ends after AdPlayback.AdSeconds.
 using System;
 using UnityEngine;
 
@@ -30,7 +30,7 @@ public class IronSource
 
     public void init(string appKey)
     {
-        m_initialized = true;
+        AdPlayback.After(AdPlayback.AdSeconds, () => m_initialized = true);
         Debug.Log("[IronSource] init " + appKey);
     }
 

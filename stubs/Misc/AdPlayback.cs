@@ -1,4 +1,4 @@
-// Stands in for the ad SDKs' full-screen playback: a hidden runner that ends each shown ad after AdSeconds of unscaled time.
+// Stands in for the ad SDKs' full-screen playback: a hidden runner that ends each shown ad (and the first ad load) after AdSeconds of unscaled time.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// Stands in for Unity Ads (legacy Advertisement API): ready after Initialize, a shown ad finishes after AdPlayback.AdSeconds.
+// Stands in for Unity Ads (legacy Advertisement API): ready AdPlayback.AdSeconds after Initialize, a shown ad finishes after AdPlayback.AdSeconds.
 using System;
 using UnityEngine;
 
@@ -23,7 +23,7 @@ namespace UnityEngine.Advertisements
 
         public static void Initialize(string gameId, bool testMode = false)
         {
-            s_initialized = true;
+            AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
             Debug.Log("[UnityAds] initialize " + gameId + (testMode ? " (test mode)" : ""));
         }
 

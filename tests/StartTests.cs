@@ -1,0 +1,50 @@
+// The start (issue 7): loading counting to 100 %, the main menu of a saved profile, a dialog opened and closed by back.
+using System.Linq;
+using DoozyUI;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class StartTests
+    {
+        static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
+
+        [Fact]
+        public void StartShowsLoadingThenMainMenuWithSettings()
+        {
+            GameStart.Boot(data => { data.HasDoneTutorial = true; data.LastHighestBrain = 12345; });
+            EngineHost.Step();
+            UILoading loading = Object.FindObjectOfType<UILoading>();
+            Assert.Equal("80%", Text(loading, "portrait/lblPercent"));
+            string percent = null;
+            while (loading != null)
+            {
+                percent = Text(loading, "portrait/lblPercent");
+                EngineHost.Step();
+            }
+            Assert.Equal("100%", percent);
+
+            EngineHost.RunSeconds(1.5f);
+            UIElement menu = ViewManager.Instance.currentView;
+            Assert.Equal("MainMenu", menu.elementName);
+            Assert.True(menu.isVisible);
+            Assert.Equal("12,345", Text(menu, "Frame/lblScore"));
+            MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+            Assert.Equal(mission.typeName, Text(menu, "FrameMission/lblTypeName"));
+            Assert.Equal(mission.detailDescript.Replace("%d", mission.target1.ToString()), Text(menu, "FrameMission/lblDescription"));
+
+            UIElement setting = DialogManager.Instance.FindDialog(DialogIndex.Setting);
+            Assert.False(setting.isVisible);
+            Assert.True(EngineHost.Click("btn_settings"));
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(setting.isVisible);
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.RunSeconds(0.5f);
+            Assert.False(setting.isVisible);
+            Assert.True(menu.isVisible);
+            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+        }
+    }
+}
