@@ -17,7 +17,8 @@ public static class Program
 
     public static int Main(string[] args)
     {
-        Scenes.Start(new LeaderboardServer.Server().Start(0));
+        // The leaderboard server: one already running at the URL given, or a new one on a free loopback port.
+        Scenes.Start(args.Length > 0 ? args[0].TrimEnd('/') + "/" : new LeaderboardServer.Server().Start(0));
         // The loading scene frame by frame (each new count), then the main scene once it has settled.
         string shown = "";
         for (int i = 0; i < 1800; i++) // at most 30 s (UILoading waits up to 20 s for an ad)

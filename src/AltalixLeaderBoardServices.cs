@@ -185,7 +185,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
                 var userId = data[0];
                 var userName = data[1];
-                var userProfile = data[2];
+                var userProfile = data.Length > 3 ? data[3] : "{\"fbID\":-1}";
                 if (ISAuthenticated())
                 {
 
@@ -280,9 +280,9 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
             var data = listUserDatas[0].Split(new string[] { "!&" }, StringSplitOptions.None);
 
-            string userId = string.Empty;
-            string userName = string.Empty;
-            string userProfile = string.Empty;
+            string userId = data[0];
+            string userName = data[1];
+            string userProfile = data.Length > 3 ? data[3] : string.Empty;
             if (ISAuthenticated())
             {
                 FBHelper.GetFBProfiePicWithID(AccessToken.CurrentAccessToken.UserId, (texture) => {

@@ -5,9 +5,11 @@ using System;
 
 public class FBHelper
 {
+    public static string graphUrl = "https://graph.facebook.com/v3.1/";
+
     public static void GetFBProfiePicWithID(string facebookId, Action<Texture2D> callback)
     {
-        var imgUrl = "https://graph.facebook.com/v3.1/" + facebookId + "/picture?width=200&height=200";
+        var imgUrl = graphUrl + facebookId + "/picture?width=200&height=200";
 
         Coroutiner.StartCoroutine(LoadImgEnumerator(imgUrl, callback));
     }

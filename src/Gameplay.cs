@@ -311,7 +311,8 @@ public class Gameplay : MonoBehaviour {
 
 		GameObjectPreloader.Fetch();
 		AdsManager.Instance.InitAds();
-		LocalStatisticsTracker.Instance.Load();
+		if (LocalStatisticsTracker.Instance.trackingData == null)
+			LocalStatisticsTracker.Instance.Load();
 
 		LoadAllTheme();
 		themes = GameObject.FindGameObjectsWithTag("Theme");

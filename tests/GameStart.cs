@@ -13,8 +13,9 @@ namespace Tests
     public static class GameStart
     {
         const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        static readonly List<KeyValuePair<FieldInfo, object>> s_firstValues = typeof(Gameplay).Assembly.GetTypes()
-            .Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(Statics))
+        // The game's statics, and the SDK stand-ins' state (a new process is logged out, its ads not loaded yet).
+        static readonly List<KeyValuePair<FieldInfo, object>> s_firstValues = typeof(Gameplay).Assembly.GetTypes().Concat(new[] { typeof(Facebook.Unity.FB),
+            typeof(Facebook.Unity.AccessToken), typeof(UnityEngine.Advertisements.Advertisement), typeof(AppLovin) }).Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(Statics))
             .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         static string s_serverUrl;
 
@@ -24,11 +25,14 @@ namespace Tests
         public static StringWriter Log { get; private set; }
 
         // profile: changes to the saved profile made before the launch (e.g. the tutorial done).
-        public static void Boot(Action<UserData> profile = null)
+        // keepData: a restart, in the previous boot's data folder.
+        public static void Boot(Action<UserData> profile = null, bool keepData = false)
         {
-            if (DataPath != null && Directory.Exists(DataPath))
+            if (!keepData && DataPath != null && Directory.Exists(DataPath))
                 Directory.Delete(DataPath, true);
-            EngineHost.DataPath = DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            if (!keepData || DataPath == null)
+                DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            EngineHost.DataPath = DataPath;
             EngineHost.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
             EngineHost.LogWriter = Log = new StringWriter();
             EngineHost.Reset();
@@ -45,6 +49,8 @@ namespace Tests
         // Empty collections come back as new ones; everything else as it was first.
         static void ResetStatics()
         {
+            foreach (FieldInfo f in typeof(IronSource).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(bool)))
+                f.SetValue(IronSource.Agent, false);
             foreach (KeyValuePair<FieldInfo, object> f in s_firstValues)
                 f.Key.SetValue(null, f.Value is ICollection c && !(c is Array) && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : f.Value);
         }

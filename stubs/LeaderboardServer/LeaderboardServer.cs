@@ -16,7 +16,7 @@ namespace LeaderboardServer
     // Requests: GET <any path>?!&;Base64(UTF-8 "request=...&package_game_name=...&user_id=...&...").
     // Answers: rank~^score~^count~^entries, entries joined by @$, an entry id!&name!&score[!&params].
     // rank and score are user_id's (0 and 0 when it has no entry); count is the number of entries listed.
-    // Any other GET answers 200 "ok" (for the game's connectivity check).
+    // Any other GET answers 200 "ok" (for the game's connectivity check and its Facebook avatar requests).
     public class Server
     {
         class User { public string Id { get; set; } public string Name { get; set; } = ""; public string Params { get; set; } = ""; public long Score { get; set; } public long Seq { get; set; } }

@@ -1,0 +1,123 @@
+// The saved profile, statistics and analytics across a restart (issue 17).
+using System;
+using System.IO;
+using System.Linq;
+using DoozyUI;
+using GameAnalyticsSDK;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    public class ProfileTests
+    {
+        // Boots to the main menu (tutorial done unless a profile is given), or restarts in the same data folder.
+        internal static UIElement ToMenu(Action<UserData> profile = null, bool restart = false)
+        {
+            GameStart.Boot(profile ?? (restart ? null : (Action<UserData>)(d => d.HasDoneTutorial = true)), restart);
+            do
+                EngineHost.Step();
+            while (Object.FindObjectOfType<UILoading>() != null);
+            EngineHost.RunSeconds(1.5f);
+            return ViewManager.Instance.currentView;
+        }
+
+        static void Click(string button)
+        {
+            Assert.True(EngineHost.Click(button), button);
+            EngineHost.RunSeconds(0.5f);
+        }
+
+        static bool Shown(DialogIndex index) => DialogManager.Instance.FindDialog(index).isVisible;
+
+        [Fact]
+        public void ProfileSurvivesARestart()
+        {
+            ToMenu(d =>
+            {
+                d.HasDoneTutorial = true; d.gold = 5000; d.gem = 30; d.LastHighestBrain = 321; d.boughtSkillUpgrades[4] = true;
+                d.ownedHats[2] = d.equippedHats[2] = true; d.ownThemes[1] = true; d.indexCurrentThemeSelect = 1; d.consumeObjects[0] = 2;
+            });
+            Click("btn_daily_gift");
+            Click("btn_claim");
+            Click("btn_claim");
+            Click("btn_settings");
+            Click("btn_sound");
+            Click("btn_back");
+            Click("btn_boost_x2");
+            EngineHost.RunSeconds(2);
+            EngineHost.Quit();
+
+            UIElement menu = ToMenu(restart: true);
+            UserData d = LocalPlayerProfile.Instance.gameData;
+            Assert.Equal("5,100", menu.transform.Find("TopBar/bar_coin/lblCoin").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal("321", menu.transform.Find("Frame/lblScore").GetComponent<TMPro.TMP_Text>().text);
+            Assert.Equal((5100, 30, true, true, true, 1, 2), (d.gold, d.gem, d.boughtSkillUpgrades[4], d.equippedHats[2], d.ownThemes[1], d.indexCurrentThemeSelect, d.consumeObjects[0]));
+            Assert.Equal((true, false, 1, DateTime.Now.Day, 2), (d.HasDoneTutorial, d.SoundStatus, d.IndexDailyGift, d.CurDay, d.CurrentBoost));
+            Assert.InRange(d.TimeBoost, 290, 299);
+            Assert.Equal(ViewIndex.MainMenu.ToString(), menu.elementName);
+        }
+
+        [Fact]
+        public void DamagedSaveStartsANewProfile()
+        {
+            ToMenu(d => { d.HasDoneTutorial = true; d.gold = 5000; });
+            EngineHost.Quit();
+            File.WriteAllText(Path.Combine(GameStart.DataPath, "profile_common.json"), "{\"gold\": 12, \"hasDoneTu");
+            UIElement view = ToMenu(restart: true);
+            Assert.Equal((0, false), (LocalPlayerProfile.Instance.gameData.gold, LocalPlayerProfile.Instance.gameData.HasDoneTutorial));
+            Assert.Equal("InGame", view.elementName); // the tutorial run
+        }
+
+        // One play per launch, the first makes the user; the wheel and the run count; a pause saves; a new UTC day
+        // clears the daily counters.
+        [Fact]
+        public void StatisticsCountSaveOnPauseAndSurviveARestart()
+        {
+            ToMenu(d => { d.HasDoneTutorial = true; d.gold = 1000; });
+            LocalStatisticsTracker.TrackingData data = LocalStatisticsTracker.Instance.trackingData;
+            string id = data.playerData.userID;
+            Assert.Matches("^[0-9]{10}$", id);
+            Assert.Equal((1, "Player" + id), (data.playerData.numberOfPlayTime, data.playerData.userName));
+            Assert.False(Shown(DialogIndex.Daily_gift)); // it opens from the second play on
+
+            Click("btn_spin");
+            Click("btn_spin");
+            EngineHost.RunSeconds(4);
+            Click("btn_claim");
+            Click("btn_back");
+            Click("btnRun");
+            EngineHost.RunSeconds(2);
+            data.dialyMissionData.buyHatTime = 3;
+            data.dialyMissionData.collectOnDateOfYear = DateTime.UtcNow.AddDays(-1).DayOfYear;
+            EngineHost.Pause(true);
+            Assert.Contains("\"numberOfSpinTime\":1", File.ReadAllText(Path.Combine(GameStart.DataPath, "LocalStatisticsTracker")));
+
+            ToMenu(restart: true); // as after the app was killed in the background
+            data = LocalStatisticsTracker.Instance.trackingData;
+            Assert.Equal((2, id, 1), (data.playerData.numberOfPlayTime, data.playerData.userID, data.luckySpinData.numberOfSpinTime));
+            Assert.Equal(DateTime.UtcNow.Date, data.playerData.lastPlayTime.Date);
+            Assert.Equal((0, DateTime.UtcNow.DayOfYear), (data.dialyMissionData.buyHatTime, data.dialyMissionData.collectOnDateOfYear));
+            Assert.True(Shown(DialogIndex.Daily_gift));
+        }
+
+        [Fact]
+        public void RoundAndAdEventsReachAnalytics()
+        {
+            ToMenu();
+            int seen = GameAnalytics.Events.Count;
+            Click("btn_boost_x2");
+            EngineHost.RunSeconds(2);
+            Click("btnRun");
+            EngineHost.RunSeconds(2);
+            Click("btn_pause");
+            Click("btn_menu");
+            string[] events = GameAnalytics.Events.Skip(seen).ToArray();
+            Assert.Equal(new[] { "design:Show Reward Ads=1", "progression:Start:ADS Unity rewardedVideo", "design:Start ADS Unity rewardedVideo" }, events.Take(3));
+            Assert.StartsWith("progression:Complete:ADS Unity", events[3]);
+            Assert.Equal(new[] { "design:Start Round", "progression:Start:Round", "progression:Complete:Round", "design:Complete Round" }, events.Skip(5));
+            Assert.True(Shown(DialogIndex.Result));
+        }
+    }
+}
