@@ -70,8 +70,8 @@ namespace Tests
             Assert.Equal("InGame", view.elementName); // the tutorial run
         }
 
-        // One play per launch, the first makes the user; the wheel and the run count; a pause saves; a new UTC day
-        // clears the daily counters.
+        // One play per launch, the first makes the user; the wheel, the shop and the run count; a pause saves; a new
+        // UTC day clears the daily counters.
         [Fact]
         public void StatisticsCountSaveOnPauseAndSurviveARestart()
         {
@@ -87,6 +87,10 @@ namespace Tests
             EngineHost.RunSeconds(4);
             Click("btn_claim");
             Click("btn_back");
+            Click("btn_upgrade");
+            Object.FindObjectsOfType<UnityEngine.UI.Button>().First(b => b.name == "UpgradeCell(Clone)").onClick.Invoke(); // Horde Lv1
+            Click("btn_upgrade");
+            Click("btn_back");
             Click("btnRun");
             EngineHost.RunSeconds(2);
             data.dialyMissionData.buyHatTime = 3;
@@ -96,7 +100,7 @@ namespace Tests
 
             ToMenu(restart: true); // as after the app was killed in the background
             data = LocalStatisticsTracker.Instance.trackingData;
-            Assert.Equal((2, id, 1), (data.playerData.numberOfPlayTime, data.playerData.userID, data.luckySpinData.numberOfSpinTime));
+            Assert.Equal((2, id, 1, 1), (data.playerData.numberOfPlayTime, data.playerData.userID, data.luckySpinData.numberOfSpinTime, data.shopData.numberOfBoughtUpgarade));
             Assert.Equal(DateTime.UtcNow.Date, data.playerData.lastPlayTime.Date);
             Assert.Equal((0, DateTime.UtcNow.DayOfYear), (data.dialyMissionData.buyHatTime, data.dialyMissionData.collectOnDateOfYear));
             Assert.True(Shown(DialogIndex.Daily_gift));
