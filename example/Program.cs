@@ -44,18 +44,25 @@ public static class Program
                 case "tap": EngineHost.PointerDown(); EngineHost.PointerUp(); break;
                 case "hold": EngineHost.PointerDown(); break;
                 case "release": EngineHost.PointerUp(); break;
-                case "click": if (!EngineHost.Click(arg)) Console.WriteLine("(no button " + arg + ")"); break;
+                case "click": if (!Click(arg)) Console.WriteLine("(no button " + arg + ")"); break;
                 case "back": EngineHost.KeyDown(KeyCode.Escape); break;
                 case "wait": EngineHost.RunSeconds(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 0); break;
                 case "screen": Console.Write(Screen()); continue;
                 case "quit": EngineHost.Quit(); return 0;
-                default: Console.WriteLine("commands: tap, hold, release, click NAME, back, wait SECONDS, screen, quit"); continue;
+                default: Console.WriteLine("commands: tap, hold, release, click NAME [N], back, wait SECONDS, screen, quit"); continue;
             }
             EngineHost.RunSeconds(Settle);
             Console.Write(Screen());
         }
         EngineHost.Quit();
         return 0;
+    }
+
+    // "click NAME", or "click NAME N": the n-th button of that name as the screen lists them.
+    static bool Click(string arg)
+    {
+        int space = arg.LastIndexOf(' ');
+        return space > 0 && int.TryParse(arg.Substring(space + 1), out int n) ? EngineHost.Click(arg.Substring(0, space), n) : EngineHost.Click(arg);
     }
 
     // The loading UI, or the visible views and dialogs, each with its visible texts and clickable buttons.
@@ -76,7 +83,17 @@ public static class Program
                 if (element != null && element.isVisible && t.gameObject.activeInHierarchy)
                     Describe(sb, (layer == views.transform ? "view " : "dialog ") + element.elementName, t.gameObject);
             }
+        if (views.FindView(ViewIndex.InGame).isVisible)
+            DescribeRun(sb);
         return sb.ToString();
+    }
+
+    // What the run's canvas shows: the theme, the horde with its hats, and the run's labels (zone, starter buffs in use).
+    static void DescribeRun(StringBuilder sb)
+    {
+        ZombieObject[] zombies = Object.FindObjectsOfType<ZombieObject>();
+        Describe(sb, "run: theme " + Gameplay.Instance.currentActiveTheme?.name + ", " + zombies.Length + " zombies, hats: "
+            + string.Join(" ", zombies.Select(z => z.WearingHatId == "" ? "-" : z.WearingHatId)), GameObject.Find("Labels"));
     }
 
     static void Describe(StringBuilder sb, string title, GameObject root)

@@ -196,7 +196,10 @@ public class HatSlotViewHolder : CellViewsHolder
 
         if (isLocked)
         {
-            btnEquip.gameObject.SetActive(true);
+            // Done quests own the hat, as a purchase does, so that EquipHat takes it.
+            LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex] = true;
+            btnEquip.gameObject.SetActive(!LocalPlayerProfile.Instance.gameData.equippedHats[hatIndex]);
+            btnUnequip.gameObject.SetActive(LocalPlayerProfile.Instance.gameData.equippedHats[hatIndex]);
         }
         else
         {

@@ -68,13 +68,11 @@ public class UIBuffLayout : MonoBehaviour
             int buffNum = LocalPlayerProfile.Instance.gameData.consumeObjects[buffId];
             lblNum.GetComponent<TextMeshProUGUI>().text = "x" + buffNum.ToString();
             icon.GetComponent<Image>().sprite = buffSprite[i];
-            // Listeners are added only on the first call; later calls reuse them with the slot and
-            // buff id captured then, so later buff lists reach stale ids.
-            if (!hasAddListener)
-            {
-                btnItem.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
-                btnSelect.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
-            }
+            // Each fill binds the slot to the buff it shows now.
+            btnItem.onClick.RemoveAllListeners();
+            btnSelect.onClick.RemoveAllListeners();
+            btnItem.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
+            btnSelect.onClick.AddListener(() => { SelectBuffSlot(slot, buffId); });
         }
         hasAddListener = true;
         // Selection is reset on every fill, while the select markers were hidden above.

@@ -152,6 +152,7 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
             else
             {
                 upgradeElement[i].upgradeButton.gameObject.SetActive(true);
+                upgradeElement[i].conditionRequire.SetActive(true);
                 // Buying needs both the previous slot in the row owned, so the slot is not
                 // blocked, and every listed prerequisite met.
                 bool canBuy = !selectSlot.HasBlock && selectSlot.CanUpgrade == boolean;

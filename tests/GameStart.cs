@@ -42,6 +42,15 @@ namespace Tests
             Scenes.Start(s_serverUrl ??= new LeaderboardServer.Server().Start(0));
         }
 
+        // The app quit and launched again on the same saved data.
+        public static void Restart()
+        {
+            EngineHost.Quit();
+            EngineHost.Reset();
+            ResetStatics();
+            Scenes.Start(s_serverUrl);
+        }
+
         // Empty collections come back as new ones; everything else as it was first.
         static void ResetStatics()
         {

@@ -73,6 +73,14 @@ namespace UnityEngine
             best.Press();
             return true;
         }
+        // The n-th (from 1) clickable button of that name in hierarchy order, as the screen lists them (grid cells share a name).
+        public static bool Click(string gameObjectName, int n)
+        {
+            var b = AllLive(false).Where(go => go.m_name == gameObjectName).Select(go => go.GetComponent<Button>())
+                .Where(x => x != null && x.isActiveAndEnabled && x.IsInteractable() && ReceivesRaycasts(x.gameObject)).Skip(n - 1).FirstOrDefault();
+            b?.Press();
+            return b != null;
+        }
         static bool ReceivesRaycasts(GameObject go)
         {
             for (var t = go.m_transform; t != null; t = t.m_parent)
