@@ -50,9 +50,7 @@ namespace Tests
         public static void Restart()
         {
             EngineHost.Quit();
-            EngineHost.Reset();
-            ResetStatics();
-            Scenes.Start(s_serverUrl);
+            Boot(keepData: true);
         }
 
         // Empty collections come back as new ones; everything else as it was first.
