@@ -46,13 +46,21 @@ public static class Program
                 case "release": EngineHost.PointerUp(); break;
                 case "click": if (!EngineHost.Click(arg)) Console.WriteLine("(no button " + arg + ")"); break;
                 case "back": EngineHost.KeyDown(KeyCode.Escape); break;
+                case "pause": EngineHost.Pause(true); Console.WriteLine("(in the background)"); continue;
+                case "resume": EngineHost.Pause(false); break;
+                case "rotate":
+                    EngineHost.SetScreen(UnityEngine.Screen.height, UnityEngine.Screen.width);
+                    Console.WriteLine("(screen " + UnityEngine.Screen.width + "x" + UnityEngine.Screen.height + ")");
+                    break;
                 case "wait": EngineHost.RunSeconds(float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float s) ? s : 0); break;
                 case "screen": Console.Write(Screen()); continue;
                 case "quit": EngineHost.Quit(); return 0;
-                default: Console.WriteLine("commands: tap, hold, release, click NAME, back, wait SECONDS, screen, quit"); continue;
+                default: Console.WriteLine("commands: tap, hold, release, click NAME, back, wait SECONDS, screen, pause, resume, rotate, quit"); continue;
             }
             EngineHost.RunSeconds(Settle);
             Console.Write(Screen());
+            if (EngineHost.QuitRequested) // Application.Quit
+                break;
         }
         EngineHost.Quit();
         return 0;

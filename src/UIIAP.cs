@@ -61,6 +61,8 @@ public class UIIAP : MonoBehaviour
             ShopContainer shopContainer = ShopManager.GetInstance().GetContainer(group.id);
             shopContainer.parent = iAPContainer;
             int itemCurrencyNameCount = 0;
+            // A paid purchase (SIS's result) grants the pack at its position in the group.
+            IAPManager.purchaseSucceededEvent += id => BuyCoinPack(group.items.FindIndex(x => x.id == id));
 
             for (int i = 0; i < group.items.Count; ++i)
             {
@@ -140,13 +142,17 @@ public class UIIAP : MonoBehaviour
         switch ((IAP_PACK)id)
         {
             case IAP_PACK.coins:
+                LocalPlayerProfile.Instance.gameData.gold += 2000;
                 break;
             case IAP_PACK.coin_pack:
+                LocalPlayerProfile.Instance.gameData.gold += 12000;
                 break;
             case IAP_PACK.no_ads:
+                LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.IAP_BUY_NOAD_PACK);
                 break;
             case IAP_PACK.coin_ads:
                 break;
         }
+        LocalPlayerProfile.Instance.SaveCommonData();
     }
 }

@@ -33,6 +33,11 @@ namespace Tests
             EngineHost.LogWriter = Log = new StringWriter();
             EngineHost.Reset();
             ResetStatics();
+            // The stand-ins' static events drop the last boot's handlers; billing answers "not paid" again.
+            foreach (Type t in new[] { typeof(SIS.IAPManager), typeof(IronSourceEvents) })
+                foreach (EventInfo e in t.GetEvents(Statics))
+                    t.GetField(e.Name, Statics).SetValue(null, null);
+            SIS.IAPManager.TestPaid = false;
             if (profile != null)
             {
                 profile(LocalPlayerProfile.Instance.gameData);

@@ -35,7 +35,7 @@ namespace SIS
             s_instance = this;
         }
 
-        // Builds an item view for each product of every group whose container has a prefab and a parent.
+        // Builds an item view (named after its product) for each product of every group whose container has a prefab and a parent.
         public void Init()
         {
             s_instance = this;
@@ -49,6 +49,7 @@ namespace SIS
                     if (IAPItems.ContainsKey(obj.id))
                         continue;
                     GameObject go = Instantiate(c.prefab);
+                    go.name = obj.id;
                     go.transform.SetParent(c.parent.transform, false);
                     IAPItem item = go.GetComponent<IAPItem>();
                     if (item == null)

@@ -56,13 +56,18 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) StepFrame();
         }
 
-        // Unity's EventSystem: the topmost (highest canvas order, then last drawn) clickable button of that name.
+        // Unity's EventSystem: the topmost (highest canvas order, then last drawn) clickable button of that name;
+        // "a/b" names b under a parent named a.
         public static bool Click(string gameObjectName)
         {
             Button best = null; int bestOrder = int.MinValue;
+            string[] path = gameObjectName.Split('/');
             foreach (var go in AllLive(false))
             {
-                if (go.m_name != gameObjectName) continue;
+                bool match = true;
+                var t = go.m_transform;
+                for (int i = path.Length - 1; i >= 0 && match; i--, t = t?.m_parent) match = t != null && t.m_gameObject.m_name == path[i];
+                if (!match) continue;
                 var b = go.GetComponent<Button>();
                 if (b == null || !b.isActiveAndEnabled || !b.IsInteractable() || !ReceivesRaycasts(go)) continue;
                 var canvas = go.GetComponentInParent<Canvas>();
