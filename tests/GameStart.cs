@@ -1,5 +1,6 @@
 // Boots the game's start (example/Scenes.cs) afresh for a test: a new data folder, the engine reset, the
-// game's static fields back to their first values, and the leaderboard server stand-in (one per test run).
+// game's and the SDK stand-ins' static fields back to their first values, and the leaderboard server stand-in
+// (one per test run).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,6 +15,8 @@ namespace Tests
     {
         const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         static readonly List<KeyValuePair<FieldInfo, object>> s_firstValues = typeof(Gameplay).Assembly.GetTypes()
+            // and the state of the SDK stand-ins (a boot is a new process: no handlers, uninitialised, not paid)
+            .Concat(new[] { typeof(SIS.IAPManager), typeof(IronSourceEvents), typeof(IronSource), typeof(UnityEngine.Advertisements.Advertisement), typeof(AppLovin) })
             .Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(Statics))
             .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         static string s_serverUrl;
@@ -33,11 +36,6 @@ namespace Tests
             EngineHost.LogWriter = Log = new StringWriter();
             EngineHost.Reset();
             ResetStatics();
-            // The stand-ins' static events drop the last boot's handlers; billing answers "not paid" again.
-            foreach (Type t in new[] { typeof(SIS.IAPManager), typeof(IronSourceEvents) })
-                foreach (EventInfo e in t.GetEvents(Statics))
-                    t.GetField(e.Name, Statics).SetValue(null, null);
-            SIS.IAPManager.TestPaid = false;
             if (profile != null)
             {
                 profile(LocalPlayerProfile.Instance.gameData);

@@ -57,7 +57,7 @@ namespace Tests
         }
 
         // Only a test's own call makes billing pay: each pack then gets what it promises; restore gives back
-        // the non-consumable (no ads) but no coins.
+        // the non-consumable (no ads, so Settings no longer offers it) but no coins.
         [Fact]
         public void APaidPurchaseGrantsWhatThePackPromises()
         {
@@ -67,6 +67,9 @@ namespace Tests
             Click("btn_restore_purchase");
             Assert.True(LocalStatisticsTracker.Instance.trackingData.iapData.hasBoughtNoAds);
             Assert.Equal(0, Data.gold);
+            Click("btn_back");
+            Click("btn_settings");
+            Assert.DoesNotContain("btn_remove_ads", Program.Screen());
             Click("btn_back");
             Click("btn_iap");
             Click("monrush.small_pack/btn_buy");

@@ -24,13 +24,13 @@ public static class IronSourceEvents
 public class IronSource
 {
     public static readonly IronSource Agent = new IronSource();
-    bool m_initialized, m_showing;
+    static bool s_initialized, s_showing;
 
-    bool Showing => m_showing && AdPlayback.Alive;
+    bool Showing => s_showing && AdPlayback.Alive;
 
     public void init(string appKey)
     {
-        AdPlayback.After(AdPlayback.AdSeconds, () => m_initialized = true);
+        AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
         Debug.Log("[IronSource] init " + appKey);
     }
 
@@ -42,8 +42,8 @@ public class IronSource
     public void displayBanner() { Debug.Log("[IronSource] display banner"); }
     public void hideBanner() { Debug.Log("[IronSource] hide banner"); }
 
-    public bool isRewardedVideoAvailable() { return m_initialized && !Showing; }
-    public bool isInterstitialReady() { return m_initialized && !Showing; }
+    public bool isRewardedVideoAvailable() { return s_initialized && !Showing; }
+    public bool isInterstitialReady() { return s_initialized && !Showing; }
 
     // After the ad time: the reward, then closed.
     public void showRewardedVideo()
@@ -52,7 +52,7 @@ public class IronSource
             return;
         AdPlayback.After(AdPlayback.AdSeconds, () =>
         {
-            m_showing = false;
+            s_showing = false;
             Debug.Log("[IronSource] rewarded video finished");
             IronSourceEvents.Rewarded(new IronSourcePlacement());
             IronSourceEvents.RewardedClosed();
@@ -65,7 +65,7 @@ public class IronSource
             return;
         AdPlayback.After(AdPlayback.AdSeconds, () =>
         {
-            m_showing = false;
+            s_showing = false;
             Debug.Log("[IronSource] interstitial closed");
             IronSourceEvents.InterstitialClosed();
         });
@@ -73,10 +73,10 @@ public class IronSource
 
     bool Begin(string what)
     {
-        bool ok = m_initialized && !Showing;
+        bool ok = s_initialized && !Showing;
         Debug.Log("[IronSource] show " + what + (ok ? "" : ": not ready"));
         if (ok)
-            m_showing = true;
+            s_showing = true;
         return ok;
     }
 }
