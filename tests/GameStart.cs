@@ -1,5 +1,6 @@
 // Boots the game's start (example/Scenes.cs) afresh for a test: a new data folder, the engine reset, the
-// game's static fields back to their first values, and the leaderboard server stand-in (one per test run).
+// game's and the SDK stand-ins' static fields back to their first values, and the leaderboard server stand-in
+// (one per test run).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,9 +14,11 @@ namespace Tests
     public static class GameStart
     {
         const BindingFlags Statics = BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-        // The game's statics, and the SDK stand-ins' state (a new process is logged out, its ads not loaded yet).
-        static readonly List<KeyValuePair<FieldInfo, object>> s_firstValues = typeof(Gameplay).Assembly.GetTypes().Concat(new[] { typeof(Facebook.Unity.FB),
-            typeof(Facebook.Unity.AccessToken), typeof(UnityEngine.Advertisements.Advertisement), typeof(AppLovin) }).Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(Statics))
+        // The game's statics, and the SDK stand-ins' state (a boot is a new process: logged out, no handlers, ads not loaded, not paid).
+        static readonly List<KeyValuePair<FieldInfo, object>> s_firstValues = typeof(Gameplay).Assembly.GetTypes()
+            .Concat(new[] { typeof(Facebook.Unity.FB), typeof(Facebook.Unity.AccessToken), typeof(SIS.IAPManager), typeof(IronSourceEvents),
+                typeof(IronSource), typeof(UnityEngine.Advertisements.Advertisement), typeof(AppLovin) })
+            .Where(t => !t.ContainsGenericParameters).SelectMany(t => t.GetFields(Statics))
             .Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => new KeyValuePair<FieldInfo, object>(f, f.GetValue(null))).ToList();
         static string s_serverUrl;
 
@@ -56,8 +59,6 @@ namespace Tests
         // Empty collections come back as new ones; everything else as it was first.
         static void ResetStatics()
         {
-            foreach (FieldInfo f in typeof(IronSource).GetFields(BindingFlags.Instance | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(bool)))
-                f.SetValue(IronSource.Agent, false);
             foreach (KeyValuePair<FieldInfo, object> f in s_firstValues)
                 f.Key.SetValue(null, f.Value is ICollection c && !(c is Array) && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : f.Value);
         }
