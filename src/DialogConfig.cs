@@ -6,6 +6,7 @@ public class DialogConfig {
 	/// </summary>
 	public static DialogIndex[] dialogIndices = new DialogIndex[] {
 			DialogIndex.Daily_gift,
+			DialogIndex.Daily_mission,
 			DialogIndex.Fortune,
 			DialogIndex.Help,
 			DialogIndex.IAP,

@@ -311,7 +311,6 @@ public class Gameplay : MonoBehaviour {
 
 		GameObjectPreloader.Fetch();
 		AdsManager.Instance.InitAds();
-		LocalStatisticsTracker.Instance.Load();
 
 		LoadAllTheme();
 		themes = GameObject.FindGameObjectsWithTag("Theme");

@@ -43,8 +43,8 @@ public class LoaderManager : Singleton<LoaderManager>
         MissionConfig missionConfig = GetComponent<MissionConfig>();
         MissionDataManager missionDataManager = GetComponent<MissionDataManager>();
         // The order matters: mission config, then mission data, then views, then dialogs, then
-        // in-game data, the mission target UI and boosts. Each step waits for the previous
-        // callback.
+        // in-game data, the mission target UI, boosts and daily missions. Each step waits for the
+        // previous callback.
         missionConfig.InitMissionInfoConfig(() =>
         {
             MissionDataManager missionDataSt = MissionDataManager.Instance;
@@ -67,6 +67,8 @@ public class LoaderManager : Singleton<LoaderManager>
                         Singleton<MissionTargetManager>.Instance.ShowMissionTarget();
 
                         BoostControl.Instance.Init();
+                        missionConfig.InitMissionConfig(() => missionDataManager.InitData(() =>
+                            MissionManager.Instance.Init(MissionManager.Instance.ResetDay)));
                         isLoadingDone = true;
                     });
                 });

@@ -70,7 +70,7 @@ public class LuckySpin : MonoBehaviour
     
         
         // Draw in 1 to the last total, matched against totals so each slot gets its weight.
-        int randomValue = GLRandom.Range(1 , RatioPrizeSum[totalPrize-1]);
+        int randomValue = GLRandom.Range(1 , RatioPrizeSum[totalPrize-1] + 1);
         int prizeIndex = 0;
         prizeIndex = 0;
         while(randomValue > RatioPrizeSum[prizeIndex])

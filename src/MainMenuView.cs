@@ -118,6 +118,11 @@ public class MainMenuView : Singleton<MainMenuView>
             shopBtn_P.onClick.RemoveAllListeners();
             shopBtn_P.onClick.AddListener(ShowShopHat);
         }
+        if (missionBtn_P != null)
+        {
+            missionBtn_P.onClick.RemoveAllListeners();
+            missionBtn_P.onClick.AddListener(ShowMission);
+        }
         if (iapBtn_P != null)
         {
             iapBtn_P.onClick.RemoveAllListeners();
@@ -175,7 +180,8 @@ public class MainMenuView : Singleton<MainMenuView>
     }
     private void ShowMission()
     {
-
+        DialogManager.Instance.ShowDialog(DialogIndex.Daily_mission);
+        MissionManager.Instance.ShowMission();
     }
     private void ShowShop()
     {

@@ -111,8 +111,8 @@ public class UIChest : Singleton<UIChest> {
         buffRewardSprite1.gameObject.SetActive(false);
         buffRewardSprite2.gameObject.SetActive(false);
 
-        // The upper bound is the sum of all weights.
-        int rndNumber = Gamelogic.Extensions.GLRandom.Range(1, RatioPrizeSum[4]);
+        // The draw runs from 1 to the sum of all weights.
+        int rndNumber = Gamelogic.Extensions.GLRandom.Range(1, RatioPrizeSum[4] + 1);
         int rndPrizeIdx = 0;
         // Stops at the first prize whose running total reaches rndNumber. For example, 45 passes
         // 20 and 40 and lands on index 2. rndNumber must not exceed RatioPrizeSum[4] or the scan
@@ -146,6 +146,7 @@ public class UIChest : Singleton<UIChest> {
             Simple_Utility_Template.Singleton_Template<AdsManager>.Instance.ShowRewardedAds((bool reward) => {
                 // show two rewards
                 LocalPlayerProfile.Instance.gameData.consumeObjects[this.randomPrizeIdx] += 2;
+                MainMenuView.Instance.uiBuff.InitBUff();
                 
                 buffRewardSprite1.gameObject.SetActive(true);
                 buffRewardSprite2.gameObject.SetActive(true);
@@ -189,8 +190,10 @@ public class UIChest : Singleton<UIChest> {
         Singleton<BackBtnManager>.Instance.canBackBtn = true;
         MainMenuView mainMenuView = Singleton<ViewManager>.Instance.FindView (ViewIndex.MainMenu).GetComponent<MainMenuView> ();
         mainMenuView.uiBuff.InitBUff ();
-        if (callbackToMisManager != null) {
-            callbackToMisManager();
+        Action done = callbackToMisManager;
+        callbackToMisManager = null;
+        if (done != null) {
+            done();
         }
     
     }

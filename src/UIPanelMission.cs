@@ -146,6 +146,7 @@ public class UIPanelMission : MonoBehaviour
         LocalPlayerProfile.Instance.gameData.ClaimBigReward = true;
         LocalPlayerProfile.Instance.SaveCommonData(false);
         CheckFinishAllMission();
+        CheckNotify();
     }
 
     /// <summary>

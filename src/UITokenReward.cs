@@ -25,8 +25,8 @@ public class UITokenReward : MonoBehaviour
     /// </summary>
     public static UITokenReward Instance;
     /// <summary>
-    /// Invoked at the end of Claim after currencies are added and saved; it is never cleared here,
-    /// so it fires on every later claim too.
+    /// Invoked at the end of Claim after currencies are added and saved; cleared before it runs, so
+    /// it serves the claim at hand only.
     /// </summary>
     public System.Action callback;
 
@@ -294,9 +294,11 @@ public class UITokenReward : MonoBehaviour
             }
         }
 
-        if (callback != null)
+        System.Action done = callback;
+        callback = null;
+        if (done != null)
         {
-            callback();
+            done();
         }
     }
 

@@ -42,6 +42,15 @@ namespace Tests
             Scenes.Start(s_serverUrl ??= new LeaderboardServer.Server().Start(0));
         }
 
+        // A second launch on the same saved data, after a quit.
+        public static void Relaunch()
+        {
+            EngineHost.Quit();
+            EngineHost.Reset();
+            ResetStatics();
+            Scenes.Start(s_serverUrl);
+        }
+
         // Empty collections come back as new ones; everything else as it was first.
         static void ResetStatics()
         {
