@@ -11,28 +11,34 @@ namespace Tests
 {
     public class MissionTests
     {
-        static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
-        static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
+        internal static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
+        internal static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
+        internal static UserData Data => LocalPlayerProfile.Instance.gameData;
 
-        static void Click(string name, float seconds = 0.5f)
+        internal static void Click(string name, float seconds = 0.5f)
         {
             Assert.True(EngineHost.Click(name), name);
             EngineHost.RunSeconds(seconds);
         }
 
-        [Fact]
-        public void StagesReachedInARunEndItThroughFadeWinChestAndReward()
+        // The saved current mission: collect 5, 10, 20 coins for 50, 100, 200 gold.
+        static void BootWithCollectorMission()
         {
             GameStart.Boot(data =>
             {
                 data.HasDoneTutorial = true;
+                string text = "Collect %d coins";
                 PlayerPrefs.SetString(MissionDataManager.KEY_MS_Target, JsonUtility.ToJson(new MissionInfo { type = 8, typeName = "COLLECTOR",
-                    description = "Collect %d coins", detailDescript = "Collect %d coins",
-                    detailProgress = "Collect %d coins", shorcutDetail = "%d coins to go", target1 = 5, target2 = 10, target3 = 20,
-                    reward1 = 50, reward2 = 100, reward3 = 200, currentTarget = 1 }));
+                    description = text, detailDescript = text, detailProgress = text, shorcutDetail = "%d coins to go",
+                    target1 = 5, target2 = 10, target3 = 20, reward1 = 50, reward2 = 100, reward3 = 200, currentTarget = 1 }));
             });
             EngineHost.RunSeconds(3f);
+        }
+
+        [Fact]
+        public void StagesReachedInARunEndItThroughFadeWinChestAndReward()
+        {
+            BootWithCollectorMission();
             MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
             Assert.Equal("Collect 5 coins", Text(ViewManager.Instance.currentView, "FrameMission/lblDescription"));
             Click("btnRun", 1f);
@@ -63,6 +69,29 @@ namespace Tests
             Assert.NotSame(mission, MissionTargetManager.Instance.CurrentMissionTarget);
             Assert.Equal(MissionTargetManager.Instance.CurrentMissionTarget.typeName, Text(ViewManager.Instance.currentView, "FrameMission/lblTypeName"));
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+        }
+
+        [Fact]
+        public void ADeathAfterAStageEndsTheRunThroughFadeWinWithThatStagesReward()
+        {
+            BootWithCollectorMission();
+            MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+            Click("btnRun", 1f);
+            MissionTargetManager.Instance.TriggerMission(MissionTrigger.COLL_COIN, 6);
+            Assert.Equal(2, mission.currentTarget);
+            // The horde dies (as the run reports it), the second chance is skipped.
+            Gameplay.Instance.EndGame(false);
+            EngineHost.RunSeconds(0.5f);
+            Click("btn_skip", 6f);
+            UIElement fadeWin = Dialog(DialogIndex.FadeWin);
+            Assert.True(fadeWin.isVisible);
+            Assert.Equal("YOU REACHED 1 TARGET", Text(fadeWin, "lblTitle"));
+            Assert.True(fadeWin.transform.Find("Stars/star1").gameObject.activeSelf);
+            Assert.False(fadeWin.transform.Find("Stars/star2").gameObject.activeSelf);
+            Click("btn_open_chest", 1.5f);
+            Click("btn_claim", 4f);
+            Assert.Equal(50, Data.gold);
+            Assert.NotSame(mission, MissionTargetManager.Instance.CurrentMissionTarget);
         }
 
         [Fact]

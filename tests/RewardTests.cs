@@ -2,24 +2,14 @@
 using System;
 using System.Linq;
 using DoozyUI;
-using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.MissionTests;
 
 namespace Tests
 {
     public class RewardTests
     {
-        static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
-        static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
-
-        static void Click(string name, float seconds = 0.5f)
-        {
-            Assert.True(EngineHost.Click(name), name);
-            EngineHost.RunSeconds(seconds);
-        }
-
         // Seeds the engine's random numbers so that the wheel's next draw in 1..97 meets the test.
         static void SeedWheelDraw(Func<int, bool> wanted)
         {
