@@ -139,6 +139,7 @@ public class UIChest : Singleton<UIChest> {
 
 
     public void ClaimBoost(bool x2) {
+        isOpen = false;
         btnClaim.gameObject.SetActive(false);
         btnClaimX2.gameObject.SetActive(false);
         if (x2) {

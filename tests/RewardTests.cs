@@ -120,7 +120,9 @@ namespace Tests
             Assert.True(chest.isVisible);
             Click("btnOpen");
             Assert.True(UIChest.Instance.isOpen);
-            Click("btnClaim_x2", 2.5f); // the ad, then the buffs fly out
+            Click("btnClaim_x2");       // the ad, then the buffs fly out; back meanwhile takes nothing more
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.RunSeconds(2f);
             Assert.False(chest.isVisible);
             Assert.Equal(2, Data.consumeObjects.Sum());
             Assert.Equal(2, Data.consumeObjects.Max());
