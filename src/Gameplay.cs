@@ -311,8 +311,6 @@ public class Gameplay : MonoBehaviour {
 
 		GameObjectPreloader.Fetch();
 		AdsManager.Instance.InitAds();
-		if (LocalStatisticsTracker.Instance.trackingData == null)
-			LocalStatisticsTracker.Instance.Load();
 
 		LoadAllTheme();
 		themes = GameObject.FindGameObjectsWithTag("Theme");

@@ -24,13 +24,14 @@ public static class IronSourceEvents
 public class IronSource
 {
     public static readonly IronSource Agent = new IronSource();
-    static bool s_initialized, s_showing;
+    static bool s_showing;
+    static bool s_initialized => AdPlayback.Loaded("IronSource");
 
     bool Showing => s_showing && AdPlayback.Alive;
 
     public void init(string appKey)
     {
-        AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
+        AdPlayback.Load("IronSource");
         Debug.Log("[IronSource] init " + appKey);
     }
 
