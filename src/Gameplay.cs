@@ -2945,6 +2945,7 @@ public class Gameplay : MonoBehaviour {
 	public void StatisticBonus()
 	{
 		m_gameStatisticData.m_totalBonus++;
+		QuestMgr.Instance.SignalAction("collect_bonus");
 	}
 
 	public void StatisticSkipCar(int no)

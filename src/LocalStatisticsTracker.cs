@@ -1158,6 +1158,17 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             sessionData.TriggerActionByActor(action, actor);
         }
 
+        // The same actions advance QuestMgr's quests (the mission hats' groups); a flip passes the
+        // VehicleType and the scene is the theme shown.
+        if (action == COLLECT_ACTION.INGAME_EAT_HUMAN)
+            QuestMgr.Instance.SignalAction("eat_civilian", null, null, Gameplay.Instance.CurrentThemeGroundTileIndex);
+        else if (action >= COLLECT_ACTION.INGAME_FLIP_VEHICLE && action <= COLLECT_ACTION.INGAME_FLIP_TANK)
+            QuestMgr.Instance.SignalAction("flip_vehicle", action - COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, Gameplay.Instance.CurrentThemeGroundTileIndex);
+        else if (action == COLLECT_ACTION.INGAME_COLLECT_COIN)
+            QuestMgr.Instance.SignalAction("collect_coin");
+        else if (action > COLLECT_ACTION.SHOP_BUY_HAT && action < COLLECT_ACTION.LIMIT_SHOP_ACTION && action != COLLECT_ACTION.SHOP_EQUIP_HAT && action != COLLECT_ACTION.SHOP_UNEQUIP_HAT)
+            QuestMgr.Instance.SignalAction("market_buy");
+
         switch (action)
         {
 

@@ -110,6 +110,7 @@ public class MovingCar : BaseObject {
         }
 
         m_bHasAnythingOnRoof = true;
+        QuestMgr.Instance.SignalAction("land_on_moving_car");
     }
     
     /// <summary>

@@ -35,6 +35,18 @@ public class QuestMgr : MonoBehaviour
 
     void Init()
     {
+        // Empty quest slots are rolled from the configured quests not held yet, in file order (the
+        // first hat group first).
+        QuestDetail[] slots = LocalPlayerProfile.Instance.gameData.activeQuests;
+        foreach (QuestInfo info in DataConfigMrg.Instance.questInfos)
+        {
+            int free = Array.IndexOf(slots, null);
+            if (free < 0)
+                break;
+            if (Array.Find(slots, q => q != null && q.id == info.Id) == null)
+                slots[free] = GenerateDetailQuest(info, 0);
+        }
+        LocalPlayerProfile.Instance.SaveIngameData(false);
     }
 
     /// <summary>

@@ -172,6 +172,7 @@ public class VehicleObject : BaseObject
             return;
         }
         m_bHasAnythingOnRoof = true;
+        QuestMgr.Instance.SignalAction(m_vehicleType == VehicleType.BUS ? "land_on_bus" : "land_on_car");
     }
 
     private void OnTriggerEnter2D(Collider2D collision)

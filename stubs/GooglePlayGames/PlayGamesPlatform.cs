@@ -1,5 +1,6 @@
-// Stands in for the Google Play Games plugin: initialize/activate are kept and logged; leaderboards answer valid and empty.
+// Stands in for the Google Play Games plugin: initialize/activate are kept and logged; leaderboards answer with the scores the device kept.
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
 
@@ -33,12 +34,12 @@ namespace GooglePlayGames
 {
     using GooglePlayGames.BasicApi;
 
-    // Activate makes it Social.Active; the social calls go to the engine's local platform (signed out, no scores).
+    // Activate makes it Social.Active; the social calls go to a local platform of its own (see Social.cs).
     public class PlayGamesPlatform : ISocialPlatform
     {
         public static bool DebugLogEnabled;
         public static PlayGamesPlatform Instance { get; private set; }
-        readonly ISocialPlatform m_local = new Local();
+        readonly Local m_local = new Local();
 
         public static void InitializeInstance(PlayGamesClientConfiguration configuration)
         {
@@ -54,11 +55,13 @@ namespace GooglePlayGames
             return Instance;
         }
 
-        // A valid board with no scores.
+        // The top rowCount scores kept on this device, and the player's own (null when they have none).
         public void LoadScores(string leaderboardId, LeaderboardStart start, int rowCount, LeaderboardCollection collection, LeaderboardTimeSpan timeSpan, Action<LeaderboardScoreData> callback)
         {
             Debug.Log("[PlayGames] load scores " + leaderboardId + " " + start + " " + rowCount + " " + collection + " " + timeSpan);
-            callback?.Invoke(new LeaderboardScoreData { Valid = true });
+            IScore[] all = m_local.Board(leaderboardId);
+            callback?.Invoke(new LeaderboardScoreData { Valid = true, ApproximateCount = (ulong)all.Length, Scores = all.Take(rowCount).ToArray(),
+                PlayerScore = all.FirstOrDefault(s => s.userID == m_local.localUser.id) });
         }
 
         public ILocalUser localUser => m_local.localUser;

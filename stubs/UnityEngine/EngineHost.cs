@@ -141,6 +141,7 @@ namespace UnityEngine
             foreach (var c in s_coroutines.ToArray())
                 if (c.m_seq <= seq && Ready(c)) { c.m_wait = null; Advance(c); }
             CallAll("LateUpdate");
+            CallAll("OnGUI");
             ResumeEndOfFrame();
             foreach (var d in s_destroyQueue.ToArray())
                 if (d.Value <= s_time + 1e-7) { s_destroyQueue.Remove(d); DestroyNow(d.Key); }

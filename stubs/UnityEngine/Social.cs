@@ -1,7 +1,8 @@
 // Stands in for UnityEngine.Social and UnityEngine.SocialPlatforms: a local platform that keeps what is called,
-// signs nobody in (callbacks get false) and has no scores. Social.Active can be replaced (Play Games does).
+// signs in the device's player named by environment variables and keeps their scores. Social.Active can be replaced (Play Games does).
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.SocialPlatforms
 {
@@ -25,7 +26,7 @@ namespace UnityEngine.SocialPlatforms
     }
     public interface ILeaderboard
     {
-        string id { get; }
+        string id { get; set; }
         IScore[] scores { get; }
         void LoadScores(Action<bool> callback);
     }
@@ -45,32 +46,77 @@ namespace UnityEngine.SocialPlatforms
 
     public class LocalUser : ILocalUser
     {
-        public string userName => "";
-        public string id => "";
+        internal string m_id = "", m_name = "";
+        public string userName => m_name;
+        public string id => m_id;
         public Texture2D image => null;
-        public bool authenticated => false;
+        public bool authenticated { get; internal set; }
         public void Authenticate(Action<bool> callback) => Social.Active.Authenticate(this, callback);
+    }
+
+    public class Score : IScore
+    {
+        public long value { get; internal set; }
+        public string userID { get; internal set; }
+        public string formattedValue => value.ToString();
+        public int rank { get; internal set; }
     }
 
     public class Leaderboard : ILeaderboard
     {
-        public string id => "";
-        public IScore[] scores => new IScore[0];
+        internal IScore[] m_scores = new IScore[0];
+        public string id { get; set; } = "";
+        public IScore[] scores => m_scores;
         public void LoadScores(Action<bool> callback) => Social.Active.LoadScores(this, callback);
     }
 
-    // The local platform: records every call in Calls and answers as an offline, signed-out device.
+    // The local platform: records every call in Calls and answers as this device. Sign-in succeeds when
+    // SOCIAL_USER_ID (and SOCIAL_USER_NAME) are set; a signed-in player's best score per board is kept.
     public class Local : ISocialPlatform
     {
         public readonly List<string> Calls = new List<string>();
         readonly LocalUser m_User = new LocalUser();
+        readonly Dictionary<string, Dictionary<string, long>> m_boards = new Dictionary<string, Dictionary<string, long>>();
         public ILocalUser localUser => m_User;
         void Log(string call) { Calls.Add(call); Debug.Log("Social: " + call); }
-        public void Authenticate(ILocalUser user, Action<bool> callback) { Log("Authenticate"); callback?.Invoke(false); }
-        public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) { Log("LoadUsers " + string.Join(",", userIDs)); callback?.Invoke(new IUserProfile[0]); }
-        public void ReportScore(long score, string board, Action<bool> callback) { Log("ReportScore " + board + " " + score); callback?.Invoke(false); }
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) { Log("LoadScores " + leaderboardID); callback?.Invoke(new IScore[0]); }
-        public void LoadScores(ILeaderboard board, Action<bool> callback) { Log("LoadScores " + board.id); callback?.Invoke(false); }
+        public void Authenticate(ILocalUser user, Action<bool> callback)
+        {
+            Log("Authenticate");
+            string id = Environment.GetEnvironmentVariable("SOCIAL_USER_ID");
+            m_User.authenticated = !string.IsNullOrEmpty(id);
+            m_User.m_id = id ?? "";
+            m_User.m_name = Environment.GetEnvironmentVariable("SOCIAL_USER_NAME") ?? m_User.m_id;
+            callback?.Invoke(m_User.authenticated);
+        }
+        public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
+        {
+            Log("LoadUsers " + string.Join(",", userIDs));
+            callback?.Invoke(m_User.authenticated && Array.IndexOf(userIDs, m_User.id) >= 0 ? new IUserProfile[] { m_User } : new IUserProfile[0]);
+        }
+        public void ReportScore(long score, string board, Action<bool> callback)
+        {
+            Log("ReportScore " + board + " " + score);
+            if (m_User.authenticated)
+            {
+                if (!m_boards.TryGetValue(board, out var scores)) m_boards[board] = scores = new Dictionary<string, long>();
+                scores[m_User.id] = scores.TryGetValue(m_User.id, out long best) ? Math.Max(best, score) : score;
+            }
+            callback?.Invoke(m_User.authenticated);
+        }
+        // The board's scores, best first, ranked from 1.
+        internal IScore[] Board(string board)
+        {
+            if (!m_boards.TryGetValue(board, out var scores)) return new IScore[0];
+            int rank = 0;
+            return scores.OrderByDescending(s => s.Value).Select(s => (IScore)new Score { userID = s.Key, value = s.Value, rank = ++rank }).ToArray();
+        }
+        public void LoadScores(string leaderboardID, Action<IScore[]> callback) { Log("LoadScores " + leaderboardID); callback?.Invoke(Board(leaderboardID)); }
+        public void LoadScores(ILeaderboard board, Action<bool> callback)
+        {
+            Log("LoadScores " + board.id);
+            if (board is Leaderboard l) l.m_scores = Board(board.id);
+            callback?.Invoke(m_User.authenticated);
+        }
         public bool GetLoading(ILeaderboard board) => false;
         public ILeaderboard CreateLeaderboard() { Log("CreateLeaderboard"); return new Leaderboard(); }
         public void ShowAchievementsUI() => Log("ShowAchievementsUI");

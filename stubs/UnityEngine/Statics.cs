@@ -39,7 +39,8 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => button == 0 && s_upFrame;
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_keysUp.Contains(key);
-        public static float GetAxis(string axisName) => 0;
+        // "Horizontal": -1 while the left arrow is down, 1 for the right one (a typed key is down for one frame).
+        public static float GetAxis(string axisName) => axisName != "Horizontal" ? 0 : (GetKeyDown(KeyCode.RightArrow) ? 1 : 0) - (GetKeyDown(KeyCode.LeftArrow) ? 1 : 0);
 
         internal static void PointerDown(Vector2 pos) { s_pendingDown = true; s_pendingPos = pos; }
         internal static void BeginFrame()
