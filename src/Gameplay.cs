@@ -3347,7 +3347,7 @@ public class Gameplay : MonoBehaviour {
 		if(m_tunnelIdx != m_realTunnelIdx)
 		{
 			// Zone for the tunnel being entered, using the same cycling as GenerateZoneMap.
-			int realZoneIdx =  m_activeMaps.Count > 1 ? 1+ (m_realTunnelIdx - 1) % (m_activeMaps.Count - 1) : 0;
+			int realZoneIdx =  m_activeMaps.Count > 1 ? 1+ m_realTunnelIdx % (m_activeMaps.Count - 1) : 0;
 			var nextZoneParam = DataConfigMrg.Instance.zoneParams[ m_activeMaps[realZoneIdx] ];
 
 			int markValH3Val = LocalPlayerProfile.Instance.gameData.FilterEquipedBirdLevel(4);

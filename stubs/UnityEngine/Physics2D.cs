@@ -1,4 +1,4 @@
-// Stands in for Unity's 2D physics: Rigidbody2D, box/circle/capsule colliders (as boxes), contacts, triggers and casts.
+// Stands in for Unity's 2D physics: Rigidbody2D, box/circle/capsule colliders (as boxes, a circle meeting a box as a circle), contacts, triggers and casts.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -131,7 +131,7 @@ namespace UnityEngine
         }
         public static bool GetIgnoreLayerCollision(int layer1, int layer2) => (s_layerIgnore[layer1] & (1 << layer2)) != 0;
 
-        class Shape { public Collider2D col; public Rigidbody2D body; public Vector2 min, max, prevMin, prevMax; }
+        class Shape { public Collider2D col; public Rigidbody2D body; public Vector2 min, max, prevMin, prevMax; public bool circle; }
 
         // One step: integrate bodies, push dynamic bodies out of solid colliders (zeroing velocity into the
         // contact), then send Enter/Stay/Exit messages for collisions and triggers.
@@ -163,7 +163,7 @@ namespace UnityEngine
                 var body = col.attachedRigidbody;
                 if (body != null && !body.m_Simulated) continue;
                 var bd = col.bounds;
-                var s = new Shape { col = col, body = body, min = bd.min, max = bd.max };
+                var s = new Shape { col = col, body = body, min = bd.min, max = bd.max, circle = col is CircleCollider2D };
                 var moved = body != null && prev.TryGetValue(body, out var d) ? d : Vector2.zero;
                 s.prevMin = s.min - moved; s.prevMax = s.max - moved;
                 shapes.Add(s);
@@ -193,7 +193,9 @@ namespace UnityEngine
                 {
                     bool dynA = A.body != null && A.body.m_BodyType == RigidbodyType2D.Dynamic, dynB = B.body != null && B.body.m_BodyType == RigidbodyType2D.Dynamic;
                     if (!dynA && !dynB) continue;
-                    e.normal = Resolve(A, B, dynA, dynB, gx, gy);
+                    var n = Resolve(A, B, dynA, dynB, gx, gy);
+                    if (n == null) continue;
+                    e.normal = n.Value;
                     e.point = new Vector2((Math.Max(A.min.x, B.min.x) + Math.Min(A.max.x, B.max.x)) / 2, (Math.Max(A.min.y, B.min.y) + Math.Min(A.max.y, B.max.y)) / 2);
                 }
                 long key = A.col.m_id < B.col.m_id ? ((long)A.col.m_id << 32) | (uint)B.col.m_id : ((long)B.col.m_id << 32) | (uint)A.col.m_id;
@@ -220,19 +222,28 @@ namespace UnityEngine
         static int Fixed((Shape, Shape) p) =>
             p.Item1.body == null || p.Item2.body == null || p.Item1.body.m_BodyType != RigidbodyType2D.Dynamic || p.Item2.body.m_BodyType != RigidbodyType2D.Dynamic ? 1 : 0;
 
-        // Push along the axis the bodies met on (from where they were before this step), else the shallower one.
-        // Returns the contact normal pointing from B towards A.
-        static Vector2 Resolve(Shape A, Shape B, bool dynA, bool dynB, float gx, float gy)
+        // Push along the axis the bodies met on (from where they were before this step), else the shallower one; a
+        // circle against a box meets it at the box's closest point (so it slides over corners). Returns the contact
+        // normal pointing from B towards A, or null when a circle misses the box's corner.
+        static Vector2? Resolve(Shape A, Shape B, bool dynA, bool dynB, float gx, float gy)
         {
-            float tol = ContactOffset;
+            float tol = ContactOffset, depth;
             Vector2 n;
-            if (A.prevMin.y >= B.prevMax.y - tol) n = Vector2.up;
-            else if (A.prevMax.y <= B.prevMin.y + tol) n = Vector2.down;
-            else if (A.prevMax.x <= B.prevMin.x + tol) n = Vector2.left;
-            else if (A.prevMin.x >= B.prevMax.x - tol) n = Vector2.right;
-            else if (gx > gy) n = (A.min.x + A.max.x) < (B.min.x + B.max.x) ? Vector2.left : Vector2.right;
-            else n = (A.min.y + A.max.y) < (B.min.y + B.max.y) ? Vector2.down : Vector2.up;
-            float depth = -(n.x != 0 ? gx : gy);
+            if (A.circle != B.circle && Round(A.circle ? A : B, A.circle ? B : A, out n, out depth))
+            {
+                if (depth < -tol) return null;
+                if (B.circle) n = -n;
+            }
+            else
+            {
+                if (A.prevMin.y >= B.prevMax.y - tol) n = Vector2.up;
+                else if (A.prevMax.y <= B.prevMin.y + tol) n = Vector2.down;
+                else if (A.prevMax.x <= B.prevMin.x + tol) n = Vector2.left;
+                else if (A.prevMin.x >= B.prevMax.x - tol) n = Vector2.right;
+                else if (gx > gy) n = (A.min.x + A.max.x) < (B.min.x + B.max.x) ? Vector2.left : Vector2.right;
+                else n = (A.min.y + A.max.y) < (B.min.y + B.max.y) ? Vector2.down : Vector2.up;
+                depth = -(n.x != 0 ? gx : gy);
+            }
             if (depth > 0)
             {
                 float shareA = dynA && dynB ? B.body.m_Mass / (A.body.m_Mass + B.body.m_Mass) : dynA ? 1 : 0;
@@ -242,6 +253,15 @@ namespace UnityEngine
             if (dynA) A.body.velocity = Stop(A.body.velocity, n);
             if (dynB) B.body.velocity = Stop(B.body.velocity, -n);
             return n;
+        }
+        // False when the circle's centre is inside the box.
+        static bool Round(Shape c, Shape box, out Vector2 n, out float depth)
+        {
+            Vector2 centre = (c.min + c.max) / 2, d = centre - Vector2.Max(box.min, Vector2.Min(box.max, centre));
+            float dist = d.magnitude;
+            n = dist > 1e-5f ? d / dist : Vector2.zero;
+            depth = (c.max.x - c.min.x) / 2 - dist;
+            return dist > 1e-5f;
         }
         static Vector2 Stop(Vector2 v, Vector2 n) { float into = Vector2.Dot(v, n); return into < 0 ? v - n * into : v; }
         static void Move(Shape s, Vector2 d)

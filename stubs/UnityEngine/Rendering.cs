@@ -96,14 +96,47 @@ namespace UnityEngine
         public float length { get; internal set; }
     }
 
-    // Keeps parameters and the current state (the prefab's m_State is the entry state); no state machine runs and
-    // there are no clips: only Play changes the state, a state "plays" a clip of its own name and lasts 1 s.
+    // A call, at a time in a clip, of the method functionName on the Animator's GameObject (each component that has
+    // it, as SendMessage does); a one-parameter method gets the float, int or string parameter or the event itself.
+    [Serializable]
+    public class AnimationEvent
+    {
+        public float time;
+        public string functionName;
+        public string stringParameter;
+        public float floatParameter;
+        public int intParameter;
+    }
+
+    // Stands in for an Animator Controller asset (NAME.asset.json): each state plays the clip of its own name; a
+    // transition enters its state when its parameter (a trigger, which it then consumes, or a bool) is true and the
+    // current state is `from` (empty: any state); a clip that ends goes on to its `next` state, else holds its end.
+    public class RuntimeAnimatorController : ScriptableObject
+    {
+        [Serializable]
+        public class State { public string name, next; public float length = 1; public bool loop; public AnimationEvent[] events = new AnimationEvent[0]; }
+        [Serializable]
+        public class Transition { public string from = "", when, to; }
+        public State[] states = new State[0];
+        public Transition[] transitions = new Transition[0];
+    }
+
+    // Keeps parameters and the current state (the prefab's m_State is the entry state, taken again whenever the
+    // Animator is enabled). The frame loop advances it by scaled time x speed: transitions, then the clip's time,
+    // firing its events, looping or ending as its controller (m_Controller) declares. Without a clip a state lasts 1 s.
     public class Animator : Behaviour
     {
+        internal static readonly List<Animator> s_enabled = new List<Animator>();
         [SerializeField] internal string m_State = "";
         [SerializeField] internal float m_Speed = 1;
+        [SerializeField] internal RuntimeAnimatorController m_Controller;
         internal readonly Dictionary<int, object> m_Params = new Dictionary<int, object>();
+        readonly HashSet<int> m_Triggers = new HashSet<int>();
+        string m_Current;
+        float m_Time;
+        bool m_Fresh;
         public float speed { get { return m_Speed; } set { m_Speed = value; } }
+        internal string state => m_Current ?? m_State;
 
         public static int StringToHash(string name)
         {
@@ -114,15 +147,70 @@ namespace UnityEngine
                 return h;
             }
         }
-        public void SetTrigger(int id) => m_Params[id] = true;
-        public void ResetTrigger(int id) => m_Params[id] = false;
+        public void SetTrigger(int id) => m_Triggers.Add(id);
+        public void ResetTrigger(int id) => m_Triggers.Remove(id);
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_Params[id] = value;
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
-        public void Play(string stateName) => m_State = stateName.Substring(stateName.LastIndexOf('.') + 1);
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = 1 };
+        public void Play(string stateName) => Enter(stateName.Substring(stateName.LastIndexOf('.') + 1));
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = Clip(state)?.length ?? 1 };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
-            string.IsNullOrEmpty(m_State) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { m_name = m_State } } };
+            string.IsNullOrEmpty(state) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { m_name = state } } };
+
+        internal override void EngineEnable()
+        {
+            s_enabled.Add(this);
+            m_Params.Clear(); m_Triggers.Clear();
+            Enter(m_State);
+        }
+        internal override void EngineDisable() => s_enabled.Remove(this);
+
+        RuntimeAnimatorController.State Clip(string name) => m_Controller == null ? null : Array.Find(m_Controller.states, c => c.name == name);
+        void Enter(string name) { m_Current = name; m_Time = 0; m_Fresh = true; }
+        bool Live(string name) => isActiveAndEnabled && !m_destroyed && m_Current == name;
+
+        internal static void UpdateAll(float dt)
+        {
+            foreach (var a in s_enabled.ToArray()) if (a.isActiveAndEnabled && !a.m_destroyed) a.Advance(dt * a.m_Speed);
+        }
+        void Advance(float dt)
+        {
+            if (m_Controller == null) return;
+            foreach (var t in m_Controller.transitions)
+            {
+                if (t.from != "" && t.from != m_Current) continue;
+                int id = StringToHash(t.when);
+                if (m_Triggers.Remove(id)) { Enter(t.to); break; }
+                if (t.to != m_Current && m_Params.TryGetValue(id, out var v) && v is bool b && b) { Enter(t.to); break; }
+            }
+            for (var clip = Clip(m_Current); clip != null && dt > 0;)
+            {
+                string name = m_Current;
+                float a = m_Time, b = a + dt, len = Math.Max(clip.length, 1e-4f);
+                foreach (var e in clip.events)
+                    if ((m_Fresh ? e.time >= a : e.time > a) && e.time <= b) { Fire(e); if (!Live(name)) return; }
+                m_Fresh = false;
+                if (b < len) { m_Time = b; return; }
+                dt = b - len;
+                if (clip.loop) { m_Time = 0; m_Fresh = true; }
+                else if (!string.IsNullOrEmpty(clip.next)) { Enter(clip.next); clip = Clip(m_Current); }
+                else { m_Time = len; return; }
+            }
+        }
+        void Fire(AnimationEvent e)
+        {
+            bool received = false;
+            foreach (var c in gameObject.m_components.ToArray())
+            {
+                var m = c is MonoBehaviour mb && !mb.m_destroyed ? Messages.Find(mb.GetType(), e.functionName) : null;
+                if (m == null) continue;
+                var p = m.GetParameters();
+                var pt = p.Length == 0 ? null : p[0].ParameterType;
+                received = true;
+                Messages.Send(c, e.functionName, pt == typeof(float) ? e.floatParameter : pt == typeof(int) ? e.intParameter : pt == typeof(string) ? e.stringParameter : (object)e);
+            }
+            if (!received) Debug.LogError("AnimationEvent '" + e.functionName + "' on animating object '" + name + "' has no receiver!");
+        }
     }
 
     // Clips are blank placeholders of no length: a looping source plays until Stop, a one-off sound ends at once.
