@@ -76,6 +76,14 @@ public static class Program
                 if (element != null && element.isVisible && t.gameObject.activeInHierarchy)
                     Describe(sb, (layer == views.transform ? "view " : "dialog ") + element.elementName, t.gameObject);
             }
+        // The run's own labels (zone name, time) and its speed while the in-game view shows.
+        if (views.FindView(ViewIndex.InGame).isVisible)
+        {
+            Transform labels = GameObject.Find("Labels").transform;
+            sb.Append("== run\n  zone ").Append(labels.Find("lblZoneName").GetComponent<TMPro.TMP_Text>().text)
+                .Append(" | time ").Append(labels.Find("lblTime").GetComponent<TMPro.TMP_Text>().text)
+                .Append(" | speed ").Append(Gameplay.Instance.GetCurrenMoveXSpeed().ToString("0.##", CultureInfo.InvariantCulture)).Append('\n');
+        }
         return sb.ToString();
     }
 

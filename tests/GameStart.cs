@@ -42,6 +42,15 @@ namespace Tests
             Scenes.Start(s_serverUrl ??= new LeaderboardServer.Server().Start(0));
         }
 
+        // The start again on the same data folder, as the next launch finds the saved profile.
+        public static void Relaunch()
+        {
+            EngineHost.LogWriter = Log = new StringWriter();
+            EngineHost.Reset();
+            ResetStatics();
+            Scenes.Start(s_serverUrl);
+        }
+
         // Empty collections come back as new ones; everything else as it was first.
         static void ResetStatics()
         {
