@@ -111,6 +111,7 @@ namespace Tests
                 PlayFrame();
             Assert.Equal(DataConfigMrg.Instance.zoneParams[1].Name, zone.text);
             Assert.True(Gameplay.Instance.GetCurrenMoveXSpeed() > 3);
+            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }
     }
 }

@@ -4,7 +4,8 @@ using UnityEngine;
 public static class AppLovin
 {
     static string s_listener;
-    static bool s_initialized, s_showing;
+    static bool s_showing;
+    static bool s_initialized => AdPlayback.Loaded("AppLovin");
 
     static bool Showing => s_showing && AdPlayback.Alive;
 
@@ -13,7 +14,7 @@ public static class AppLovin
 
     public static void InitializeSdk()
     {
-        AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
+        AdPlayback.Load("AppLovin");
         Debug.Log("[AppLovin] initialize");
     }
 

@@ -24,13 +24,14 @@ public static class IronSourceEvents
 public class IronSource
 {
     public static readonly IronSource Agent = new IronSource();
-    bool m_initialized, m_showing;
+    bool m_showing;
+    bool m_initialized => AdPlayback.Loaded("IronSource");
 
     bool Showing => m_showing && AdPlayback.Alive;
 
     public void init(string appKey)
     {
-        AdPlayback.After(AdPlayback.AdSeconds, () => m_initialized = true);
+        AdPlayback.Load("IronSource");
         Debug.Log("[IronSource] init " + appKey);
     }
 

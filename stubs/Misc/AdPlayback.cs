@@ -8,9 +8,14 @@ public class AdPlayback : MonoBehaviour
     public const float AdSeconds = 1f;
     static AdPlayback s_runner;
     readonly List<KeyValuePair<float, Action>> m_pending = new List<KeyValuePair<float, Action>>();
+    readonly HashSet<string> m_loaded = new HashSet<string>();
 
     // False once the runner is gone (EngineHost.Reset): ads that were showing never finish.
     public static bool Alive => s_runner != null;
+
+    // An SDK's first load ends AdSeconds after its init and lasts as long as the launch (the runner).
+    public static void Load(string sdk) => After(AdSeconds, () => s_runner.m_loaded.Add(sdk));
+    public static bool Loaded(string sdk) => s_runner != null && s_runner.m_loaded.Contains(sdk);
 
     // Runs done once seconds of unscaled time have passed (the game sets timeScale 0 around ads).
     public static void After(float seconds, Action done)

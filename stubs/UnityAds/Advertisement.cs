@@ -18,12 +18,13 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        static bool s_initialized, s_showing;
+        static bool s_showing;
+        static bool s_initialized => AdPlayback.Loaded("UnityAds");
         public static bool isShowing => s_showing && AdPlayback.Alive;
 
         public static void Initialize(string gameId, bool testMode = false)
         {
-            AdPlayback.After(AdPlayback.AdSeconds, () => s_initialized = true);
+            AdPlayback.Load("UnityAds");
             Debug.Log("[UnityAds] initialize " + gameId + (testMode ? " (test mode)" : ""));
         }
 

@@ -1,4 +1,4 @@
-// Stands in for Unity's rendering, animation, audio and particle types as plain state (nothing is drawn or heard).
+// Stands in for Unity's rendering, animation, audio and particle types as plain state (nothing is drawn or heard; an Animator plays its controller's clips and their events).
 using System;
 using System.Collections.Generic;
 using System.Linq;
