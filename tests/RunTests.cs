@@ -77,6 +77,21 @@ namespace Tests
         }
 
         [Fact]
+        public void TutorialDeathBringsTheHordeBackInsteadOfASecondChance()
+        {
+            GameStart.Boot();
+            EngineHost.RunSeconds(8);
+            // No jump: the horde runs into the tutorial's car and is pushed out of the screen.
+            for (int i = 0; i < 20 * 60 && Gameplay.Instance.CountZombie() > 0; i++)
+                EngineHost.Step();
+            Assert.Equal(0, Gameplay.Instance.CountZombie());
+            EngineHost.RunSeconds(4);
+            Assert.True(Gameplay.Instance.CountZombie() > 0);
+            Assert.False(DialogManager.Instance.FindDialog(DialogIndex.Second_Chance).isVisible);
+            Assert.False(LocalPlayerProfile.Instance.gameData.HasDoneTutorial);
+        }
+
+        [Fact]
         public void RunFromTheMenuEatsHumansCollectsCoinsAndShowsThemOnTheHud()
         {
             GameStart.Boot(data => data.HasDoneTutorial = true);
