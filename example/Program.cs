@@ -102,7 +102,8 @@ public static class Program
     {
         ZombieObject[] zombies = Object.FindObjectsOfType<ZombieObject>();
         Describe(sb, "run: theme " + Gameplay.Instance.currentActiveTheme?.name + ", " + zombies.Length + " zombies, hats: "
-            + string.Join(" ", zombies.Select(z => z.WearingHatId == "" ? "-" : z.WearingHatId)), GameObject.Find("Labels"));
+            + string.Join(" ", zombies.Select(z => z.WearingHatId == "" ? "-" : z.WearingHatId)) + ", speed "
+            + Gameplay.Instance.GetCurrenMoveXSpeed().ToString("0.##", CultureInfo.InvariantCulture), GameObject.Find("Labels"));
     }
 
     static void Describe(StringBuilder sb, string title, GameObject root)
