@@ -1,0 +1,337 @@
+// Parts with no caller in src (issue 18): the quests behind the mission hats, the social leaderboards, pools,
+// fly-outs, Gameplay's and the menu's leftovers, and the debug components attached as a scene would.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Spine.Unity;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Tests
+{
+    public class PartsTests
+    {
+        static UserData Data => LocalPlayerProfile.Instance.gameData;
+
+        static void Menu(Action<UserData> profile = null)
+        {
+            GameStart.Boot(d => { d.HasDoneTutorial = true; profile?.Invoke(d); });
+            while (Object.FindObjectOfType<ViewManager>() == null)
+                EngineHost.Step();
+            EngineHost.RunSeconds(1.5f);
+        }
+
+        static void Click(string name, int n = 1)
+        {
+            Assert.True(EngineHost.Click(name, n), "no button " + name);
+            EngineHost.RunSeconds(0.5f);
+        }
+
+        static T Attach<T>(GameObject go = null) where T : Component => (go ?? new GameObject(typeof(T).Name)).AddComponent<T>();
+
+        static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+
+        // The first quest event rolls the empty slots (the first group: quests 2, 3, 4); eating, bonus pickups and
+        // roof landings then finish them, and the shop's missions tab gives the group's hat (the Army Helmet).
+        [Fact]
+        public void QuestsRollOnTheFirstEventAdvanceFromTheRunAndUnlockTheMissionHat()
+        {
+            Menu();
+            Assert.All(Data.activeQuests, q => Assert.Null(q));
+            LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN);
+            Assert.Equal(new[] { 2, 3, 4 }, Data.activeQuests.Select(q => q.id));
+            Assert.Equal(new[] { 1, 0, 0 }, Data.activeQuests.Select(q => q.process));
+            Assert.InRange(Data.activeQuests[0].maxProcess, 30, 50);
+            Assert.InRange(Data.activeQuests[2].maxProcess, 5, 10);
+
+            VehicleObject car = Gameplay.Instance.SpawnVehicleObject(1);
+            for (int i = 1; i < 50; i++)
+            {
+                LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN);
+                Gameplay.Instance.StatisticBonus();
+                car.Setup(2);
+                car.SignalHasAnythingOnRoof();
+                car.SignalHasAnythingOnRoof();
+            }
+            Assert.Equal(new[] { 50, 49, 49 }, Data.activeQuests.Select(q => q.process));
+            Click("btn_shop");
+            Click("tab_missions");
+            Click("btn_equip");
+            Assert.True(Data.ownedHats[10] && Data.equippedHats[10]);
+            GameStart.Restart();
+            Assert.Equal(new[] { 50, 49, 49 }, Data.activeQuests.Select(q => q.process));
+            NoException();
+        }
+
+        // A COMPARE quest keeps the event's value when it reaches the target; quest 39 also needs the distance within nb02.
+        [Fact]
+        public void CompareQuestsTakeTheEventValueOnlyAtTheirTarget()
+        {
+            Menu(d =>
+            {
+                d.activeQuests[0] = new QuestDetail { id = 5, maxProcess = 40, setTypeValue = 2 };
+                d.activeQuests[1] = new QuestDetail { id = 39, maxProcess = 30, nb02 = 100, setTypeValue = 2 };
+                LocalPlayerProfile.Instance.SaveIngameData(false);
+            });
+            QuestMgr.Instance.SignalAction("horde_pedestrian", 39);
+            Assert.Equal(0, Data.activeQuests[0].process);
+            QuestMgr.Instance.SignalAction("horde_pedestrian", 45);
+            QuestMgr.Instance.SignalAction("horde_pedestrian", 41);
+            Assert.Equal(41, Data.activeQuests[0].process);
+            QuestMgr.Instance.SignalAction("end_game", 120, 35, false);
+            Assert.Equal(0, Data.activeQuests[1].process);
+            QuestMgr.Instance.SignalAction("end_game", 100, 35, false);
+            Assert.Equal(35, Data.activeQuests[1].process);
+            Assert.Equal(2, Data.activeQuests[2].id);
+        }
+
+        [Fact]
+        public void QuestNotifyShowsTheQuestText()
+        {
+            Menu();
+            NotiFyQuestComplete notify = Attach<NotiFyQuestComplete>();
+            notify.gameObject.AddComponent<DoozyUI.UIElement>().elementName = "Quest_Notify";
+            notify.GetComponent<DoozyUI.UIElement>().elementCategory = "MontersRun";
+            TextMeshProUGUI text = Attach<TextMeshProUGUI>();
+            typeof(NotiFyQuestComplete).GetField("contentQuest", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(notify, text);
+            NotiFyQuestComplete.instance.Show(new QuestDetail { id = 39, maxProcess = 30, nb02 = 120 });
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal("Collect 30 coins within 120 m", text.text);
+            Assert.True(notify.GetComponent<DoozyUI.UIElement>().isVisible);
+        }
+
+        [Fact]
+        public void GooglePlayLeaderboardLoadsTheReportedScoreWithThePlayersName()
+        {
+            Menu();
+            Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "g-7");
+            Environment.SetEnvironmentVariable("SOCIAL_USER_NAME", "Zed");
+            try
+            {
+                bool signedIn = false;
+                GoogleLeaderboard.Instance.initDoneCallback += () => signedIn = Social.localUser.authenticated;
+                GoogleLeaderboard.Instance.Init();
+                Assert.True(signedIn);
+                GoogleLeaderboard.Instance.UpdateScore("lb_brains", 1200);
+                GoogleLeaderboard.Instance.UpdateScore("lb_brains", 900);
+                List<LeaderBoardUserData> top = null;
+                GoogleLeaderboard.Instance.LoadUserAndDisplay("lb_brains", 10, list => top = list.ToList());
+                LeaderBoardUserData me = null;
+                GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_brains", user => me = user);
+                Assert.Equal(("g-7", "Zed", 1, "1200"), (top.Single().PlayerId, top[0].PlayerName, top[0].PlayerRank, top[0].PlayerScore));
+                Assert.Equal(("Zed", 1, "1200"), (me.PlayerName, me.PlayerRank, me.PlayerScore));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", null);
+                Environment.SetEnvironmentVariable("SOCIAL_USER_NAME", null);
+            }
+        }
+
+        // TalroDor's Unity Social wrapper: signed out, a report only signs in; then the saved board gets the score.
+        [Fact]
+        public void SocialLeaderboardReportsToTheSavedBoardAndFindsThePlayer()
+        {
+            Menu();
+            Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u1");
+            try
+            {
+                TalroDor.social.LeaderboardManager.LEADERBOARDID = "lb_main";
+                TalroDor.social.LeaderboardManager.ReportScore(300);
+                Assert.True(TalroDor.social.LeaderboardManager.IsInitialized());
+                TalroDor.social.LeaderboardManager.ReportScore(300);
+                TalroDor.social.LeaderboardManager.lb = Social.CreateLeaderboard();
+                TalroDor.social.LeaderboardManager.lb.id = TalroDor.social.LeaderboardManager.LEADERBOARDID;
+                (string score, int rank) mine = default;
+                TalroDor.social.LeaderboardManager.GetScoreUser((s, r) => mine = (s, r));
+                Assert.Equal(("300", 1), mine);
+                LeaderBoardUserData local = null;
+                TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
+                Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", null);
+            }
+        }
+
+        [Fact]
+        public void ShopChangeMonsterCyclesThePreview()
+        {
+            Menu();
+            Click("btn_shop");
+            Transform monster = DialogManager.Instance.FindDialog(DialogIndex.Shop).transform.Find("portrait/Monster");
+            string Shown() => string.Join(",", monster.GetComponentsInChildren<MonsterReviewObject>().Select(m => m.name));
+            Assert.Equal("monster_1", Shown());
+            Click("btn_change_monster");
+            Assert.Equal("monster_2", Shown());
+            Click("btn_change_monster");
+            Assert.Equal("monster_0", Shown());
+        }
+
+        // The pool (made by UIHelper.New from prefabs/SpineAvatarPool) hands out clones and takes back the ones
+        // switched off.
+        [Fact]
+        public void SpineAvatarPoolReusesAvatarsSwitchedOff()
+        {
+            Menu();
+            Transform holder = new GameObject("holder").transform;
+            SkeletonAnimation a = SpineAvatarPool.Instance.New("Tsunami_Spine", holder);
+            Assert.NotSame(a, SpineAvatarPool.Instance.New("Tsunami_Spine", holder));
+            Assert.Null(SpineAvatarPool.Instance.New("Nobody"));
+            a.gameObject.SetActive(false);
+            EngineHost.Step();
+            Assert.Equal("Unused", a.transform.parent.name);
+            Assert.Same(a, SpineAvatarPool.Instance.New("Tsunami_Spine"));
+            Assert.True(a.gameObject.activeSelf);
+        }
+
+        // Coins flying to a counter: three UI items and two world sprites each call back once and go back to the pool.
+        [Fact]
+        public void RewardFlyOutCallsBackOncePerItem()
+        {
+            Menu();
+            BundleRewardMovement fly = BundleRewardMovement.Instance;
+            EngineHost.Step();
+            Canvas canvas = Attach<Canvas>();
+            RectTransform target = new GameObject("counter").AddComponent<RectTransform>();
+            Sprite coin = Resources.Load<Sprite>("UI/chest_gold");
+            int done = 0;
+            fly.DoUIAnimRewardMovement(coin, Vector2.zero, canvas, 3, target, 0.3f, 0.5f, 0.3f,
+                new RandomScaleUpAnim(100), new MoveSplineAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
+            fly.DoAnimRewardMovement(coin, Vector3.zero, 2, target.gameObject, 0.3f, 0.5f, 0.3f,
+                new BounceAnim(), new MoveLinearAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
+            EngineHost.RunSeconds(4);
+            Assert.Equal(5, done);
+            Assert.Equal(Vector3.one, target.localScale);
+            Assert.Equal(0, Object.FindObjectsOfType<Image>().Count(i => i.name == "ImageSpriteObject"));
+            NoException();
+        }
+
+        [Fact]
+        public void GameplayLeftoversChangeThemeGainGoldBonusAndQuitARun()
+        {
+            Menu(d => d.ownThemes[1] = true);
+            Gameplay.Instance.ChangeTheme();
+            Assert.Equal("Theme1(Clone)", Gameplay.Instance.currentActiveTheme.name);
+            Gameplay.Instance.ChangeTheme();
+            Assert.Equal("Theme0(Clone)", Gameplay.Instance.currentActiveTheme.name);
+
+            Button gold = Attach<Button>();
+            Gameplay.Instance.WatchAdsAndGainGoldBonus(GoldBonusStatus.x3, gold);
+            Assert.Equal((10f, GoldBonusStatus.x3, false), (Data.GoldBonusTimeLeft, Data.CurrentGoldBonusStatus, gold.gameObject.activeSelf));
+
+            Click("btnRun");
+            EngineHost.RunSeconds(1);
+            Assert.True(Gameplay.Instance.IsPlaying && ViewManager.Instance.FindView(ViewIndex.InGame).isVisible);
+            Gameplay.Instance.OnQuit();
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(ViewManager.Instance.FindView(ViewIndex.MainMenu).isVisible);
+            NoException();
+        }
+
+        // The "one more chance" prompt of a run: reborn brings zombies back and closes it; exit ends the run.
+        [Fact]
+        public void OneMoreChanceRebornsOrEndsTheRun()
+        {
+            Menu();
+            Click("btnRun");
+            EngineHost.RunSeconds(1);
+            OneMoreChange prompt = Attach<OneMoreChange>();
+            prompt.gameObject.SetActive(false);
+            prompt.Show();
+            int zombies = Gameplay.Instance.CountZombie();
+            prompt.OnRebornButtonClicked();
+            EngineHost.RunSeconds(3);
+            Assert.False(prompt.gameObject.activeSelf);
+            Assert.True(Gameplay.Instance.CountZombie() > zombies);
+            prompt.OnExitClicked();
+            Assert.True(LocalPlayerProfile.Instance.gameResultData.HaveData);
+            NoException();
+        }
+
+        // The menu's debug buttons as the scene wires them: the start zombie count steps 1, 10, 20; the star test
+        // flies three stars and changes the mission.
+        [Fact]
+        public void MenuDebugButtonsStepTheZombieCountAndPlayTheStars()
+        {
+            Menu();
+            MainMenuView menu = MainMenuView.Instance;
+            menu.initZombie = Attach<Button>();
+            Attach<Text>(new GameObject("lbl")).transform.SetParent(menu.initZombie.transform);
+            menu.InitZombieCountWhenStart();
+            menu.InitZombieCountWhenStart();
+            Assert.Equal(20, Gameplay.Instance.zombieInitCount);
+            Assert.Equal("Init: 20 zombie when start", menu.initZombie.GetComponentInChildren<Text>().text);
+
+            menu.TestAnimStar();
+            EngineHost.RunSeconds(4.5f);
+            Assert.False(menu.star1.activeSelf || menu.star2.activeSelf || menu.star3.activeSelf);
+            Assert.True(menu.refeshBtn.activeSelf);
+            Assert.Equal(1, MissionTargetManager.Instance.CurrentMissionTarget.currentTarget);
+            NoException();
+        }
+
+        // The debug components and frame8 utilities attached as a scene would, stepped for a second.
+        [Fact]
+        public void DebugComponentsRunWhenAttached()
+        {
+            Menu();
+            GameObject scene = new GameObject("DebugScene");
+            FPSDisplay fps = Attach<FPSDisplay>(scene);
+            fps.fpsText = Attach<TextMeshProUGUI>();
+            Attach<frame8.ScrollRectItemsAdapter.Util.SimpleFPSCounter>(scene);
+            Attach<Test>(scene);
+            Attach<xARMProxy>(scene);
+            Attach<TestingController>(scene);
+            GameObject market = Attach<MarketScreen>(new GameObject("Market")).gameObject;
+            market.transform.SetParent(scene.transform);
+            market.SetActive(false);
+            Create100Unit units = Attach<Create100Unit>(new GameObject("Units"));
+            units.monster1 = new GameObject("monster");
+            Attach<Animator>(scene);
+            Attach<CharacterMotion>(scene);
+            Image image = Attach<Image>(new GameObject("Bouncer"));
+            var bouncer = Attach<frame8.ScrollRectItemsAdapter.Util.SimpleImageColorBouncer>(image.gameObject);
+            bouncer.a = Color.black;
+            bouncer.b = Color.white;
+            var portrait = Attach<frame8.ScrollRectItemsAdapter.Util.ShowOnlyOnPortraitOrientation>(new GameObject("Portrait"));
+            portrait.target = new GameObject("PortraitOnly");
+            var gizmo = Attach<frame8.ScrollRectItemsAdapter.Util.PullToRefresh.PullToRefreshGizmo>();
+            TestAni ani = Attach<TestAni>();
+            ani.posShow = new GameObject("show").AddComponent<RectTransform>();
+            ani.posHide = new GameObject("hide").AddComponent<RectTransform>();
+            ani.posShow.localPosition = new Vector3(100, 50, 0);
+            ZoneDebugArea zone = Attach<ZoneDebugArea>();
+            zone.SetSize(new Vector2(3, 2));
+            GameObject autoRotation = Attach<frame8.ScrollRectItemsAdapter.Util.ScreenAutoRotationPanel>().gameObject;
+            Attach<TalroDor.OpenMoreGames>().OnClicked();
+
+            EngineHost.KeyDown(KeyCode.LeftArrow);
+            ani.RunAni();
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal("16.7 ms (60 fps)", fps.fpsText.text);
+            Assert.True(market.activeSelf);
+            Assert.Equal(100, units.transform.childCount);
+            Assert.Equal(180f, scene.transform.localEulerAngles.y, 3);
+            Assert.NotEqual(Color.black, image.color);
+            Assert.True(portrait.target.activeSelf);
+            EngineHost.SetScreen(1920, 1080);
+            EngineHost.Step();
+            Assert.False(portrait.target.activeSelf);
+            gizmo.OnRefreshed(true);
+            Assert.False(gizmo.gameObject.activeSelf);
+            Assert.Equal((new Vector2(100, 50), Vector3.one * 5), (ani.GetComponent<RectTransform>().anchoredPosition, ani.transform.localScale));
+            Assert.Equal(new Vector2(360, 240), zone.rectTransform.sizeDelta);
+            zone.SetMapPos(new Vector2(-12, 0));
+            zone.OnGameStep(0.02f);
+            Assert.False(zone.gameObject.activeSelf);
+            Assert.Equal((ScreenOrientation.LandscapeLeft, false), (Screen.orientation, autoRotation.activeSelf));
+            Assert.Contains("http://u3d.as/9cs", EngineHost.OpenedUrls);
+            NoException();
+        }
+    }
+}
