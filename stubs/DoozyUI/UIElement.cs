@@ -13,6 +13,8 @@ namespace DoozyUI
         public string elementName = string.Empty;
         public string elementCategory = "Uncategorized";
         public bool isVisible = true;
+        // DoozyUI's "disable when hidden": the object goes inactive once hidden, so a later show enables it again.
+        public bool disableWhenHidden;
         public UnityEvent OnInAnimationsStart = new UnityEvent();
         public UnityEvent OnInAnimationsFinish = new UnityEvent();
         public UnityEvent OnOutAnimationsStart = new UnityEvent();
@@ -49,6 +51,8 @@ namespace DoozyUI
                 isVisible = false;
                 SetShown(false);
                 OnOutAnimationsFinish.Invoke();
+                if (disableWhenHidden)
+                    gameObject.SetActive(false);
             });
         }
 

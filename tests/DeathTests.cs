@@ -1,0 +1,126 @@
+// Issue 10: the horde's death and the second chance, the result screen, the pause menu; each from a seeded run
+// started on the main menu's Run button (the zone of RunTests: humans at once, coins after 7 s).
+using DoozyUI;
+using UnityEngine;
+using Xunit;
+using static Tests.Session;
+
+namespace Tests
+{
+    public class DeathTests
+    {
+        static UserData Data => LocalPlayerProfile.Instance.gameData;
+        static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
+        static string Hud(string path) => MissionTests.Text(ViewManager.Instance.FindView(ViewIndex.InGame), path);
+        static string Clock => GameObject.Find("Labels/lblTime").GetComponent<TMPro.TMP_Text>().text;
+
+        static void Run(float seconds)
+        {
+            Random.InitState(5);
+            Click("btnRun", seconds);
+        }
+
+        // The last zombies die as a bomb kills them; the next game step ends the run.
+        static void KillHorde()
+        {
+            foreach (ZombieObject zombie in Object.FindObjectsOfType<ZombieObject>())
+                Gameplay.Instance.SignalKillZombie(zombie, DeathReason.Bomb);
+            EngineHost.RunSeconds(1f);
+        }
+
+        [Fact]
+        public void SecondChanceByAdDropsHalfTheLostHordeOnceARun()
+        {
+            Menu();
+            Run(5.5f);
+            Assert.Equal(4, Gameplay.Instance.CountZombie());
+            KillHorde();
+            UIElement chance = Dialog(DialogIndex.Second_Chance);
+            Assert.True(chance.isVisible);
+            Assert.InRange(chance.transform.Find("panel/second_chance/Frame/progress_bar").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.75f, 0.85f);
+
+            // The ad plays for a second, then the UFO drops 4 / 2 zombies and the run goes on.
+            Click("btn_get", 1.5f);
+            Assert.False(chance.isVisible);
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(2, Gameplay.Instance.CountZombie());
+            string clock = Clock;
+            EngineHost.RunSeconds(1.5f);
+            Assert.NotEqual(clock, Clock);
+
+            // The next death ends the run at once.
+            KillHorde();
+            Assert.False(chance.isVisible);
+            Assert.True(Dialog(DialogIndex.Result).isVisible);
+            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+        }
+
+        [Fact]
+        public void ResultCountsUpTheRunSavesGoldAndBestPaysTheAdAndPlaysAgain()
+        {
+            Menu(d => { d.gold = 10; d.LastHighestBrain = 2; });
+            Run(8.5f);
+            int gold = int.Parse(Hud("RightBarTop/bar_coin/lblIngameCoin")), brains = int.Parse(Hud("RightBarTop/bar_brain/lblIngameBrain"));
+            MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+            int progress = mission.doing;
+            Assert.True(gold > 0 && brains > 2 && progress > 0);
+
+            // The second chance runs out by itself (5 s), then the score and the gold count up.
+            KillHorde();
+            EngineHost.RunSeconds(6f);
+            UIElement result = Dialog(DialogIndex.Result);
+            Assert.False(Dialog(DialogIndex.Second_Chance).isVisible);
+            Assert.True(result.isVisible);
+            Assert.Equal(progress.ToString(), MissionTests.Text(result, "portrait/MainFrame/FrameScore/lblScore"));
+            Assert.Equal(mission.detailProgress.Replace("%d", mission.target1.ToString()), MissionTests.Text(result, "portrait/MainFrame/FrameScore/lblDescription"));
+            Assert.Equal(gold.ToString(), MissionTests.Text(result, "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
+            Assert.Equal((10 + gold, brains, 0), (Data.gold, Data.LastHighestBrain, mission.doing));
+
+            // +25 coins for an ad, once.
+            Click("btn_ads", 1.5f);
+            Assert.Equal("25", MissionTests.Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
+            Click("btn_claim");
+            Assert.Equal(35 + gold, Data.gold);
+            Assert.False(result.transform.Find("portrait/MainFrame/FrameBot/btn_ads").gameObject.activeSelf);
+
+            Click("btn_restart", 1f);
+            Assert.False(result.isVisible);
+            Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
+            Assert.Equal(brains.ToString(), MissionTests.Text(ViewManager.Instance.currentView, "Frame/lblScore"));
+            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+        }
+
+        [Fact]
+        public void PauseStopsTimeShowsTheMissionNowAndMenuEndsTheRunWithoutASecondChance()
+        {
+            Menu(d => { d.gold = 10; d.LastHighestBrain = 99; });
+            Run(8.5f);
+            MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+            Assert.True(mission.doing > 0);
+            Click("btn_pause");
+            UIElement igm = Dialog(DialogIndex.IGM);
+            Assert.True(igm.isVisible);
+            Assert.Equal(0f, Time.timeScale);
+            Assert.Equal(mission.detailProgress.Replace("%d", mission.doing + "/" + mission.target1), MissionTests.Text(igm, "TopBar/FrameProgressBar/Progress/Detail"));
+            string clock = Clock;
+            EngineHost.RunSeconds(2f);
+            Assert.Equal(clock, Clock);
+            Click("btn_resume", 1.5f);
+            Assert.False(igm.isVisible);
+            Assert.NotEqual(clock, Clock);
+
+            // The back key pauses too; "menu" ends the run: the result over the main menu, an unbeaten best kept.
+            int gold = int.Parse(Hud("RightBarTop/bar_coin/lblIngameCoin"));
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(igm.isVisible);
+            Click("btn_menu", 1.5f);
+            Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
+            Assert.False(Dialog(DialogIndex.Second_Chance).isVisible);
+            Assert.True(Dialog(DialogIndex.Result).isVisible);
+            Assert.Equal(gold.ToString(), MissionTests.Text(Dialog(DialogIndex.Result), "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
+            Assert.Equal((10 + gold, 99), (Data.gold, Data.LastHighestBrain));
+            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+        }
+    }
+}
