@@ -97,11 +97,14 @@ public static class Program
         return sb.ToString();
     }
 
-    // What the run's canvas shows: the theme, the horde with its hats, and the run's labels (zone, starter buffs in use).
+    // What the run's canvas shows: the theme, the bonus form taken, the horde with its hats, and the run's labels (zone,
+    // starter buffs in use, the bonus alert).
     static void DescribeRun(StringBuilder sb)
     {
         ZombieObject[] zombies = Object.FindObjectsOfType<ZombieObject>();
-        Describe(sb, "run: theme " + Gameplay.Instance.currentActiveTheme?.name + ", " + zombies.Length + " zombies, hats: "
+        BonusType form = Gameplay.Instance.currentBonusType;
+        Describe(sb, "run: theme " + Gameplay.Instance.currentActiveTheme?.name + (form != BonusType.None ? ", form " + form : "")
+            + ", " + Gameplay.Instance.CountZombie() + " zombies, hats: "
             + string.Join(" ", zombies.Select(z => z.WearingHatId == "" ? "-" : z.WearingHatId)) + ", speed "
             + Gameplay.Instance.GetCurrenMoveXSpeed().ToString("0.##", CultureInfo.InvariantCulture), GameObject.Find("Labels"));
     }

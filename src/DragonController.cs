@@ -73,6 +73,9 @@ public class DragonController : ZombieController {
     protected override void ChangeLeader() {
         base.ChangeLeader();
         int headIndex = GetHeadZombieIdx();
+        if (headIndex == -1) {
+            return;
+        }
         // The new head's radar collider is turned on here; the previous head's collider is not
         // turned off in this method.
         DragonObject dragonObj = m_zombies[headIndex].GetComponent<DragonObject>();

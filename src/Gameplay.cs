@@ -1941,7 +1941,7 @@ public class Gameplay : MonoBehaviour {
 		float speed = BASE_SPEED;
 		if(m_realTunnelIdx <= 0)
 		{
-			return speed;
+			return speed + increaseSpeedOffset;
 		}
 
 		if(m_activeMaps.Count > 1)

@@ -8,6 +8,8 @@ public class GiantZObject : BasePlayerObject
 {
     public DataBindingDragon dataBinding;
     public int life;
+    // The flame ahead (GiantZ_Lv1_Flame), from bonus level 1, like the other forms' level radars.
+    [SerializeField] private GameObject lvl1Flame;
 
     void Awake()
     {
@@ -20,6 +22,7 @@ public class GiantZObject : BasePlayerObject
         base.Init();
         Type = BonusType.GiantZ;
         name = "GiantZ";
+        lvl1Flame.SetActive(Gameplay.Instance.GetBonusLevel(BonusType.GiantZ) >= 1);
     }
 
     public void SetLife(int newLife)

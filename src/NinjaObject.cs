@@ -189,9 +189,6 @@ public class NinjaObject : ZombieObject
                             DieWithReason(mc.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                         }
                     } else {
-                        // This branch adds a diamond here and BuffTurnGold adds another, so one
-                        // car yields two.
-                        Gameplay.Instance.GainDiamon(1, -1);
                         coll.gameObject.SetActive(false);
                         mc.BuffTurnGold(coll.transform.position);
                     }

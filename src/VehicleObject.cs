@@ -562,7 +562,6 @@ public class VehicleObject : BaseObject
         // Deactivated first, so the vehicle disappears at once while the rest of this method still
         // runs.
         gameObject.SetActive(false);
-        LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.GoldZ);
         int numGold = 0;
 
         foreach (var item in m_humanList)
@@ -575,7 +574,7 @@ public class VehicleObject : BaseObject
         {
             case VehicleType.DUST_BIN:
                 numGold = GLRandom.Range(8, 11);
-        LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_CAR, null, BonusType.GoldZ);
+        LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.GoldZ);
                 break;
             case VehicleType.CAR:
                 numGold = GLRandom.Range(2, 5);
@@ -583,7 +582,7 @@ public class VehicleObject : BaseObject
                 break;
             case VehicleType.BUS:
                 numGold = 1;
-        LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_CAR, null, BonusType.GoldZ);
+        LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_BUS, null, BonusType.GoldZ);
                 break;
             case VehicleType.TANK:
                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_TANK, null, BonusType.GoldZ);

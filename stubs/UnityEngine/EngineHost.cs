@@ -113,7 +113,7 @@ namespace UnityEngine
             s_frame = 0; s_time = s_unscaledTime = s_fixedTime = 0; s_dt = s_unscaledDt = 0; s_timeScale = 1; s_fixedDt = 0.02f;
             Input.Reset(); SetScreen(1080, 1920); Screen.orientation = ScreenOrientation.Portrait;
             QuitRequested = false; OpenedUrls.Clear(); InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-            Physics2D.ResetAll(); Camera.s_enabled.Clear(); Animator.s_enabled.Clear(); PlayerPrefs.Reload(); Resources.ClearCache(); Random.InitState(0);
+            Physics2D.ResetAll(); Camera.s_enabled.Clear(); Animator.s_enabled.Clear(); ParticleSystem.s_all.Clear(); PlayerPrefs.Reload(); Resources.ClearCache(); Random.InitState(0);
             Debug.unityLogger.logEnabled = true; AudioListener.pause = false; AudioListener.volume = 1;
             Social.Active = new UnityEngine.SocialPlatforms.Local();
         }
@@ -141,6 +141,7 @@ namespace UnityEngine
             foreach (var c in s_coroutines.ToArray())
                 if (c.m_seq <= seq && Ready(c)) { c.m_wait = null; Advance(c); }
             Animator.UpdateAll(s_dt);
+            if (s_dt > 0) ParticleSystem.UpdateAll();
             CallAll("LateUpdate");
             ResumeEndOfFrame();
             foreach (var d in s_destroyQueue.ToArray())

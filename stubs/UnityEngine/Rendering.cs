@@ -1,4 +1,4 @@
-// Stands in for Unity's rendering, animation, audio and particle types as plain state (nothing is drawn or heard; an Animator plays its controller's clips and their events).
+// Stands in for Unity's rendering, animation, audio and particle types as plain state (nothing is drawn or heard; an Animator plays its controller's clips and their events, a particle system's particles meet colliders).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,14 +109,15 @@ namespace UnityEngine
     }
 
     // Stands in for an Animator Controller asset (NAME.asset.json): each state plays the clip of its own name; a
-    // transition enters its state when its parameter (a trigger, which it then consumes, or a bool) is true and the
-    // current state is `from` (empty: any state); a clip that ends goes on to its `next` state, else holds its end.
+    // transition enters its state when its parameter (a trigger, which it then consumes, or a bool) is true, the
+    // current state is `from` (empty: any state) and the bool `unless` (if named) is not true; a clip that ends goes
+    // on to its `next` state, else holds its end.
     public class RuntimeAnimatorController : ScriptableObject
     {
         [Serializable]
         public class State { public string name, next; public float length = 1; public bool loop; public AnimationEvent[] events = new AnimationEvent[0]; }
         [Serializable]
-        public class Transition { public string from = "", when, to; }
+        public class Transition { public string from = "", when, to, unless = ""; }
         public State[] states = new State[0];
         public Transition[] transitions = new Transition[0];
     }
@@ -178,7 +179,7 @@ namespace UnityEngine
             if (m_Controller == null) return;
             foreach (var t in m_Controller.transitions)
             {
-                if (t.from != "" && t.from != m_Current) continue;
+                if (t.from != "" && t.from != m_Current || t.unless != "" && m_Params.TryGetValue(StringToHash(t.unless), out var u) && u is bool ub && ub) continue;
                 int id = StringToHash(t.when);
                 if (m_Triggers.Remove(id)) { Enter(t.to); break; }
                 if (t.to != m_Current && m_Params.TryGetValue(id, out var v) && v is bool b && b) { Enter(t.to); break; }
@@ -239,17 +240,50 @@ namespace UnityEngine
         internal override void EngineDisable() => Stop();
     }
 
-    // Playing (from activation with playOnAwake, or Play) until Stop or, without loop, until duration has passed.
+    // Playing (from activation with playOnAwake, or Play) until Stop or, without loop, until duration has passed. With
+    // the collision module on (m_Collision), its particles fill a box (m_Size at m_Offset, in local units) while it
+    // plays, and each solid collider they come to sends OnParticleCollision(that collider's GameObject) to the
+    // system's scripts, once as it comes in.
     public sealed class ParticleSystem : Component
     {
+        internal static readonly HashSet<ParticleSystem> s_all = new HashSet<ParticleSystem>();
         [SerializeField] internal float m_Duration = 5;
-        [SerializeField] internal bool m_Looping = true, m_PlayOnAwake = true;
+        [SerializeField] internal bool m_Looping = true, m_PlayOnAwake = true, m_Collision;
+        [SerializeField] internal Vector2 m_Size, m_Offset;
         bool m_Playing;
         double m_Start;
+        HashSet<Collider2D> m_Hit = new HashSet<Collider2D>();
         public bool isPlaying => m_Playing && gameObject.activeInHierarchy && (m_Looping || EngineHost.s_time - m_Start < m_Duration);
-        public void Play() { m_Playing = true; m_Start = EngineHost.s_time; }
+        public void Play() { m_Playing = true; m_Start = EngineHost.s_time; m_Hit.Clear(); }
         public void Stop() => m_Playing = false;
-        internal override void EngineActivate() { if (m_PlayOnAwake) Play(); }
+        internal override void EngineActivate() { s_all.Add(this); if (m_PlayOnAwake) Play(); }
+
+        internal static void UpdateAll()
+        {
+            s_all.RemoveWhere(p => p.m_destroyed);
+            foreach (var p in s_all.ToArray()) if (p.m_Collision) p.Collide();
+        }
+        void Collide()
+        {
+            var now = new HashSet<Collider2D>();
+            if (isPlaying)
+            {
+                Vector3 s = transform.lossyScale, c = transform.position + new Vector3(m_Offset.x * s.x, m_Offset.y * s.y, 0);
+                Vector2 h = new Vector2(Math.Abs(m_Size.x * s.x), Math.Abs(m_Size.y * s.y)) / 2;
+                foreach (var col in Physics2D.s_colliders.ToArray())
+                {
+                    if (!col || !col.m_active || col.m_IsTrigger) continue;
+                    var b = col.bounds;
+                    if (b.max.x >= c.x - h.x && b.min.x <= c.x + h.x && b.max.y >= c.y - h.y && b.min.y <= c.y + h.y) now.Add(col);
+                }
+            }
+            foreach (var col in now)
+                if (!m_Hit.Contains(col) && col.m_active && gameObject.activeInHierarchy)
+                    foreach (var c in gameObject.m_components.ToArray())
+                        if (c is MonoBehaviour mb && !mb.m_destroyed && Messages.Find(mb.GetType(), "OnParticleCollision") != null)
+                            Messages.Send(mb, "OnParticleCollision", col.gameObject);
+            m_Hit = now;
+        }
     }
 
     public class GUIStyleState { public Color textColor = Color.black; }
