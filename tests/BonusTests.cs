@@ -2,6 +2,7 @@
 using System;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -11,7 +12,6 @@ namespace Tests
     {
         static Gameplay Game => Gameplay.Instance;
         static LocalStatisticsTracker.SESSION_DATA Session => LocalStatisticsTracker.Instance.sessionData;
-        static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
         static string Coins => GameObject.Find("InGame/RightBarTop/bar_coin/lblIngameCoin").GetComponent<TMPro.TMP_Text>().text;
 
         // A run from the menu (tutorial done, the form's upgrades bought up to level, a starter buff picked), half a second

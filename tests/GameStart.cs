@@ -8,6 +8,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 namespace Tests
 {
@@ -62,5 +63,35 @@ namespace Tests
             foreach (KeyValuePair<FieldInfo, object> f in s_firstValues)
                 f.Key.SetValue(null, f.Value is ICollection c && !(c is Array) && c.Count == 0 ? Activator.CreateInstance(c.GetType()) : f.Value);
         }
+    }
+
+    // What the job tests share: the main menu of a saved profile, a typed click, a dialog's state.
+    public static class Session
+    {
+        // The main menu of a profile past the tutorial (its first launch: the day's gift doesn't open by itself).
+        public static void Menu(Action<UserData> profile = null)
+        {
+            GameStart.Boot(data => { data.HasDoneTutorial = true; profile?.Invoke(data); });
+            ToMenu();
+        }
+
+        // Frames until the main scene is there and settled.
+        public static void ToMenu()
+        {
+            while (UnityEngine.Object.FindObjectOfType<ViewManager>() == null)
+                EngineHost.Step();
+            EngineHost.RunSeconds(1.5f);
+        }
+
+        // A typed "click NAME [N]" (N = 0: the top one of that name) and the half second the example runs after it.
+        public static void Click(string name, float seconds = 0.5f) => Click(name, 0, seconds);
+        public static void Click(string name, int n, float seconds = 0.5f)
+        {
+            Assert.True(n == 0 ? EngineHost.Click(name) : EngineHost.Click(name, n), "no button " + name);
+            EngineHost.RunSeconds(seconds);
+        }
+
+        public static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
+        public static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
     }
 }

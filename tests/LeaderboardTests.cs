@@ -6,6 +6,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Session;
 
 namespace Tests
 {
@@ -23,12 +24,6 @@ namespace Tests
         {
             ProfileTests.ToMenu();
             return Dialog(DialogIndex.Leaderboard).GetComponent<LeaderboardView>().leaderboardID = "test-" + Guid.NewGuid().ToString("N");
-        }
-
-        static void Click(string button)
-        {
-            Assert.True(EngineHost.Click(button), button);
-            EngineHost.RunSeconds(0.5f);
         }
 
         [Fact]

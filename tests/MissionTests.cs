@@ -6,6 +6,7 @@ using DoozyUI;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 
 namespace Tests
 {
@@ -14,12 +15,6 @@ namespace Tests
         internal static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
         internal static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
         internal static UserData Data => LocalPlayerProfile.Instance.gameData;
-
-        internal static void Click(string name, float seconds = 0.5f)
-        {
-            Assert.True(EngineHost.Click(name), name);
-            EngineHost.RunSeconds(seconds);
-        }
 
         // The saved current mission: collect 5, 10, 20 coins for 50, 100, 200 gold.
         static void BootWithCollectorMission()

@@ -8,6 +8,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.Session;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -16,23 +17,7 @@ namespace Tests
     {
         static UserData Data => LocalPlayerProfile.Instance.gameData;
 
-        static void Menu(Action<UserData> profile = null)
-        {
-            GameStart.Boot(d => { d.HasDoneTutorial = true; profile?.Invoke(d); });
-            while (Object.FindObjectOfType<ViewManager>() == null)
-                EngineHost.Step();
-            EngineHost.RunSeconds(1.5f);
-        }
-
-        static void Click(string name, int n = 1)
-        {
-            Assert.True(EngineHost.Click(name, n), "no button " + name);
-            EngineHost.RunSeconds(0.5f);
-        }
-
         static T Attach<T>(GameObject go = null) where T : Component => (go ?? new GameObject(typeof(T).Name)).AddComponent<T>();
-
-        static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
 
         // The first quest event rolls the empty slots (the first group: quests 2, 3, 4); eating, bonus pickups and
         // roof landings then finish them, and the shop's missions tab gives the group's hat (the Army Helmet).

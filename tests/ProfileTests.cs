@@ -6,6 +6,7 @@ using DoozyUI;
 using GameAnalyticsSDK;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -16,20 +17,9 @@ namespace Tests
         internal static UIElement ToMenu(Action<UserData> profile = null, bool restart = false)
         {
             GameStart.Boot(profile ?? (restart ? null : (Action<UserData>)(d => d.HasDoneTutorial = true)), restart);
-            do
-                EngineHost.Step();
-            while (Object.FindObjectOfType<UILoading>() != null);
-            EngineHost.RunSeconds(1.5f);
+            Session.ToMenu();
             return ViewManager.Instance.currentView;
         }
-
-        static void Click(string button)
-        {
-            Assert.True(EngineHost.Click(button), button);
-            EngineHost.RunSeconds(0.5f);
-        }
-
-        static bool Shown(DialogIndex index) => DialogManager.Instance.FindDialog(index).isVisible;
 
         [Fact]
         public void ProfileSurvivesARestart()

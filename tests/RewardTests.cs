@@ -4,6 +4,7 @@ using System.Linq;
 using DoozyUI;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 using static Tests.MissionTests;
 
 namespace Tests

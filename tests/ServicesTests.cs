@@ -9,28 +9,6 @@ using static Tests.Session;
 
 namespace Tests
 {
-    // Shared by the services and settings tests.
-    public static class Session
-    {
-        // The main menu of a profile past the tutorial (its first launch: the day's gift doesn't open by itself).
-        public static void Menu(Action<UserData> profile = null)
-        {
-            GameStart.Boot(data => { data.HasDoneTutorial = true; profile?.Invoke(data); });
-            while (UnityEngine.Object.FindObjectOfType<ViewManager>() == null)
-                EngineHost.Step();
-            EngineHost.RunSeconds(1.5f);
-        }
-
-        // A click and the half second the example runs after it.
-        public static void Click(string name, float seconds = 0.5f)
-        {
-            Assert.True(EngineHost.Click(name), name);
-            EngineHost.RunSeconds(seconds);
-        }
-
-        public static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
-    }
-
     public class ServicesTests
     {
         static UserData Data => LocalPlayerProfile.Instance.gameData;
@@ -156,7 +134,7 @@ namespace Tests
             result.currentMissionFailed = MissionTargetManager.Instance.CurrentMissionTarget;
             DialogManager.Instance.ShowDialog(DialogIndex.Result);
             EngineHost.RunSeconds(1.5f);
-            Click("btn_restart", 1);
+            Click("btn_restart", 1f);
         }
 
         // Every other new best asks for a rating; rating opens the store page and pays the gems once claimed.

@@ -75,7 +75,7 @@ namespace Tests
             Assert.True(EngineHost.QuitRequested);
 
             // In a run: back pauses; the pause dialog's music button mutes; back again resumes.
-            Click("btnRun", 1);
+            Click("btnRun", 1f);
             Back();
             Assert.True(Shown(DialogIndex.IGM));
             Assert.Equal(0f, Time.timeScale);

@@ -5,6 +5,7 @@ using System.Reflection;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -12,32 +13,10 @@ namespace Tests
     public class ShopTests
     {
         static UserData Data => LocalPlayerProfile.Instance.gameData;
-        static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
         static Transform Shop => DialogManager.Instance.FindDialog(DialogIndex.Shop).transform;
         static string Texts(Transform t) => string.Join(" | ", t.GetComponentsInChildren<TMP_Text>().Select(x => x.text));
 
-        // Boots a saved profile (tutorial done) to the main menu; after Restart, the same profile again.
-        static void Menu(Action<UserData> profile = null, bool restart = false)
-        {
-            if (restart)
-                GameStart.Restart();
-            else
-                GameStart.Boot(d => { d.HasDoneTutorial = true; profile?.Invoke(d); });
-            while (Object.FindObjectOfType<ViewManager>() == null)
-                EngineHost.Step();
-            EngineHost.RunSeconds(1.5f);
-        }
-
-        // A typed "click NAME [N]" and the half second the example runs after it.
-        static void Click(string name, int n = 0, float wait = 0.5f)
-        {
-            Assert.True(n == 0 ? EngineHost.Click(name) : EngineHost.Click(name, n), "no button " + name);
-            EngineHost.RunSeconds(wait);
-        }
-
         static void Hide(DialogIndex dialog) => DialogManager.Instance.HideDialog(DialogManager.Instance.FindDialog(dialog));
-
-        static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
 
         [Fact]
         public void ShopOpensFromMenuAndResultAndSwitchesTabs()
@@ -86,7 +65,8 @@ namespace Tests
             Assert.Equal(0, Gameplay.Instance.GetBonusLevel(BonusType.None));
             Click("btn_back");
             Assert.Equal(2, Gameplay.Instance.CountZombie());
-            Menu(restart: true);
+            GameStart.Restart();
+            ToMenu();
             Assert.True(Data.boughtSkillUpgrades[0]);
             Assert.Equal(500, Data.gold);
             Assert.Equal(2, Gameplay.Instance.CountZombie());
@@ -176,7 +156,8 @@ namespace Tests
             ZombieObject zombie = Object.FindObjectOfType<ZombieObject>();
             Assert.Equal("hat_00", zombie.WearingHatId);
             Assert.Contains(zombie.GetComponentsInChildren<SpriteRenderer>(), r => r.sprite?.name == "hat_00_front");
-            Menu(restart: true);
+            GameStart.Restart();
+            ToMenu();
             Assert.True(Data.ownedHats[0] && Data.equippedHats[0]);
             Assert.Equal("hat_00", Object.FindObjectOfType<ZombieObject>().WearingHatId);
             Click("btn_shop");
@@ -236,7 +217,8 @@ namespace Tests
             Click("SelectBtn", 2);
             Assert.Equal(1, Data.indexCurrentThemeSelect);
             Click("btn_back");
-            Menu(restart: true);
+            GameStart.Restart();
+            ToMenu();
             Assert.True(Data.ownThemes[1]);
             Click("btnRun");
             Assert.Equal("Theme1(Clone)", Gameplay.Instance.currentActiveTheme.name);
@@ -258,7 +240,8 @@ namespace Tests
             Assert.Contains(true, Enumerable.Range(0, 200).Select(i => Gameplay.Instance.RandomCoinBomb()));
             Gameplay.Instance.OnGainBonus(BonusType.Tsunami);
             Assert.Equal(15f + 10f, typeof(Gameplay).GetField("m_bonusDuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Gameplay.Instance));
-            Menu(restart: true);
+            GameStart.Restart();
+            ToMenu();
             Assert.Equal(new[] { 1, 0, 0, 0, 0 }, Data.consumeObjects);
             NoException();
         }
