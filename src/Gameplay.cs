@@ -3326,8 +3326,8 @@ public class Gameplay : MonoBehaviour {
 	public void HideTransitionTheme()
 	{
 		m_transtionTheme.transform.SetParent(null);
-		m_transtionTheme.transform.GetComponentInChildren<TriggerChangeTheme>().ResetTrigger();
-		m_transtionTheme.transform.GetComponentInChildren<TriggerChangeSpeed>().ResetTrigger();
+		m_transtionTheme.transform.GetComponentInChildren<TriggerChangeTheme>(true).ResetTrigger();
+		m_transtionTheme.transform.GetComponentInChildren<TriggerChangeSpeed>(true).ResetTrigger();
 		m_transtionTheme.gameObject.SetActive(false);
 	}
 

@@ -4,4 +4,10 @@
 /// </summary>
 public class GroundTransition : SegmentObject
 {
+    // Placed for a new tunnel: the one-shot triggers of the transition art under it re-arm.
+    public override void Setup()
+    {
+        GetComponentInChildren<TriggerChangeTheme>()?.ResetTrigger();
+        GetComponentInChildren<TriggerChangeSpeed>()?.ResetTrigger();
+    }
 }

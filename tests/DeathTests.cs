@@ -87,6 +87,10 @@ namespace Tests
             Assert.False(result.isVisible);
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
             Assert.Equal(brains.ToString(), MissionTests.Text(ViewManager.Instance.currentView, "Frame/lblScore"));
+
+            // A second run in the same launch moves.
+            Run(2f);
+            Assert.NotEqual("0:0", Clock);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }
 

@@ -91,6 +91,12 @@ namespace Tests
             EngineHost.RunSeconds(seconds);
         }
 
+        // The current mission saved before a launch ("%d" in the texts: the target), for 50, 100, 200 gold.
+        public static void SaveMission(int type, string typeName, string text, string toGo, int target1, int target2, int target3) =>
+            PlayerPrefs.SetString(MissionDataManager.KEY_MS_Target, JsonUtility.ToJson(new MissionInfo { type = type, typeName = typeName,
+                description = text, detailDescript = text, detailProgress = text, shorcutDetail = toGo,
+                target1 = target1, target2 = target2, target3 = target3, reward1 = 50, reward2 = 100, reward3 = 200, currentTarget = 1 }));
+
         public static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
         public static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
     }

@@ -22,10 +22,7 @@ namespace Tests
             GameStart.Boot(data =>
             {
                 data.HasDoneTutorial = true;
-                string text = "Collect %d coins";
-                PlayerPrefs.SetString(MissionDataManager.KEY_MS_Target, JsonUtility.ToJson(new MissionInfo { type = 8, typeName = "COLLECTOR",
-                    description = text, detailDescript = text, detailProgress = text, shorcutDetail = "%d coins to go",
-                    target1 = 5, target2 = 10, target3 = 20, reward1 = 50, reward2 = 100, reward3 = 200, currentTarget = 1 }));
+                SaveMission(8, "COLLECTOR", "Collect %d coins", "%d coins to go", 5, 10, 20);
             });
             EngineHost.RunSeconds(3f);
         }

@@ -115,17 +115,29 @@ namespace Tests
         }
 
         [Fact]
-        public void EachTunnelSpeedsTheRunUpAndNamesTheZoneEntered()
+        public void EachTunnelSpeedsTheRunUpAndNamesTheZoneEnteredAndEachHoleJumpedCounts()
         {
-            GameStart.Boot(data => data.HasDoneTutorial = true);
+            GameStart.Boot(data =>
+            {
+                data.HasDoneTutorial = true;
+                Session.SaveMission(14, "HOLE JUMPER", "Jump over %d holes", "%d holes to go", 100, 200, 300);
+            });
             EngineHost.RunSeconds(8);
             Random.InitState(5);
             EngineHost.Click("btnRun");
             TMP_Text zone = GameObject.Find("Labels/lblZoneName").GetComponent<TMP_Text>();
-            for (int i = 0; i < 60 * 60 && zone.text == "Downtown"; i++)
-                PlayFrame();
-            Assert.Equal(DataConfigMrg.Instance.zoneParams[1].Name, zone.text);
-            Assert.True(Gameplay.Instance.GetCurrenMoveXSpeed() > 3);
+            float speed = Gameplay.Instance.GetCurrenMoveXSpeed();
+            for (int tunnel = 1; tunnel <= 2; tunnel++)
+            {
+                string name = zone.text;
+                for (int i = 0; i < 90 * 60 && zone.text == name; i++)
+                    PlayFrame();
+                Assert.Equal(DataConfigMrg.Instance.zoneParams[tunnel].Name, zone.text);
+                EngineHost.RunSeconds(1);
+                Assert.True(Gameplay.Instance.GetCurrenMoveXSpeed() > speed, "tunnel " + tunnel);
+                speed = Gameplay.Instance.GetCurrenMoveXSpeed();
+            }
+            Assert.InRange(MissionTargetManager.Instance.CurrentMissionTarget.doing, 1, HoleObject.s_lastSpawnId);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }
     }

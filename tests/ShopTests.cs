@@ -235,6 +235,10 @@ namespace Tests
                 Click("btn_buff_" + i);
             Click("btnRun");
             Assert.Equal(new[] { 1, 0, 0, 0, 0 }, Data.consumeObjects);
+            // The one left is used in the run from its starter button, once.
+            Click("btn_starter_0");
+            Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Data.consumeObjects);
+            Assert.False(GameObject.Find("btn_starter_0").GetComponent<UnityEngine.UI.Button>().interactable);
             Assert.Equal(2, Gameplay.Instance.CountZombie());
             Assert.True(Gameplay.Instance.RandomCoinCar());
             Assert.Contains(true, Enumerable.Range(0, 200).Select(i => Gameplay.Instance.RandomCoinBomb()));
@@ -242,7 +246,7 @@ namespace Tests
             Assert.Equal(15f + 10f, typeof(Gameplay).GetField("m_bonusDuration", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Gameplay.Instance));
             GameStart.Restart();
             ToMenu();
-            Assert.Equal(new[] { 1, 0, 0, 0, 0 }, Data.consumeObjects);
+            Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Data.consumeObjects);
             NoException();
         }
 
