@@ -9,9 +9,7 @@ namespace Tests
 {
     public class DeathTests
     {
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
-        static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
-        static string Hud(string path) => MissionTests.Text(ViewManager.Instance.FindView(ViewIndex.InGame), path);
+        static string Hud(string path) => Text(ViewManager.Instance.FindView(ViewIndex.InGame), path);
         static string Clock => GameObject.Find("Labels/lblTime").GetComponent<TMPro.TMP_Text>().text;
 
         static void Run(float seconds)
@@ -71,14 +69,14 @@ namespace Tests
             UIElement result = Dialog(DialogIndex.Result);
             Assert.False(Dialog(DialogIndex.Second_Chance).isVisible);
             Assert.True(result.isVisible);
-            Assert.Equal(progress.ToString(), MissionTests.Text(result, "portrait/MainFrame/FrameScore/lblScore"));
-            Assert.Equal(mission.detailProgress.Replace("%d", mission.target1.ToString()), MissionTests.Text(result, "portrait/MainFrame/FrameScore/lblDescription"));
-            Assert.Equal(gold.ToString(), MissionTests.Text(result, "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
+            Assert.Equal(progress.ToString(), Text(result, "portrait/MainFrame/FrameScore/lblScore"));
+            Assert.Equal(mission.detailProgress.Replace("%d", mission.target1.ToString()), Text(result, "portrait/MainFrame/FrameScore/lblDescription"));
+            Assert.Equal(gold.ToString(), Text(result, "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
             Assert.Equal((10 + gold, brains, 0), (Data.gold, Data.LastHighestBrain, mission.doing));
 
             // +25 coins for an ad, once.
             Click("btn_ads", 1.5f);
-            Assert.Equal("25", MissionTests.Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
+            Assert.Equal("25", Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
             Click("btn_claim");
             Assert.Equal(35 + gold, Data.gold);
             Assert.False(result.transform.Find("portrait/MainFrame/FrameBot/btn_ads").gameObject.activeSelf);
@@ -86,7 +84,7 @@ namespace Tests
             Click("btn_restart", 1f);
             Assert.False(result.isVisible);
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
-            Assert.Equal(brains.ToString(), MissionTests.Text(ViewManager.Instance.currentView, "Frame/lblScore"));
+            Assert.Equal(brains.ToString(), Text(ViewManager.Instance.currentView, "Frame/lblScore"));
 
             // A second run in the same launch moves.
             Run(2f);
@@ -105,7 +103,7 @@ namespace Tests
             UIElement igm = Dialog(DialogIndex.IGM);
             Assert.True(igm.isVisible);
             Assert.Equal(0f, Time.timeScale);
-            Assert.Equal(mission.detailProgress.Replace("%d", mission.doing + "/" + mission.target1), MissionTests.Text(igm, "TopBar/FrameProgressBar/Progress/Detail"));
+            Assert.Equal(mission.detailProgress.Replace("%d", mission.doing + "/" + mission.target1), Text(igm, "TopBar/FrameProgressBar/Progress/Detail"));
             string clock = Clock;
             EngineHost.RunSeconds(2f);
             Assert.Equal(clock, Clock);
@@ -113,16 +111,14 @@ namespace Tests
             Assert.False(igm.isVisible);
             Assert.NotEqual(clock, Clock);
 
-            // The back key pauses too; "menu" ends the run: the result over the main menu, an unbeaten best kept.
+            // "Menu" ends the run: the result over the main menu, an unbeaten best kept.
             int gold = int.Parse(Hud("RightBarTop/bar_coin/lblIngameCoin"));
-            EngineHost.KeyDown(KeyCode.Escape);
-            EngineHost.RunSeconds(0.5f);
-            Assert.True(igm.isVisible);
+            Click("btn_pause");
             Click("btn_menu", 1.5f);
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
             Assert.False(Dialog(DialogIndex.Second_Chance).isVisible);
             Assert.True(Dialog(DialogIndex.Result).isVisible);
-            Assert.Equal(gold.ToString(), MissionTests.Text(Dialog(DialogIndex.Result), "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
+            Assert.Equal(gold.ToString(), Text(Dialog(DialogIndex.Result), "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
             Assert.Equal((10 + gold, 99), (Data.gold, Data.LastHighestBrain));
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }

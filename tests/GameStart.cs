@@ -97,6 +97,9 @@ namespace Tests
                 description = text, detailDescript = text, detailProgress = text, shorcutDetail = toGo,
                 target1 = target1, target2 = target2, target3 = target3, reward1 = 50, reward2 = 100, reward3 = 200, currentTarget = 1 }));
 
+        public static UserData Data => LocalPlayerProfile.Instance.gameData;
+        public static DoozyUI.UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
+        public static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMPro.TMP_Text>().text;
         public static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
         public static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
     }

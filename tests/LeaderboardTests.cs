@@ -12,17 +12,15 @@ namespace Tests
 {
     public class LeaderboardTests
     {
-        static string Tmp(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
         static string Name(Component root, string path) => root.transform.Find(path).GetComponent<Text>().text;
         // A list row: name, score and the rank on its badge.
-        static string Row(Transform r) => Name(r, "lblName") + " " + Tmp(r, "panel_brain/lbl") + " #" +
-            new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Tmp(r, b + "/lbl")).Single();
-        static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
+        static string Row(Transform r) => Name(r, "lblName") + " " + Text(r, "panel_brain/lbl") + " #" +
+            new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Text(r, b + "/lbl")).Single();
 
         // The main menu with the leaderboard on a board of its own (the server lives for the whole test run).
         static string MenuWithOwnBoard()
         {
-            ProfileTests.ToMenu();
+            Menu();
             return Dialog(DialogIndex.Leaderboard).GetComponent<LeaderboardView>().leaderboardID = "test-" + Guid.NewGuid().ToString("N");
         }
 
@@ -40,8 +38,8 @@ namespace Tests
             Assert.True(leaderboard.isVisible);
             Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
             Assert.Equal(player.userName, Name(leaderboard, "portrait/FrameTotal/PlayerFrame/lblName"));
-            Assert.Equal("7", Tmp(leaderboard, "portrait/FrameTotal/PlayerFrame/lblScore"));
-            Assert.Equal("2", Tmp(leaderboard, "portrait/FrameTotal/PlayerFrame/top_2/lbl"));
+            Assert.Equal("7", Text(leaderboard, "portrait/FrameTotal/PlayerFrame/lblScore"));
+            Assert.Equal("2", Text(leaderboard, "portrait/FrameTotal/PlayerFrame/top_2/lbl"));
             Transform list = leaderboard.transform.Find("portrait/FrameTotal/scvLeaderboard/Content");
             Assert.Equal(new[] { "Rival 50 #1", player.userName + " 7 #2" }, Enumerable.Range(0, list.childCount).Select(i => Row(list.GetChild(i))));
             Assert.True(player.userID.Length == 10 && player.userName == "Player" + player.userID);
@@ -82,7 +80,7 @@ namespace Tests
             Click("btn_login_fb");
             UIElement popup = Dialog(DialogIndex.PopUp);
             Assert.True(popup.isVisible);
-            Assert.Equal("Log in facebook canceled", Tmp(popup, "panel/ContentField/lblContent"));
+            Assert.Equal("Log in facebook canceled", Text(popup, "panel/ContentField/lblContent"));
             Click("btn_confirm");
             Click("BackBtnLeaderboard_Portrail");
 
@@ -91,7 +89,7 @@ namespace Tests
             server.Stop();
             Click("btn_leaderboard");
             Assert.True(popup.isVisible);
-            Assert.Equal("There is no internet connection! Please check the connection and try again!", Tmp(popup, "panel/ContentField/lblContent"));
+            Assert.Equal("There is no internet connection! Please check the connection and try again!", Text(popup, "panel/ContentField/lblContent"));
             Assert.False(Dialog(DialogIndex.Leaderboard).isVisible);
         }
 

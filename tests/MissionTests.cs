@@ -12,9 +12,6 @@ namespace Tests
 {
     public class MissionTests
     {
-        internal static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
-        internal static UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
-        internal static UserData Data => LocalPlayerProfile.Instance.gameData;
 
         // The saved current mission: collect 5, 10, 20 coins for 50, 100, 200 gold.
         static void BootWithCollectorMission()

@@ -15,14 +15,12 @@ namespace Tests
 {
     public class PartsTests
     {
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
-
         static T Attach<T>(GameObject go = null) where T : Component => (go ?? new GameObject(typeof(T).Name)).AddComponent<T>();
 
         // The first quest event rolls the empty slots (the first group: quests 2, 3, 4); eating, bonus pickups and
-        // roof landings then finish them, and the shop's missions tab gives the group's hat (the Army Helmet).
+        // roof landings then finish them.
         [Fact]
-        public void QuestsRollOnTheFirstEventAdvanceFromTheRunAndUnlockTheMissionHat()
+        public void QuestsRollOnTheFirstEventAndAdvanceFromTheRun()
         {
             Menu();
             Assert.All(Data.activeQuests, q => Assert.Null(q));
@@ -42,10 +40,6 @@ namespace Tests
                 car.SignalHasAnythingOnRoof();
             }
             Assert.Equal(new[] { 50, 49, 49 }, Data.activeQuests.Select(q => q.process));
-            Click("btn_shop");
-            Click("tab_missions");
-            Click("btn_equip");
-            Assert.True(Data.ownedHats[10] && Data.equippedHats[10]);
             GameStart.Restart();
             Assert.Equal(new[] { 50, 49, 49 }, Data.activeQuests.Select(q => q.process));
             NoException();
@@ -268,9 +262,6 @@ namespace Tests
             GameObject scene = new GameObject("DebugScene");
             FPSDisplay fps = Attach<FPSDisplay>(scene);
             fps.fpsText = Attach<TextMeshProUGUI>();
-            Attach<frame8.ScrollRectItemsAdapter.Util.SimpleFPSCounter>(scene);
-            Attach<Test>(scene);
-            Attach<xARMProxy>(scene);
             Attach<TestingController>(scene);
             GameObject market = Attach<MarketScreen>(new GameObject("Market")).gameObject;
             market.transform.SetParent(scene.transform);

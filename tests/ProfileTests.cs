@@ -13,20 +13,12 @@ namespace Tests
 {
     public class ProfileTests
     {
-        // Boots to the main menu (tutorial done unless a profile is given), or restarts in the same data folder.
-        internal static UIElement ToMenu(Action<UserData> profile = null, bool restart = false)
-        {
-            GameStart.Boot(profile ?? (restart ? null : (Action<UserData>)(d => d.HasDoneTutorial = true)), restart);
-            Session.ToMenu();
-            return ViewManager.Instance.currentView;
-        }
-
         [Fact]
         public void ProfileSurvivesARestart()
         {
-            ToMenu(d =>
+            Menu(d =>
             {
-                d.HasDoneTutorial = true; d.gold = 5000; d.gem = 30; d.LastHighestBrain = 321; d.boughtSkillUpgrades[4] = true;
+                d.gold = 5000; d.gem = 30; d.LastHighestBrain = 321; d.boughtSkillUpgrades[4] = true;
                 d.ownedHats[2] = d.equippedHats[2] = true; d.ownThemes[1] = true; d.indexCurrentThemeSelect = 1; d.consumeObjects[0] = 2;
             });
             Click("btn_daily_gift");
@@ -37,10 +29,11 @@ namespace Tests
             Click("btn_back");
             Click("btn_boost_x2");
             EngineHost.RunSeconds(2);
-            EngineHost.Quit();
 
-            UIElement menu = ToMenu(restart: true);
-            UserData d = LocalPlayerProfile.Instance.gameData;
+            GameStart.Restart();
+            ToMenu();
+            UIElement menu = ViewManager.Instance.currentView;
+            UserData d = Data;
             Assert.Equal("5,100", menu.transform.Find("TopBar/bar_coin/lblCoin").GetComponent<TMPro.TMP_Text>().text);
             Assert.Equal("321", menu.transform.Find("Frame/lblScore").GetComponent<TMPro.TMP_Text>().text);
             Assert.Equal((5100, 30, true, true, true, 1, 2), (d.gold, d.gem, d.boughtSkillUpgrades[4], d.equippedHats[2], d.ownThemes[1], d.indexCurrentThemeSelect, d.consumeObjects[0]));
@@ -52,12 +45,13 @@ namespace Tests
         [Fact]
         public void DamagedSaveStartsANewProfile()
         {
-            ToMenu(d => { d.HasDoneTutorial = true; d.gold = 5000; });
+            Menu(d => d.gold = 5000);
             EngineHost.Quit();
             File.WriteAllText(Path.Combine(GameStart.DataPath, "profile_common.json"), "{\"gold\": 12, \"hasDoneTu");
-            UIElement view = ToMenu(restart: true);
-            Assert.Equal((0, false), (LocalPlayerProfile.Instance.gameData.gold, LocalPlayerProfile.Instance.gameData.HasDoneTutorial));
-            Assert.Equal("InGame", view.elementName); // the tutorial run
+            GameStart.Boot(keepData: true);
+            ToMenu();
+            Assert.Equal((0, false), (Data.gold, Data.HasDoneTutorial));
+            Assert.Equal("InGame", ViewManager.Instance.currentView.elementName); // the tutorial run
         }
 
         // One play per launch, the first makes the user; the wheel, the shop and the run count; a pause saves; a new
@@ -65,7 +59,7 @@ namespace Tests
         [Fact]
         public void StatisticsCountSaveOnPauseAndSurviveARestart()
         {
-            ToMenu(d => { d.HasDoneTutorial = true; d.gold = 1000; });
+            Menu(d => d.gold = 1000);
             LocalStatisticsTracker.TrackingData data = LocalStatisticsTracker.Instance.trackingData;
             string id = data.playerData.userID;
             Assert.Matches("^[0-9]{10}$", id);
@@ -88,7 +82,8 @@ namespace Tests
             EngineHost.Pause(true);
             Assert.Contains("\"numberOfSpinTime\":1", File.ReadAllText(Path.Combine(GameStart.DataPath, "LocalStatisticsTracker")));
 
-            ToMenu(restart: true); // as after the app was killed in the background
+            GameStart.Boot(keepData: true); // as after the app was killed in the background
+            ToMenu();
             data = LocalStatisticsTracker.Instance.trackingData;
             Assert.Equal((2, id, 1, 1), (data.playerData.numberOfPlayTime, data.playerData.userID, data.luckySpinData.numberOfSpinTime, data.shopData.numberOfBoughtUpgarade));
             Assert.Equal(DateTime.UtcNow.Date, data.playerData.lastPlayTime.Date);
@@ -99,7 +94,7 @@ namespace Tests
         [Fact]
         public void RoundAndAdEventsReachAnalytics()
         {
-            ToMenu();
+            Menu();
             int seen = GameAnalytics.Events.Count;
             Click("btn_boost_x2");
             EngineHost.RunSeconds(2);

@@ -4,6 +4,7 @@ using System.Linq;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 
 namespace Tests
 {
@@ -12,7 +13,6 @@ namespace Tests
         static List<BaseObject> s_objects = new List<BaseObject>();
         static int s_held;
 
-        static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
 
         // One frame as a player plays it: a tap before a bomb, a step up or (with fewer than 4 zombies) a car; a long
         // press before a hole or a bonus.
@@ -58,7 +58,7 @@ namespace Tests
 
             // Each step's overlay shows in turn; the run can't be lost, and the bonus of step 5 lasts 20 s.
             List<int> shown = new List<int> { 0 };
-            for (int i = 0; i < 90 * 60 && !LocalPlayerProfile.Instance.gameData.HasDoneTutorial; i++)
+            for (int i = 0; i < 90 * 60 && !Data.HasDoneTutorial; i++)
             {
                 PlayFrame();
                 int step = Enumerable.Range(0, 8).LastOrDefault(n => overlays.Find("tut_" + n).gameObject.activeSelf);
@@ -71,7 +71,7 @@ namespace Tests
 
             GameStart.Boot(keepData: true);
             EngineHost.RunSeconds(8);
-            Assert.True(LocalPlayerProfile.Instance.gameData.HasDoneTutorial);
+            Assert.True(Data.HasDoneTutorial);
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }
@@ -88,7 +88,7 @@ namespace Tests
             EngineHost.RunSeconds(4);
             Assert.True(Gameplay.Instance.CountZombie() > 0);
             Assert.False(DialogManager.Instance.FindDialog(DialogIndex.Second_Chance).isVisible);
-            Assert.False(LocalPlayerProfile.Instance.gameData.HasDoneTutorial);
+            Assert.False(Data.HasDoneTutorial);
         }
 
         [Fact]
@@ -120,7 +120,7 @@ namespace Tests
             GameStart.Boot(data =>
             {
                 data.HasDoneTutorial = true;
-                Session.SaveMission(14, "HOLE JUMPER", "Jump over %d holes", "%d holes to go", 100, 200, 300);
+                SaveMission(14, "HOLE JUMPER", "Jump over %d holes", "%d holes to go", 100, 200, 300);
             });
             EngineHost.RunSeconds(8);
             Random.InitState(5);

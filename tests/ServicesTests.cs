@@ -11,7 +11,6 @@ namespace Tests
 {
     public class ServicesTests
     {
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
 
         [Fact]
         public void IapDialogListsThePacksTheVideoPaysGoldAndBillingAnswersNotPaid()

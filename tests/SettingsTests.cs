@@ -10,7 +10,6 @@ namespace Tests
 {
     public class SettingsTests
     {
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
 
         [Fact]
         public void SettingsSwitchesMuteAndAreSavedPurchasesGoToBilling()

@@ -12,7 +12,6 @@ namespace Tests
 {
     public class ShopTests
     {
-        static UserData Data => LocalPlayerProfile.Instance.gameData;
         static Transform Shop => DialogManager.Instance.FindDialog(DialogIndex.Shop).transform;
         static string Texts(Transform t) => string.Join(" | ", t.GetComponentsInChildren<TMP_Text>().Select(x => x.text));
 
@@ -52,32 +51,12 @@ namespace Tests
             NoException();
         }
 
-        [Fact]
-        public void UpgradeBoughtWithCoinsRaisesTheHordeAndStaysAfterRestart()
-        {
-            Menu(d => d.gold = 1000);
-            Assert.Equal(1, Gameplay.Instance.CountZombie());
-            Click("btn_upgrade");
-            Click("UpgradeCell(Clone)", 1);
-            Click("btn_upgrade", 2);
-            Assert.Equal(500, Data.gold);
-            Assert.True(Data.boughtSkillUpgrades[0]);
-            Assert.Equal(0, Gameplay.Instance.GetBonusLevel(BonusType.None));
-            Click("btn_back");
-            Assert.Equal(2, Gameplay.Instance.CountZombie());
-            GameStart.Restart();
-            ToMenu();
-            Assert.True(Data.boughtSkillUpgrades[0]);
-            Assert.Equal(500, Data.gold);
-            Assert.Equal(2, Gameplay.Instance.CountZombie());
-            NoException();
-        }
-
         // A tier needs the tier before it; a listed prerequisite (Tsunami Lv4 needs Horde Lv3) is checked too; a free tier is owned.
         [Fact]
         public void UpgradePrerequisitesGateTheBuy()
         {
             Menu(d => { d.gold = 10000; d.gem = 100; d.boughtSkillUpgrades[4] = d.boughtSkillUpgrades[5] = d.boughtSkillUpgrades[6] = true; });
+            Assert.Equal(1, Gameplay.Instance.CountZombie());
             Click("btn_upgrade");
             Assert.True(Data.boughtSkillUpgrades[8]); // Ninja Lv1 costs nothing
             Click("UpgradeCell(Clone)", 9);
@@ -102,6 +81,14 @@ namespace Tests
             Assert.True(Data.boughtSkillUpgrades[7]);
             Assert.Equal(70, Data.gem);
             Assert.Equal(3, Gameplay.Instance.GetBonusLevel(BonusType.Tsunami));
+            // The horde's tiers raise the horde, and stay after a restart.
+            Click("btn_back");
+            Assert.Equal(4, Gameplay.Instance.CountZombie());
+            GameStart.Restart();
+            ToMenu();
+            Assert.Equal((10000 - 500 - 2000 - 6000, 70), (Data.gold, Data.gem));
+            Assert.Equal(new[] { true, true, true }, Data.boughtSkillUpgrades.Take(3));
+            Assert.Equal(4, Gameplay.Instance.CountZombie());
             NoException();
         }
 

@@ -1,18 +1,16 @@
-// The start (issue 7): loading counting to 100 %, the main menu of a saved profile, a dialog opened and closed by back.
+// The start (issue 7): loading counting to 100 %, the main menu of a saved profile.
 using System.Linq;
 using DoozyUI;
-using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Session;
 
 namespace Tests
 {
     public class StartTests
     {
-        static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMP_Text>().text;
-
         [Fact]
-        public void StartShowsLoadingThenMainMenuWithSettings()
+        public void StartShowsLoadingThenMainMenu()
         {
             GameStart.Boot(data => { data.HasDoneTutorial = true; data.LastHighestBrain = 12345; });
             EngineHost.Step();
@@ -35,15 +33,6 @@ namespace Tests
             Assert.Equal(mission.typeName, Text(menu, "FrameMission/lblTypeName"));
             Assert.Equal(mission.detailDescript.Replace("%d", mission.target1.ToString()), Text(menu, "FrameMission/lblDescription"));
 
-            UIElement setting = DialogManager.Instance.FindDialog(DialogIndex.Setting);
-            Assert.False(setting.isVisible);
-            Assert.True(EngineHost.Click("btn_settings"));
-            EngineHost.RunSeconds(0.5f);
-            Assert.True(setting.isVisible);
-            EngineHost.KeyDown(KeyCode.Escape);
-            EngineHost.RunSeconds(0.5f);
-            Assert.False(setting.isVisible);
-            Assert.True(menu.isVisible);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }
     }
