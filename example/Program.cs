@@ -45,7 +45,10 @@ public static class Program
                 case "tap": EngineHost.PointerDown(); EngineHost.PointerUp(); break;
                 case "hold": EngineHost.PointerDown(); break;
                 case "release": EngineHost.PointerUp(); break;
-                case "click": if (!Click(arg)) Console.WriteLine("(no button " + arg + ")"); break;
+                case "click":
+                    if (!Click(arg))
+                        Console.WriteLine(EngineHost.ClickRefusedBy != null ? "(click refused: dialog " + EngineHost.ClickRefusedBy + " is shown)" : "(no button " + arg + ")");
+                    break;
                 case "back": EngineHost.KeyDown(KeyCode.Escape); break;
                 case "pause": EngineHost.Pause(true); Console.WriteLine("(in the background)"); continue;
                 case "resume": EngineHost.Pause(false); break;

@@ -11,6 +11,11 @@ public class MissionInfoDialog : MonoBehaviour
     public Button btnRefesh;
     public Image progress;
     public Image iconMission;
+    void Awake()
+    {
+        btnBack.onClick.AddListener(() => DialogManager.Instance.HideDialog(GetComponent<DoozyUI.UIElement>()));
+    }
+
     /// <summary>
     /// ingameView is looked up here but not read in the shown code.
     /// </summary>

@@ -108,7 +108,7 @@ namespace Tests
 
         // The developer panel (GAME_DEBUG=1): TrickBonus steps through the forms (not UFO or Mecha), ChooseBonus takes
         // the one named; each takes the count on, and None brings the horde back. (Each form shows its transform splash
-        // for 2.5 s; the next one is taken before.)
+        // for 2.5 s, which takes the touch; the next one is taken after.) Under the second chance the buttons take no touch.
         [Fact]
         public void TheDebugButtonsForceEachFormInTurnAndBackToTheHorde()
         {
@@ -130,7 +130,15 @@ namespace Tests
                 Assert.Equal(count, Game.CountZombie());
                 if (splash != null)
                     Assert.Contains("== dialog Transform\n  " + splash + "\n", Program.Screen());
+                EngineHost.RunSeconds(2.5f);
             }
+            Assert.True(EngineHost.Click("TrickBonus"));
+            foreach (ZombieObject zombie in Object.FindObjectsOfType<ZombieObject>())
+                Game.SignalKillZombie(zombie, DeathReason.Bomb);
+            EngineHost.RunSeconds(1f);
+            Assert.True(Shown(DialogIndex.Second_Chance));
+            Assert.False(EngineHost.Click("ChooseBonus"));
+            Assert.Equal(BonusType.None, Game.currentBonusType);
             Clean();
         }
 

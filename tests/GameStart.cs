@@ -87,7 +87,7 @@ namespace Tests
         public static void Click(string name, float seconds = 0.5f) => Click(name, 0, seconds);
         public static void Click(string name, int n, float seconds = 0.5f)
         {
-            Assert.True(n == 0 ? EngineHost.Click(name) : EngineHost.Click(name, n), "no button " + name);
+            Assert.True(n == 0 ? EngineHost.Click(name) : EngineHost.Click(name, n), EngineHost.ClickRefusedBy != null ? name + " under dialog " + EngineHost.ClickRefusedBy : "no button " + name);
             EngineHost.RunSeconds(seconds);
         }
 

@@ -143,6 +143,14 @@ namespace Tests
             Assert.True(Dialog(DialogIndex.Trigger_Token).isVisible);
             Assert.Same(swapped, MissionTargetManager.Instance.CurrentMissionTarget);
             Assert.Equal(8, Data.gem);
+
+            // BACK closes the info for good: one back key on the menu then asks to quit.
+            Click("btn_cancel");
+            Click("btn_back");
+            Assert.False(info.isVisible);
+            EngineHost.KeyDown(KeyCode.Escape);
+            EngineHost.RunSeconds(0.5f);
+            Assert.True(Shown(DialogIndex.PopUp));
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace Tests
             Click("btn_daily_gift");
             Click("btn_claim");
             Click("btn_claim");
+            Click("btn_cancel");
             Click("btn_settings");
             Click("btn_sound");
             Click("btn_back");

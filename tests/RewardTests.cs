@@ -78,6 +78,7 @@ namespace Tests
             Assert.True(Dialog(DialogIndex.Daily_gift).isVisible);
             Assert.Equal(2, Data.IndexDailyGift);
             Assert.True(Dialog(DialogIndex.Daily_gift).transform.Find("portrait/panel/slot_3/btn_claim").gameObject.activeSelf);
+            Assert.False(EngineHost.Click("btnRun")); // the gift over the menu takes the touch
         }
 
         [Fact]

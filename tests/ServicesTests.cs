@@ -28,6 +28,7 @@ namespace Tests
             Click("monrush.video_coins/btn_buy", 1.5f);
             Assert.True(Shown(DialogIndex.Reward));
             Assert.Contains("COINS | 50 | CLAIM", Program.Screen());
+            Assert.False(EngineHost.Click("monrush.video_coins/btn_buy")); // the reward over the packs takes the touch
             Click("btn_claim");
             Assert.Equal(50, Data.gold);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());

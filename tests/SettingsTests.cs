@@ -58,13 +58,13 @@ namespace Tests
         public void BackClosesTheTopmostAsksBeforeQuittingAndPausesTheRun()
         {
             Menu();
-            Click("btn_settings");
-            Click("btn_iap");
+            Click("btn_spin");
+            Click("btn_help");
             Back();
-            Assert.False(Shown(DialogIndex.IAP));
-            Assert.True(Shown(DialogIndex.Setting));
+            Assert.False(Shown(DialogIndex.Help));
+            Assert.True(Shown(DialogIndex.Fortune));
             Back();
-            Assert.False(Shown(DialogIndex.Setting));
+            Assert.False(Shown(DialogIndex.Fortune));
 
             Back();
             Assert.Contains("DO YOU WANT TO EXIT THE GAME?", Program.Screen());
@@ -99,6 +99,10 @@ namespace Tests
             Assert.Empty(LocalNotification.Pending);
             EngineHost.Quit();
             Assert.Equal(new[] { 1, 2, 3 }, LocalNotification.Pending.Select(n => n.id));
+            // The next launch clears them as it starts.
+            GameStart.Restart();
+            EngineHost.Step();
+            Assert.Empty(LocalNotification.Pending);
         }
 
         // Each frame the code measures the screen (Check applies the measured groups), then forces "Portrail":

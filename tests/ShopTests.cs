@@ -160,6 +160,7 @@ namespace Tests
             ToMenu();
             Assert.True(Data.ownedHats[0] && Data.equippedHats[0]);
             Assert.Equal("hat_00", Object.FindObjectOfType<ZombieObject>().WearingHatId);
+            Click("btn_cancel"); // the day's gift, open by itself
             Click("btn_shop");
             Assert.Contains("Equipped Hat: 1", Texts(Shop));
             NoException();
@@ -220,6 +221,7 @@ namespace Tests
             GameStart.Restart();
             ToMenu();
             Assert.True(Data.ownThemes[1]);
+            Click("btn_cancel"); // the day's gift, open by itself
             Click("btnRun");
             Assert.Equal("Theme1(Clone)", Gameplay.Instance.currentActiveTheme.name);
             Assert.Equal(new[] { "Theme1(Clone)" }, GameObject.FindGameObjectsWithTag("Theme").Where(t => t.activeSelf).Select(t => t.name));

@@ -22,6 +22,9 @@ namespace DoozyUI
 
         // A newer show or hide cancels the unfinished part of an older one.
         int m_order;
+        // When it was last shown, counted over all elements: the dialog shown last is the top one (EngineHost.Click).
+        internal long m_shownAt;
+        static long s_shows;
 
         public CanvasGroup CanvasGroup
         {
@@ -35,6 +38,7 @@ namespace DoozyUI
         public void Show(bool instantAction)
         {
             int order = ++m_order;
+            m_shownAt = ++s_shows;
             gameObject.SetActive(true);
             isVisible = true;
             SetShown(true);

@@ -21,6 +21,10 @@ namespace UnityEngine
         public static NetworkReachability InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static bool QuitRequested;
         public static readonly List<string> OpenedUrls = new List<string>();
+        // The parent of the game's dialogs (DoozyUI elements), set by the start: a shown dialog stops the touch.
+        public static Transform DialogLayer;
+        // The shown dialog that refused the last click, or null.
+        public static string ClickRefusedBy;
 
         // ---- state ----
         internal static readonly List<GameObject> s_roots = new List<GameObject>();
@@ -61,6 +65,7 @@ namespace UnityEngine
         public static bool Click(string gameObjectName)
         {
             Button best = null; int bestOrder = int.MinValue;
+            ClickRefusedBy = null;
             string[] path = gameObjectName.Split('/');
             foreach (var go in AllLive(false))
             {
@@ -69,12 +74,13 @@ namespace UnityEngine
                 for (int i = path.Length - 1; i >= 0 && match; i--, t = t?.m_parent) match = t != null && t.m_gameObject.m_name == path[i];
                 if (!match) continue;
                 var b = go.GetComponent<Button>();
-                if (b == null || !b.isActiveAndEnabled || !b.IsInteractable() || !ReceivesRaycasts(go)) continue;
+                if (b == null || !b.isActiveAndEnabled || !b.IsInteractable() || !ReceivesRaycasts(go) || Refused(go)) continue;
                 var canvas = go.GetComponentInParent<Canvas>();
                 int order = canvas != null ? canvas.sortingOrder : 0;
                 if (order >= bestOrder) { best = b; bestOrder = order; }
             }
             if (best == null) return false;
+            ClickRefusedBy = null;
             best.Press();
             return true;
         }
@@ -83,8 +89,22 @@ namespace UnityEngine
         {
             var b = AllLive(false).Where(go => go.m_name == gameObjectName).Select(go => go.GetComponent<Button>())
                 .Where(x => x != null && x.isActiveAndEnabled && x.IsInteractable() && ReceivesRaycasts(x.gameObject)).Skip(n - 1).FirstOrDefault();
-            b?.Press();
-            return b != null;
+            ClickRefusedBy = null;
+            if (b == null || Refused(b.gameObject)) return false;
+            b.Press();
+            return true;
+        }
+        // A dialog's raycast stops the touch: only the top shown dialog (the one shown last) takes clicks, the rest
+        // (the views) only while no dialog is shown.
+        static bool Refused(GameObject go)
+        {
+            DoozyUI.UIElement top = null;
+            if (DialogLayer)
+                foreach (var e in DialogLayer.GetComponentsInChildren<DoozyUI.UIElement>())
+                    if (e.transform.parent == DialogLayer && e.isVisible && (top == null || e.m_shownAt > top.m_shownAt)) top = e;
+            if (top == null || go.transform.IsChildOf(top.transform)) return false;
+            ClickRefusedBy = top.elementName;
+            return true;
         }
         static bool ReceivesRaycasts(GameObject go)
         {
@@ -225,13 +245,16 @@ namespace UnityEngine
         }
         static void Wake(Behaviour b)
         {
-            if (!b.m_awoken)
+            bool first = !b.m_awoken;
+            if (first)
             {
                 b.m_awoken = true;
                 Messages.Send(b, "Awake", null);
                 if (b.m_destroyed || !b.gameObject.activeInHierarchy) return;
             }
             if (b.m_Enabled && !b.m_active) Enable(b);
+            // Unity's start: OnApplicationPause(false) just after the first Awake and OnEnable.
+            if (first && !b.m_destroyed && b.gameObject.activeInHierarchy) Messages.Send(b, "OnApplicationPause", false);
         }
         static void Enable(Behaviour b)
         {
