@@ -31,6 +31,7 @@ namespace Tests
         {
             string board = MenuWithOwnBoard();
             AltalixLeaderBoardServices.Instance.SubmitScore(board, "rival", "50", "Rival", true);
+            AltalixLeaderBoardServices.Instance.UpdateProfile(board, "rival", "{\"fbID\":99}");
             EngineHost.Step(2);
             LocalStatisticsTracker.PlayerData player = LocalStatisticsTracker.Instance.trackingData.playerData;
             LocalStatisticsTracker.Instance.trackingData.playerData.maxScore = 7;
@@ -44,6 +45,8 @@ namespace Tests
             Assert.Equal("2", Tmp(leaderboard, "portrait/FrameTotal/PlayerFrame/top_2/lbl"));
             Transform list = leaderboard.transform.Find("portrait/FrameTotal/scvLeaderboard/Content");
             Assert.Equal(new[] { "Rival 50 #1", player.userName + " 7 #2" }, Enumerable.Range(0, list.childCount).Select(i => Row(list.GetChild(i))));
+            // The rival's Facebook avatar: the server has none, so the row keeps the default.
+            Assert.Null(list.GetChild(0).Find("RawImage").GetComponent<RawImage>().texture);
             Assert.True(player.userID.Length == 10 && player.userName == "Player" + player.userID);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
         }

@@ -13,10 +13,10 @@ using System.Threading.Tasks;
 
 namespace LeaderboardServer
 {
-    // Requests: GET <any path>?!&;Base64(UTF-8 "request=...&package_game_name=...&user_id=...&...").
+    // Requests: GET /leaderboard?!&;Base64(UTF-8 "request=...&package_game_name=...&user_id=...&...").
     // Answers: rank~^score~^count~^entries, entries joined by @$, an entry id!&name!&score[!&params].
     // rank and score are user_id's (0 and 0 when it has no entry); count is the number of entries listed.
-    // Any other GET answers 200 "ok" (for the game's connectivity check and its Facebook avatar requests).
+    // GET / answers 200 "ok" (the game's connectivity check); anything else 404 (a Facebook avatar: there is none).
     public class Server
     {
         class User { public string Id { get; set; } public string Name { get; set; } = ""; public string Params { get; set; } = ""; public long Score { get; set; } public long Seq { get; set; } }
@@ -86,7 +86,7 @@ namespace LeaderboardServer
                 {
                     string raw = ctx.Request.RawUrl ?? "";
                     int q = raw.IndexOf('?');
-                    body = Answer(q < 0 ? "" : raw.Substring(q + 1), out status);
+                    body = Answer(q < 0 ? raw : raw.Substring(0, q), q < 0 ? "" : raw.Substring(q + 1), out status);
                 }
                 catch (Exception e) { status = 500; body = "error: " + e.Message; }
                 byte[] bytes = Encoding.UTF8.GetBytes(body);
@@ -98,13 +98,16 @@ namespace LeaderboardServer
             }
         }
 
-        // Answers one request given the URL's query (the text after '?').
-        string Answer(string query, out int status)
+        // Answers one request given the URL's path and query (the text after '?').
+        string Answer(string path, string query, out int status)
         {
             status = 200;
-            query = Uri.UnescapeDataString(query);
-            if (!query.StartsWith("!&;"))
+            if (path == "/")
                 return "ok";
+            status = 404;
+            query = Uri.UnescapeDataString(query);
+            if (path != "/leaderboard" || !query.StartsWith("!&;"))
+                return "not found";
             var p = new Dictionary<string, string>();
             try
             {
