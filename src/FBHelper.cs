@@ -19,10 +19,7 @@ public class FBHelper
         WWW www = new WWW(imgURL);
         yield return www;
 
-        // On a download error the callback is never invoked, so callers must not wait on it.
-        if (www.error != null)
-            yield break;
-
-        callback.Invoke(www.texture);
+        // On a download error the callback gets no picture (null), so callers waiting on it go on.
+        callback.Invoke(www.error != null ? null : www.texture);
     }
 }

@@ -86,7 +86,8 @@ namespace Tests
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
             Assert.Equal(brains.ToString(), Text(ViewManager.Instance.currentView, "Frame/lblScore"));
 
-            // A second run in the same launch moves.
+            // A second run in the same launch (past the rating the new best asks for) moves.
+            Click("btn_cancel");
             Run(2f);
             Assert.NotEqual("0:0", Clock);
             Assert.DoesNotContain("Exception", GameStart.Log.ToString());
