@@ -67,12 +67,10 @@ namespace GooglePlayGames
         public ILocalUser localUser => m_local.localUser;
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) => m_local.LoadUsers(userIDs, callback);
         public void ReportScore(long score, string board, Action<bool> callback) => m_local.ReportScore(score, board, callback);
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) => m_local.LoadScores(leaderboardID, callback);
         public ILeaderboard CreateLeaderboard() => m_local.CreateLeaderboard();
         public void ShowAchievementsUI() => m_local.ShowAchievementsUI();
         public void ShowLeaderboardUI() => m_local.ShowLeaderboardUI();
         public void Authenticate(ILocalUser user, Action<bool> callback) => m_local.Authenticate(user, callback);
         public void LoadScores(ILeaderboard board, Action<bool> callback) => m_local.LoadScores(board, callback);
-        public bool GetLoading(ILeaderboard board) => m_local.GetLoading(board);
     }
 }

@@ -2,3 +2,4 @@
 namespace CodeSmile.Extension { internal static class Namespace { } }
 namespace Lean { internal static class Namespace { } }
 namespace DanielLochner.Assets.SimpleScrollSnap { internal static class Namespace { } }
+namespace Firebase.Analytics { internal static class Namespace { } }

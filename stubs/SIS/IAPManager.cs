@@ -40,7 +40,6 @@ namespace SIS
         // The store's answer for real-money purchases; only a test sets it.
         public static bool TestPaid;
         public static event Action<string> purchaseSucceededEvent;
-        public static event Action<string> purchaseFailedEvent;
 
         static IAPManager s_instance;
         public List<IAPGroup> IAPs = new List<IAPGroup>();
@@ -161,8 +160,6 @@ namespace SIS
             Debug.Log("[SIS] purchase " + id + ": " + message);
             if (paid)
                 purchaseSucceededEvent?.Invoke(id);
-            else
-                purchaseFailedEvent?.Invoke(id + ": " + message);
         }
     }
 }

@@ -36,42 +36,11 @@ namespace UnityEngine
         public bool MoveNext() => keepWaiting;
         public virtual void Reset() { }
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float m_time;
-        double m_until = -1;
-        public WaitForSecondsRealtime(float time) { m_time = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0) m_until = EngineHost.s_unscaledTime + m_time;
-                if (EngineHost.s_unscaledTime + 1e-7 < m_until) return true;
-                m_until = -1;
-                return false;
-            }
-        }
-    }
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => !m_predicate();
-    }
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_predicate;
-        public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-        public override bool keepWaiting => m_predicate();
-    }
 
     public class AsyncOperation : YieldInstruction
     {
-        internal float m_progress;
         internal bool m_done;
         public virtual bool isDone => m_done;
-        public float progress => isDone ? 1 : m_progress;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     // Unity's messages (Awake, Update, OnCollisionEnter2D, SendMessage targets...): methods found by name, any access.

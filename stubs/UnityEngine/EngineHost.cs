@@ -27,25 +27,19 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly List<MonoBehaviour> s_startQueue = new List<MonoBehaviour>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<KeyValuePair<Object, double>> s_destroyQueue = new List<KeyValuePair<Object, double>>();
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static readonly List<KeyValuePair<string, AsyncOperation>> s_loads = new List<KeyValuePair<string, AsyncOperation>>();
-        internal static string s_activeScene = "";
         internal static int s_frame;
         internal static double s_time, s_unscaledTime, s_fixedTime;
         internal static float s_dt, s_unscaledDt, s_timeScale = 1, s_fixedDt = 0.02f;
         internal static bool s_inFixed;
         static long s_seq;
 
-        class InvokeEntry { public MonoBehaviour owner; public string method; public double due; public float rate; }
-
         // ---- host API ----
         public static void RegisterScene(string name, Action build) => s_scenes[name] = build;
-        public static IEnumerable<GameObject> SceneRoots() => s_roots.Where(g => !g.m_destroyed).ToArray();
         public static void SetScreen(int width, int height) { Screen.s_width = width; Screen.s_height = height; }
         public static void PointerDown() => Input.PointerDown(new Vector2(Screen.width / 2f, Screen.height / 2f));
-        public static void PointerDown(Vector2 screenPosition) => Input.PointerDown(screenPosition);
         public static void PointerUp() => Input.s_pendingUp = true;
         // A full key press: GetKeyDown during the next frame, GetKeyUp during the frame after.
         public static void KeyDown(KeyCode key) => Input.s_pendingKeys.Add(key);
@@ -108,13 +102,13 @@ namespace UnityEngine
         {
             foreach (var root in s_roots.ToArray()) foreach (var go in root.Descendants(true).ToArray())
                 { go.m_destroyed = true; foreach (var c in go.m_components) c.m_destroyed = true; }
-            s_roots.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear(); s_invokes.Clear();
-            s_destroyQueue.Clear(); s_scenes.Clear(); s_loads.Clear(); s_activeScene = "";
+            s_roots.Clear(); s_behaviours.Clear(); s_startQueue.Clear(); s_coroutines.Clear();
+            s_destroyQueue.Clear(); s_scenes.Clear(); s_loads.Clear();
             s_frame = 0; s_time = s_unscaledTime = s_fixedTime = 0; s_dt = s_unscaledDt = 0; s_timeScale = 1; s_fixedDt = 0.02f;
             Input.Reset(); SetScreen(1080, 1920); Screen.orientation = ScreenOrientation.Portrait;
             QuitRequested = false; OpenedUrls.Clear(); InternetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             Physics2D.ResetAll(); Camera.s_enabled.Clear(); Animator.s_enabled.Clear(); ParticleSystem.s_all.Clear(); PlayerPrefs.Reload(); Resources.ClearCache(); Random.InitState(0);
-            Debug.unityLogger.logEnabled = true; AudioListener.pause = false; AudioListener.volume = 1;
+            Debug.unityLogger.logEnabled = true; AudioListener.pause = false;
             Social.Active = new UnityEngine.SocialPlatforms.Local();
         }
 
@@ -136,7 +130,6 @@ namespace UnityEngine
                 s_inFixed = false;
             }
             CallAll("Update");
-            RunInvokes();
             long seq = s_seq;
             foreach (var c in s_coroutines.ToArray())
                 if (c.m_seq <= seq && Ready(c)) { c.m_wait = null; Advance(c); }
@@ -168,18 +161,6 @@ namespace UnityEngine
             }
         }
 
-        static void RunInvokes()
-        {
-            foreach (var e in s_invokes.ToArray())
-            {
-                if (!s_invokes.Contains(e)) continue;
-                if (!e.owner) { s_invokes.Remove(e); continue; }
-                if (s_time + 1e-7 < e.due) continue;
-                if (e.rate > 0) e.due += e.rate; else s_invokes.Remove(e);
-                Messages.Send(e.owner, e.method, null);
-            }
-        }
-
         // ---- scenes ----
         internal static AsyncOperation RequestLoad(string name)
         {
@@ -191,13 +172,11 @@ namespace UnityEngine
         {
             foreach (var l in s_loads.ToArray())
             {
-                if (!l.Value.allowSceneActivation) { l.Value.m_progress = 0.9f; continue; }
                 s_loads.Remove(l);
                 if (!s_scenes.TryGetValue(l.Key, out var build)) { Debug.LogError("Scene '" + l.Key + "' couldn't be loaded: not registered."); continue; }
                 foreach (var root in s_roots.ToArray()) if (!root.m_dontDestroy) DestroyNow(root);
-                s_activeScene = l.Key;
                 build();
-                l.Value.m_progress = 1; l.Value.m_done = true;
+                l.Value.m_done = true;
             }
         }
 
@@ -306,20 +285,10 @@ namespace UnityEngine
             {
                 if (mb.m_awoken && messages) Messages.Send(mb, "OnDestroy", null);
                 StopCoroutines(mb, x => true);
-                s_invokes.RemoveAll(e => e.owner == mb);
                 s_behaviours.Remove(mb);
             }
             c.m_destroyed = true;
         }
-
-        // ---- invoke ----
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-        {
-            if (Messages.Find(owner.GetType(), method) == null) { Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + method + " couldn't be called."); return; }
-            s_invokes.Add(new InvokeEntry { owner = owner, method = method, due = s_time + time, rate = rate });
-        }
-        internal static void CancelInvoke(MonoBehaviour owner, string method) => s_invokes.RemoveAll(e => e.owner == owner && (method == null || e.method == method));
-        internal static bool IsInvoking(MonoBehaviour owner, string method) => s_invokes.Any(e => e.owner == owner && (method == null || e.method == method));
 
         // ---- coroutines ----
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string method)
@@ -395,10 +364,7 @@ namespace UnityEngine
         public static float unscaledDeltaTime => EngineHost.s_unscaledDt;
         public static float time => (float)(EngineHost.s_inFixed ? EngineHost.s_fixedTime : EngineHost.s_time);
         public static float unscaledTime => (float)EngineHost.s_unscaledTime;
-        public static float realtimeSinceStartup => (float)EngineHost.s_unscaledTime;
         public static float fixedTime => (float)EngineHost.s_fixedTime;
-        public static float fixedDeltaTime { get { return EngineHost.s_fixedDt; } set { EngineHost.s_fixedDt = Math.Max(0.0001f, value); } }
         public static float timeScale { get { return EngineHost.s_timeScale; } set { EngineHost.s_timeScale = Math.Max(0, value); } }
-        public static int frameCount => EngineHost.s_frame;
     }
 }

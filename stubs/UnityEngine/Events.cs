@@ -8,7 +8,6 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     // A call wired in a prefab: target.method(arg), or target.method(event args) when no arg is given.
     internal sealed class PersistentCall
@@ -73,12 +72,5 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction call) => AddDelegate(call);
         public void RemoveListener(UnityAction call) => RemoveDelegate(call);
         public void Invoke() { foreach (var a in Prepare<UnityAction>(new object[0])) a(); }
-    }
-    [Serializable]
-    public class UnityEvent<T0> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0> call) => AddDelegate(call);
-        public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
-        public void Invoke(T0 arg0) { foreach (var a in Prepare<UnityAction<T0>>(new object[] { arg0 })) a(arg0); }
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine.Networking
         public override bool isDone { get { webRequest.Wait(); return true; } }
     }
 
-    public class UnityWebRequest : IDisposable
+    public class UnityWebRequest
     {
         enum Result { InProgress, Success, ConnectionError, ProtocolError }
         static readonly HttpClient s_client = new HttpClient { Timeout = Timeout.InfiniteTimeSpan };
@@ -32,7 +32,6 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError => m_Result == Result.ConnectionError;
-        public bool isHttpError => m_Result == Result.ProtocolError;
         public bool isDone { get { Wait(); return m_Result != Result.InProgress; } }
 
         UnityWebRequest(string url) { this.url = url; }
@@ -73,7 +72,6 @@ namespace UnityEngine.Networking
         {
             if (m_Task != null && !m_Task.Wait(TimeSpan.FromSeconds(11))) Finish(0, new byte[0], Result.ConnectionError, "Request timeout");
         }
-        public void Dispose() { }
     }
 }
 
@@ -88,7 +86,6 @@ namespace UnityEngine
         public bool isDone => m_Request.isDone;
         public override bool keepWaiting => !isDone;
         public string error { get { m_Request.Wait(); return m_Request.error; } }
-        public string text { get { m_Request.Wait(); return m_Request.downloadHandler.text; } }
         public Texture2D texture { get { m_Request.Wait(); var t = new Texture2D(2, 2); t.LoadImage(m_Request.downloadHandler.m_Data); return t; } }
     }
 }

@@ -17,8 +17,6 @@ namespace UnityEngine
         [SerializeField] internal bool m_Simulated = true;
         public Vector2 velocity { get; set; }
         public RigidbodyType2D bodyType { get { return m_BodyType; } set { m_BodyType = value; if (value == RigidbodyType2D.Static) velocity = Vector2.zero; } }
-        public bool isKinematic { get { return m_BodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
-        public bool simulated { get { return m_Simulated; } set { m_Simulated = value; } }
         public float mass { get { return m_Mass; } set { m_Mass = Math.Max(0.0001f, value); } }
         public float gravityScale { get { return m_GravityScale; } set { m_GravityScale = value; } }
         public RigidbodyConstraints2D constraints { get { return m_Constraints; } set { m_Constraints = value; } }
@@ -101,13 +99,10 @@ namespace UnityEngine
         public Collider2D collider { get; internal set; }
         public Vector2 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = ~4; // all but "Ignore Raycast"
         const float ContactOffset = 0.01f;
         internal static readonly HashSet<Collider2D> s_colliders = new HashSet<Collider2D>();
         internal static readonly HashSet<Rigidbody2D> s_bodies = new HashSet<Rigidbody2D>();

@@ -28,7 +28,6 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         internal Texture2D m_Texture;
-        public Texture2D texture => m_Texture;
         public Rect rect => new Rect(0, 0, m_Texture.width, m_Texture.height);
         public Bounds bounds => new Bounds(Vector3.zero, new Vector3(m_Texture.width / 100f, m_Texture.height / 100f, 0.2f));
     }
@@ -39,7 +38,6 @@ namespace UnityEngine
     {
         internal byte[] m_Bytes;
         public string text => System.Text.Encoding.UTF8.GetString(m_Bytes);
-        public byte[] bytes => m_Bytes;
         public override string ToString() => text;
     }
 
@@ -149,7 +147,6 @@ namespace UnityEngine
             }
         }
         public void SetTrigger(int id) => m_Triggers.Add(id);
-        public void ResetTrigger(int id) => m_Triggers.Remove(id);
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_Params[id] = value;
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
@@ -219,7 +216,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1;
     }
     public sealed class AudioSource : Behaviour
     {
@@ -227,15 +223,13 @@ namespace UnityEngine
         [SerializeField] internal float m_Volume = 1;
         [SerializeField] internal bool m_Mute, m_Loop, m_PlayOnAwake = true;
         bool m_Playing;
-        public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
         public bool mute { get { return m_Mute; } set { m_Mute = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
         public bool isPlaying => m_Playing && m_Loop && m_Clip;
-        public AudioClip lastOneShot { get; private set; }
         public void Play() => m_Playing = true;
         public void Stop() => m_Playing = false;
-        public void PlayOneShot(AudioClip clip) => lastOneShot = clip;
+        public void PlayOneShot(AudioClip clip) { }
         internal override void EngineEnable() { if (m_PlayOnAwake && m_Clip) Play(); }
         internal override void EngineDisable() => Stop();
     }
@@ -255,7 +249,6 @@ namespace UnityEngine
         HashSet<Collider2D> m_Hit = new HashSet<Collider2D>();
         public bool isPlaying => m_Playing && gameObject.activeInHierarchy && (m_Looping || EngineHost.s_time - m_Start < m_Duration);
         public void Play() { m_Playing = true; m_Start = EngineHost.s_time; m_Hit.Clear(); }
-        public void Stop() => m_Playing = false;
         internal override void EngineActivate() { s_all.Add(this); if (m_PlayOnAwake) Play(); }
 
         internal static void UpdateAll()

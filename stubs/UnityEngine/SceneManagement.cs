@@ -2,17 +2,10 @@
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        internal string m_Name;
-        public string name => m_Name;
-    }
-
     // Loading happens at the start of the next frame (as in Unity): objects not kept by DontDestroyOnLoad go,
     // then the scene's builder runs.
     public static class SceneManager
     {
-        public static Scene GetActiveScene() => new Scene { m_Name = EngineHost.s_activeScene };
         public static void LoadScene(string sceneName) => EngineHost.RequestLoad(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName) => EngineHost.RequestLoad(sceneName);
     }

@@ -148,6 +148,5 @@ namespace UnityEngine
             if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + ".'");
             return string.IsNullOrEmpty(json) ? null : JsonConvert.DeserializeObject(json, type, s_settings);
         }
-        public static void FromJsonOverwrite(string json, object objectToOverwrite) => JsonConvert.PopulateObject(json, objectToOverwrite, s_settings);
     }
 }

@@ -35,13 +35,11 @@ namespace UnityEngine.SocialPlatforms
         ILocalUser localUser { get; }
         void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback);
         void ReportScore(long score, string board, Action<bool> callback);
-        void LoadScores(string leaderboardID, Action<IScore[]> callback);
         ILeaderboard CreateLeaderboard();
         void ShowAchievementsUI();
         void ShowLeaderboardUI();
         void Authenticate(ILocalUser user, Action<bool> callback);
         void LoadScores(ILeaderboard board, Action<bool> callback);
-        bool GetLoading(ILeaderboard board);
     }
 
     public class LocalUser : ILocalUser
@@ -110,14 +108,12 @@ namespace UnityEngine.SocialPlatforms
             int rank = 0;
             return scores.OrderByDescending(s => s.Value).Select(s => (IScore)new Score { userID = s.Key, value = s.Value, rank = ++rank }).ToArray();
         }
-        public void LoadScores(string leaderboardID, Action<IScore[]> callback) { Log("LoadScores " + leaderboardID); callback?.Invoke(Board(leaderboardID)); }
         public void LoadScores(ILeaderboard board, Action<bool> callback)
         {
             Log("LoadScores " + board.id);
             if (board is Leaderboard l) l.m_scores = Board(board.id);
             callback?.Invoke(m_User.authenticated);
         }
-        public bool GetLoading(ILeaderboard board) => false;
         public ILeaderboard CreateLeaderboard() { Log("CreateLeaderboard"); return new Leaderboard(); }
         public void ShowAchievementsUI() => Log("ShowAchievementsUI");
         public void ShowLeaderboardUI() => Log("ShowLeaderboardUI");
@@ -134,7 +130,6 @@ namespace UnityEngine
         public static ILocalUser localUser => Active.localUser;
         public static void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback) => Active.LoadUsers(userIDs, callback);
         public static void ReportScore(long score, string board, Action<bool> callback) => Active.ReportScore(score, board, callback);
-        public static void LoadScores(string leaderboardID, Action<IScore[]> callback) => Active.LoadScores(leaderboardID, callback);
         public static ILeaderboard CreateLeaderboard() => Active.CreateLeaderboard();
         public static void ShowAchievementsUI() => Active.ShowAchievementsUI();
         public static void ShowLeaderboardUI() => Active.ShowLeaderboardUI();

@@ -23,7 +23,6 @@ namespace UnityEngine
         internal static bool s_pendingDown, s_pendingUp;
         internal static Vector2 s_pendingPos, s_pos;
         internal static TouchPhase? s_phase;
-        static bool s_downFrame, s_upFrame;
         internal static readonly List<KeyCode> s_pendingKeys = new List<KeyCode>();
         static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
 
@@ -34,9 +33,6 @@ namespace UnityEngine
             return new Touch { fingerId = 0, position = s_pos, phase = s_phase.Value };
         }
         public static Vector3 mousePosition => s_pos;
-        public static bool GetMouseButton(int button) => button == 0 && s_phase.HasValue && s_phase != TouchPhase.Ended;
-        public static bool GetMouseButtonDown(int button) => button == 0 && s_downFrame;
-        public static bool GetMouseButtonUp(int button) => button == 0 && s_upFrame;
         public static bool GetKeyDown(KeyCode key) => s_keysDown.Contains(key);
         public static bool GetKeyUp(KeyCode key) => s_keysUp.Contains(key);
         // "Horizontal": -1 while the left arrow is down, 1 for the right one (a typed key is down for one frame).
@@ -45,12 +41,11 @@ namespace UnityEngine
         internal static void PointerDown(Vector2 pos) { s_pendingDown = true; s_pendingPos = pos; }
         internal static void BeginFrame()
         {
-            s_downFrame = s_upFrame = false;
             if (s_phase == TouchPhase.Ended) s_phase = null;
-            if (s_pendingDown && !s_phase.HasValue) { s_phase = TouchPhase.Began; s_pos = s_pendingPos; s_pendingDown = false; s_downFrame = true; }
+            if (s_pendingDown && !s_phase.HasValue) { s_phase = TouchPhase.Began; s_pos = s_pendingPos; s_pendingDown = false; }
             else if (s_phase.HasValue)
             {
-                if (s_pendingUp) { s_phase = TouchPhase.Ended; s_pendingUp = false; s_upFrame = true; }
+                if (s_pendingUp) { s_phase = TouchPhase.Ended; s_pendingUp = false; }
                 else s_phase = TouchPhase.Stationary;
             }
             else s_pendingUp = false;
@@ -62,7 +57,7 @@ namespace UnityEngine
         }
         internal static void Reset()
         {
-            s_pendingDown = s_pendingUp = s_downFrame = s_upFrame = false; s_phase = null;
+            s_pendingDown = s_pendingUp = false; s_phase = null;
             s_pendingKeys.Clear(); s_keysDown.Clear(); s_keysUp.Clear();
         }
     }
@@ -78,18 +73,14 @@ namespace UnityEngine
         public static bool autorotateToPortraitUpsideDown { get; set; } = true;
     }
 
-    public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 
     // Project settings are plain settable values here (the host may set them).
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string identifier { get; set; } = "com.zombiehorde.game";
         public static string productName { get; set; } = "Zombie Horde";
-        public static string version { get; set; } = "1.0";
-        public static bool isPlaying => true;
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static string persistentDataPath => EngineHost.DataPath;
         public static void Quit() { EngineHost.QuitRequested = true; }
@@ -113,7 +104,6 @@ namespace UnityEngine
             if (unityLogger.logEnabled) EngineHost.LogWriter?.WriteLine(prefix + (message ?? "Null"));
         }
         public static void Log(object message) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);
         public static void LogException(Exception e) => Write("Exception: ", e);
@@ -122,7 +112,7 @@ namespace UnityEngine
     // Saved to DataPath/playerprefs.json on every change, so a killed process loses nothing.
     public static class PlayerPrefs
     {
-        class Store { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, float> floats = new Dictionary<string, float>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
+        class Store { public Dictionary<string, int> ints = new Dictionary<string, int>(); public Dictionary<string, string> strings = new Dictionary<string, string>(); }
         static Store s_store;
         static string s_loadedFrom;
         static string FilePath => Path.Combine(EngineHost.DataPath, "playerprefs.json");
@@ -142,19 +132,15 @@ namespace UnityEngine
         static void Set<T>(Dictionary<string, T> d, string key, T value)
         {
             var s = Data;
-            s.ints.Remove(key); s.floats.Remove(key); s.strings.Remove(key);
+            s.ints.Remove(key); s.strings.Remove(key);
             d[key] = value;
             Save();
         }
         public static void SetInt(string key, int value) => Set(Data.ints, key, value);
-        public static void SetFloat(string key, float value) => Set(Data.floats, key, value);
         public static void SetString(string key, string value) => Set(Data.strings, key, value);
         public static int GetInt(string key, int defaultValue = 0) => Data.ints.TryGetValue(key, out var v) ? v : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Data.floats.TryGetValue(key, out var v) ? v : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Data.strings.TryGetValue(key, out var v) ? v : defaultValue;
-        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.floats.ContainsKey(key) || Data.strings.ContainsKey(key);
-        public static void DeleteKey(string key) { var s = Data; if (s.ints.Remove(key) | s.floats.Remove(key) | s.strings.Remove(key)) Save(); }
-        public static void DeleteAll() { s_store = new Store(); s_loadedFrom = FilePath; Save(); }
+        public static bool HasKey(string key) => Data.ints.ContainsKey(key) || Data.strings.ContainsKey(key);
         public static void Save()
         {
             var s = Data;
@@ -176,8 +162,6 @@ namespace UnityEngine
     {
         static readonly List<string> s_names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
         [SerializeField] int m_Mask;
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-        public static implicit operator int(LayerMask m) => m.m_Mask;
         public static implicit operator LayerMask(int v) => new LayerMask { m_Mask = v };
         public static int NameToLayer(string name)
         {
@@ -188,7 +172,6 @@ namespace UnityEngine
             s_names.Add(name);
             return s_names.Count - 1;
         }
-        public static string LayerToName(int layer) => layer >= 0 && layer < s_names.Count ? s_names[layer] ?? "" : "";
         public static int GetMask(params string[] names) => names.Select(NameToLayer).Where(l => l >= 0).Aggregate(0, (m, l) => m | (1 << l));
     }
 }

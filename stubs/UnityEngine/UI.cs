@@ -19,10 +19,8 @@ namespace UnityEngine.UI
     {
         [SerializeField] internal Color m_Color = Color.white;
         [SerializeField] internal Material m_Material;
-        [SerializeField] internal bool m_RaycastTarget = true;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
         public virtual Material material { get { return m_Material; } set { m_Material = value; } }
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
         public RectTransform rectTransform => (RectTransform)transform;
         public virtual void SetVerticesDirty() { }
         public virtual void SetNativeSize() { }
@@ -32,17 +30,12 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         [SerializeField] internal Sprite m_Sprite;
-        [SerializeField] internal Type m_Type;
         [SerializeField] internal float m_FillAmount = 1;
-        [SerializeField] internal bool m_PreserveAspect;
         Sprite m_OverrideSprite;
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Sprite overrideSprite { get { return m_OverrideSprite ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
-        public Type type { get { return m_Type; } set { m_Type = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-        public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
         public override void SetNativeSize()
         {
             var s = overrideSprite;
@@ -97,10 +90,6 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         [SerializeField] internal RectTransform m_Content, m_Viewport;
-        [SerializeField] internal bool m_Horizontal = true, m_Vertical = true;
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
-        public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
-        public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
         RectTransform View => m_Viewport != null ? m_Viewport : (RectTransform)transform;
 
         float GetNormalized(int axis)
@@ -159,7 +148,6 @@ namespace UnityEngine
     [Serializable]
     public struct UIVertex
     {
-        public Vector3 position;
         public Color32 color;
     }
 
