@@ -122,8 +122,7 @@ namespace Tests
                 TalroDor.social.LeaderboardManager.ReportScore(300);
                 Assert.True(TalroDor.social.LeaderboardManager.IsInitialized());
                 TalroDor.social.LeaderboardManager.ReportScore(300);
-                TalroDor.social.LeaderboardManager.lb = Social.CreateLeaderboard();
-                TalroDor.social.LeaderboardManager.lb.id = TalroDor.social.LeaderboardManager.LEADERBOARDID;
+                TalroDor.social.LeaderboardManager.lb = new UnityEngine.SocialPlatforms.Leaderboard { id = TalroDor.social.LeaderboardManager.LEADERBOARDID };
                 (string score, int rank) mine = default;
                 TalroDor.social.LeaderboardManager.GetScoreUser((s, r) => mine = (s, r));
                 Assert.Equal(("300", 1), mine);
