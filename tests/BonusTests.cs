@@ -45,9 +45,8 @@ namespace Tests
         // No exception, and every animation event met its handler.
         static void Clean()
         {
-            string log = GameStart.Log.ToString();
-            Assert.DoesNotContain("Exception", log);
-            Assert.DoesNotContain("has no receiver", log);
+            NoException();
+            Assert.DoesNotContain("has no receiver", GameStart.Log.ToString());
         }
 
         static Vector2 Ahead(float x) => new Vector2(Game.GetHeadZombie().mapPos.x + x, 0);

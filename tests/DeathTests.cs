@@ -50,7 +50,7 @@ namespace Tests
             KillHorde();
             Assert.False(chance.isVisible);
             Assert.True(Dialog(DialogIndex.Result).isVisible);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -90,7 +90,7 @@ namespace Tests
             Click("btn_cancel");
             Run(2f);
             Assert.NotEqual("0:0", Clock);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -121,7 +121,7 @@ namespace Tests
             Assert.True(Dialog(DialogIndex.Result).isVisible);
             Assert.Equal(gold.ToString(), Text(Dialog(DialogIndex.Result), "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
             Assert.Equal((10 + gold, 99), (Data.gold, Data.LastHighestBrain));
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
     }
 }

@@ -100,7 +100,7 @@ namespace Tests
         public static UserData Data => LocalPlayerProfile.Instance.gameData;
         public static DoozyUI.UIElement Dialog(DialogIndex index) => DialogManager.Instance.FindDialog(index);
         public static string Text(Component root, string path) => root.transform.Find(path).GetComponent<TMPro.TMP_Text>().text;
-        public static bool Shown(DialogIndex dialog) => DialogManager.Instance.FindDialog(dialog).isVisible;
+        public static bool Shown(DialogIndex dialog) => Dialog(dialog).isVisible;
         public static void NoException() => Assert.DoesNotContain("Exception", GameStart.Log.ToString());
     }
 }

@@ -46,7 +46,7 @@ namespace Tests
             // The rival's Facebook avatar: the server has none, so the row keeps the default.
             Assert.Null(list.GetChild(0).Find("RawImage").GetComponent<RawImage>().texture);
             Assert.True(player.userID.Length == 10 && player.userName == "Player" + player.userID);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -66,7 +66,7 @@ namespace Tests
                 Assert.False(leaderboard.transform.Find("portrait/FrameTotal/PlayerFrame/btn_login_fb").gameObject.activeSelf);
                 Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
                 Assert.Equal("Zed Zombie", LocalStatisticsTracker.Instance.trackingData.playerData.userName);
-                Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+                NoException();
             }
             finally
             {

@@ -57,7 +57,7 @@ namespace Tests
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
             Assert.NotSame(mission, MissionTargetManager.Instance.CurrentMissionTarget);
             Assert.Equal(MissionTargetManager.Instance.CurrentMissionTarget.typeName, Text(ViewManager.Instance.currentView, "FrameMission/lblTypeName"));
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -189,7 +189,7 @@ namespace Tests
             Assert.Equal(1, Data.consumeObjects.Sum());
             Assert.Equal("0 / 3", Text(panel, "panel_big_reward/panel_progress/lblProgress"));
             Assert.False(MainMenuView.Instance.iconNotify.activeSelf);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace Tests
             Transform buffs = MainMenuView.Instance.uiBuff.transform;
             Assert.True(buffs.gameObject.activeSelf);
             Assert.Equal("x2", Text(buffs, "layout_1/slot_1/lblNum"));
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
     }
 }

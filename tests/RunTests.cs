@@ -73,7 +73,7 @@ namespace Tests
             EngineHost.RunSeconds(8);
             Assert.True(Data.HasDoneTutorial);
             Assert.Equal("MainMenu", ViewManager.Instance.currentView.elementName);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -111,7 +111,7 @@ namespace Tests
             Transform labels = GameObject.Find("Labels").transform;
             Assert.Equal("0:9", Text(labels, "lblTime"));
             Assert.Equal("Downtown", Text(labels, "lblZoneName"));
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         [Fact]
@@ -138,7 +138,7 @@ namespace Tests
                 speed = Gameplay.Instance.GetCurrenMoveXSpeed();
             }
             Assert.InRange(MissionTargetManager.Instance.CurrentMissionTarget.doing, 1, HoleObject.s_lastSpawnId);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Tests
             Assert.False(EngineHost.Click("monrush.video_coins/btn_buy")); // the reward over the packs takes the touch
             Click("btn_claim");
             Assert.Equal(50, Data.gold);
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
 
         // Only a test's own call makes billing pay: each pack then gets what it promises; restore gives back

@@ -33,7 +33,7 @@ namespace Tests
             Assert.Equal(mission.typeName, Text(menu, "FrameMission/lblTypeName"));
             Assert.Equal(mission.detailDescript.Replace("%d", mission.target1.ToString()), Text(menu, "FrameMission/lblDescription"));
 
-            Assert.DoesNotContain("Exception", GameStart.Log.ToString());
+            NoException();
         }
     }
 }

@@ -59,6 +59,7 @@ namespace UnityEngine
         public static bool Click(string gameObjectName)
         {
             Button best = null; int bestOrder = int.MinValue;
+            var top = TopDialog();
             ClickRefusedBy = null;
             string[] path = gameObjectName.Split('/');
             foreach (var go in AllLive(false))
@@ -68,7 +69,7 @@ namespace UnityEngine
                 for (int i = path.Length - 1; i >= 0 && match; i--, t = t?.m_parent) match = t != null && t.m_gameObject.m_name == path[i];
                 if (!match) continue;
                 var b = go.GetComponent<Button>();
-                if (b == null || !b.isActiveAndEnabled || !b.IsInteractable() || !ReceivesRaycasts(go) || Refused(go)) continue;
+                if (b == null || !b.isActiveAndEnabled || !b.IsInteractable() || !ReceivesRaycasts(go) || Refused(go, top)) continue;
                 var canvas = go.GetComponentInParent<Canvas>();
                 int order = canvas != null ? canvas.sortingOrder : 0;
                 if (order >= bestOrder) { best = b; bestOrder = order; }
@@ -84,18 +85,22 @@ namespace UnityEngine
             var b = AllLive(false).Where(go => go.m_name == gameObjectName).Select(go => go.GetComponent<Button>())
                 .Where(x => x != null && x.isActiveAndEnabled && x.IsInteractable() && ReceivesRaycasts(x.gameObject)).Skip(n - 1).FirstOrDefault();
             ClickRefusedBy = null;
-            if (b == null || Refused(b.gameObject)) return false;
+            if (b == null || Refused(b.gameObject, TopDialog())) return false;
             b.Press();
             return true;
         }
         // A dialog's raycast stops the touch: only the top shown dialog (the one shown last) takes clicks, the rest
         // (the views) only while no dialog is shown.
-        static bool Refused(GameObject go)
+        static DoozyUI.UIElement TopDialog()
         {
             DoozyUI.UIElement top = null;
             if (DialogLayer)
                 foreach (var e in DialogLayer.GetComponentsInChildren<DoozyUI.UIElement>())
                     if (e.transform.parent == DialogLayer && e.isVisible && (top == null || e.m_shownAt > top.m_shownAt)) top = e;
+            return top;
+        }
+        static bool Refused(GameObject go, DoozyUI.UIElement top)
+        {
             if (top == null || go.transform.IsChildOf(top.transform)) return false;
             ClickRefusedBy = top.elementName;
             return true;
