@@ -3,6 +3,7 @@ using System.Collections;
 using System;
 using UnityEngine.Purchasing;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.Linq;
 using UnityEngine.Advertisements;
 using IRONSOURCE_PACKER;
@@ -15,7 +16,7 @@ public class AdsManager : Singleton_Template<AdsManager>
 	/// Ad SDK callbacks can arrive off Unity's main thread, so handlers queue their work here and
 	/// Update drains it, where Time.timeScale, audio and game callbacks are touched.
 	/// </summary>
-	public static readonly Queue<Action> ExecuteOnMainThread = new Queue<Action>();
+	public static readonly ConcurrentQueue<Action> ExecuteOnMainThread = new ConcurrentQueue<Action>();
 
 	string m_currentUnityZone = "";
 	public enum AdsDisplayType{
@@ -52,10 +53,11 @@ public class AdsManager : Singleton_Template<AdsManager>
 	}
 
 	void Update () {
-		while (ExecuteOnMainThread.Count > 0)
+		Action action;
+		while (ExecuteOnMainThread.TryDequeue (out action))
 		{
 			Debug.Log ("KAI- EVOKLE REWARD!!");
-			ExecuteOnMainThread.Dequeue().Invoke();
+			action.Invoke();
 		}
 	}
 
@@ -242,8 +244,8 @@ public class AdsManager : Singleton_Template<AdsManager>
 			Singleton_Template<TrackingManager>.Instance.sendTracking ("Complete ADS Applovin");
 		}
 
-		// The reward fires only on the approval event. A hidden-rewarded event afterwards just
-		// reloads the next ad.
+		// The reward fires only on the approval event. A hidden-rewarded event afterwards reloads
+		// the next ad and refuses a callback that no approval took (the ad was closed early).
 		if (ev.Contains("REWARDAPPROVEDINFO"))
 		{
 			if (rewardAdsCallback != null)
@@ -266,6 +268,11 @@ public class AdsManager : Singleton_Template<AdsManager>
 		else if (ev.Contains("HIDDENREWARDED"))
 		{
 			AppLovin.LoadRewardedInterstitial();
+			if (rewardAdsCallback != null)
+			{
+				rewardAdsCallback(false);
+			}
+			rewardAdsCallback = null;
 		}
 
 		if (ev.Contains("DISPLAYEDINTER"))
@@ -337,6 +344,13 @@ public class AdsManager : Singleton_Template<AdsManager>
 				isDisplayRewardIntersial = false;
 				});
 			}
+			else
+			{
+				ExecuteOnMainThread.Enqueue (() => {
+				Time.timeScale = 1;
+				AudioListener.pause = false;
+				});
+			}
 			break;
 		case ShowResult.Skipped:
 			Debug.Log ("LEO - SHOW REWARD AD UNITY SKIPPED");
@@ -348,6 +362,11 @@ public class AdsManager : Singleton_Template<AdsManager>
 			if (this.skipRewardAdCallback != null){
 					this.skipRewardAdCallback();
 					this.skipRewardAdCallback = null;
+			}
+			if (rewardAdsCallback != null)
+			{
+				rewardAdsCallback(false);
+				rewardAdsCallback = null;
 			}
 			});
 			break;

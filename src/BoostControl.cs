@@ -50,6 +50,8 @@ public class BoostControl : Singleton<BoostControl>
         // completed.
         AdsManager.Instance.ShowRewardedAds((reward) =>
         {
+            if (!reward)
+                return;
             for (int i = 0; i < boostItems.Length; i++)
             {
                 if (i == boost - 2)

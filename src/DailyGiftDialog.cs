@@ -80,9 +80,10 @@ public class DailyGiftDialog : MonoBehaviour {
         // Only the first gift is free. Every later one goes through a rewarded ad first.
         if (LocalPlayerProfile.Instance.gameData.IndexDailyGift > 0)
         {
-			// The bool result of the ad is ignored, so the reward is shown whenever the callback
-			// runs.
+			// The reward is shown only when the ad reports it.
 			AdsManager.Instance.ShowRewardedAds(delegate(bool reward){
+                if (!reward)
+                    return;
                 int index = LocalPlayerProfile.Instance.gameData.IndexDailyGift;
                 DailyGiftObj gift = lstDailyGift[index];
                 // Removing the handler before adding it keeps it from stacking when the user

@@ -317,7 +317,9 @@ public class HatSlotViewHolder : CellViewsHolder
 
         AdsManager.Instance.ShowRewardedAds((bool reward) =>
         {
-            // Each completed video adds one to the counter, whatever the reward flag is.
+            // Each rewarded video adds one to the counter.
+            if (!reward)
+                return;
             LocalPlayerProfile.Instance.gameData.commonData.watchAdsTimeOfHat[hatIndex] += 1;
             if (LocalPlayerProfile.Instance.gameData.commonData.watchAdsTimeOfHat[hatIndex] >= Data.currency.amount)
             {

@@ -145,6 +145,13 @@ public class UIChest : Singleton<UIChest> {
         if (x2) {
             DoozyUI.UIManager.PlaySound("sfxPurchase");
             Simple_Utility_Template.Singleton_Template<AdsManager>.Instance.ShowRewardedAds((bool reward) => {
+                // No reward: the open chest offers both claims again.
+                if (!reward) {
+                    isOpen = true;
+                    btnClaim.gameObject.SetActive(true);
+                    btnClaimX2.gameObject.SetActive(true);
+                    return;
+                }
                 // show two rewards
                 LocalPlayerProfile.Instance.gameData.consumeObjects[this.randomPrizeIdx] += 2;
                 MainMenuView.Instance.uiBuff.InitBUff();

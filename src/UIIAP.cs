@@ -124,6 +124,8 @@ public class UIIAP : MonoBehaviour
         {
             AdsManager.Instance.ShowRewardedAds((bool reward) =>
             {
+                if (!reward)
+                    return;
                 FortuneReward data = new FortuneReward();
                 // A finished video grants 50 gold through the reward dialog.
                 data.reward = 50;

@@ -115,12 +115,14 @@ public class UIResult : MonoBehaviour
         MusicManager.instance.RunSoundBG();
     }
     /// <summary>
-    /// After the ad callback the button is hidden, so the offer is taken once per result screen
+    /// After a rewarded ad the button is hidden, so the offer is taken once per result screen
     /// until StartInit shows it again.
     /// </summary>
     private void ShowAdsAndGetCoin(int coin) {
 
         AdsManager.Instance.ShowRewardedAds((bool reward) => {
+            if (!reward)
+                return;
             FortuneReward f = new FortuneReward();
             f.reward = coin;
             f.typeFortune = TypeFortuneReward.Gold;

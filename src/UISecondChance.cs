@@ -59,8 +59,9 @@ public class UISecondChance : MonoBehaviour
         MusicManager.instance.StopSound(MusicManager.instance.timerMusic);
         AdsManager.Instance.ShowRewardedAds((bool reward) =>
         {
-            // If OnReborn returns false, the dialog stays open and the timer state is left as is.
-            if (Gameplay.Instance.OnReborn(ZombieAmountReborn, true))
+            // Without the reward, or if OnReborn returns false, the dialog stays open and the timer
+            // state is left as is.
+            if (reward && Gameplay.Instance.OnReborn(ZombieAmountReborn, true))
             {
                 MusicManager.instance.StopSound(MusicManager.instance.timerMusic);
                 UIElement uiElement = DialogManager.Instance.FindDialog(DialogIndex.Second_Chance);

@@ -50,6 +50,8 @@ public class UIShop : MonoBehaviour
     public void ShowAdsAndGet25Coins() {
         AdsManager.Instance.ShowRewardedAds((bool reward) =>
         {
+            if (!reward)
+                return;
             FortuneReward f = new FortuneReward();
             f.reward = 50;
             f.typeFortune = TypeFortuneReward.Gold;

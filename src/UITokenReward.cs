@@ -188,10 +188,11 @@ public class UITokenReward : MonoBehaviour
         if (factor > 1)
         {
             UIManager.PlaySound(TypeSoundUI.sfxPurchase.ToString());
-            // The callback ignores the reward flag, so the doubled view appears whatever the ad
-            // reports.
+            // Only a rewarded ad brings the doubled view.
             AdsManager.Instance.ShowRewardedAds((bool reward) =>
             {
+                if (!reward)
+                    return;
                 StatusBotBar(false);
 
                 ChangeReward();

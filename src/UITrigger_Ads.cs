@@ -63,10 +63,11 @@ public class UITrigger_Ads : MonoBehaviour
     private void WatchAdsAndGetCoin(int coin) 
     {
         UIManager.PlaySound(TypeSoundUI.sfxPurchase.ToString ());
-        // The reward flag is ignored; the prize dialog opens once the callback runs, and this
-        // dialog closes after it opens.
+        // Only a rewarded ad opens the prize dialog, and this dialog closes after it opens.
         AdsManager.Instance.ShowRewardedAds((bool reward) =>
         { 
+            if (!reward)
+                return;
             FortuneReward prize = new FortuneReward();
             prize.reward = coin;
             prize.typeFortune = TypeFortuneReward.Gold;

@@ -2,6 +2,7 @@
 // started on the main menu's Run button (the zone of RunTests: humans at once, coins after 7 s).
 using DoozyUI;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using static Tests.Session;
 
@@ -37,7 +38,12 @@ namespace Tests
             Assert.True(chance.isVisible);
             Assert.InRange(chance.transform.Find("panel/second_chance/Frame/progress_bar").GetComponent<UnityEngine.UI.Image>().fillAmount, 0.75f, 0.85f);
 
-            // The ad plays for a second, then the UFO drops 4 / 2 zombies and the run goes on.
+            // A failed ad revives nothing; a played one (a second), then the UFO drops 4 / 2 zombies and the run goes on.
+            Advertisement.TestResult = ShowResult.Failed;
+            Click("btn_get", 1.5f);
+            Assert.True(chance.isVisible);
+            Assert.Equal(0, Gameplay.Instance.CountZombie());
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_get", 1.5f);
             Assert.False(chance.isVisible);
             EngineHost.RunSeconds(1.5f);
@@ -74,7 +80,11 @@ namespace Tests
             Assert.Equal(gold.ToString(), Text(result, "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
             Assert.Equal((10 + gold, brains, 0), (Data.gold, Data.LastHighestBrain, mission.doing));
 
-            // +25 coins for an ad, once.
+            // +25 coins for an ad played, once.
+            Advertisement.TestResult = ShowResult.Failed;
+            Click("btn_ads", 1.5f);
+            Assert.False(Shown(DialogIndex.Reward));
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_ads", 1.5f);
             Assert.Equal("25", Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
             Click("btn_claim");

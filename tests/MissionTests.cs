@@ -5,6 +5,7 @@ using System.Linq;
 using DoozyUI;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using static Tests.Session;
 
@@ -92,6 +93,10 @@ namespace Tests
             Click("btn_claim");
             UIElement reward = Dialog(DialogIndex.Reward);
             Assert.Equal("100", Text(reward, "panel/CircleImg/award/lblValue"));
+            Advertisement.TestResult = ShowResult.Failed; // no reward, not doubled
+            Click("btn_ads", 1.5f);
+            Assert.Equal("100", Text(reward, "panel/CircleImg/award/lblValue"));
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_ads", 1.5f);
             Assert.Equal("200", Text(reward, "panel/CircleImg/award/lblValue"));
             Click("btn_claim_x2");

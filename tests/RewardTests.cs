@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using DoozyUI;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using static Tests.Session;
 using static Tests.MissionTests;
@@ -25,6 +26,10 @@ namespace Tests
             GameStart.Boot(data => data.HasDoneTutorial = true);
             EngineHost.RunSeconds(3f);
             Transform menu = ViewManager.Instance.currentView.transform;
+            Advertisement.TestResult = ShowResult.Failed; // no reward, no boost
+            Click("btn_boost_x2", 1.5f);
+            Assert.True(menu.Find("BoostFrame/btn_boost_x2").gameObject.activeSelf);
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_boost_x2", 1.5f); // a rewarded ad, then the boost
             Assert.Equal(2, BoostControl.Instance.currentBoost.boost);
             Click("btn_boost_x3", 1.5f);
@@ -67,6 +72,10 @@ namespace Tests
             Assert.Equal("100", Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
             Click("btn_claim");
             Assert.Equal(100, Data.gold);
+            Advertisement.TestResult = ShowResult.Failed; // day 2: no reward, no gift
+            Click("btn_claim", 1.5f);
+            Assert.False(Shown(DialogIndex.Reward));
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_claim", 1.5f);    // day 2 after a rewarded ad
             Assert.Equal("200", Text(Dialog(DialogIndex.Reward), "panel/CircleImg/award/lblValue"));
             Click("btn_claim");
@@ -122,6 +131,11 @@ namespace Tests
             Assert.True(chest.isVisible);
             Click("btnOpen");
             Assert.True(UIChest.Instance.isOpen);
+            Advertisement.TestResult = ShowResult.Skipped; // no reward: nothing given, both claims offered again
+            Click("btnClaim_x2", 1.5f);
+            Assert.Equal(0, Data.consumeObjects.Sum());
+            Assert.True(UIChest.Instance.isOpen);
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btnClaim_x2");       // the ad, then the buffs fly out; back meanwhile takes nothing more
             EngineHost.KeyDown(KeyCode.Escape);
             EngineHost.RunSeconds(2f);

@@ -24,6 +24,10 @@ namespace Tests
             Assert.Equal(0, Data.gold);
             Assert.False(LocalStatisticsTracker.Instance.trackingData.iapData.hasBoughtNoAds);
 
+            Advertisement.TestResult = ShowResult.Failed; // no reward, no prize
+            Click("monrush.video_coins/btn_buy", 1.5f);
+            Assert.False(Shown(DialogIndex.Reward));
+            Advertisement.TestResult = ShowResult.Finished;
             Click("monrush.video_coins/btn_buy", 1.5f);
             Assert.True(Shown(DialogIndex.Reward));
             Assert.Contains("COINS | 50 | CLAIM", Program.Screen());
@@ -69,6 +73,10 @@ namespace Tests
             Click("btn_spin");
             Click("Trigger_IAP/portrait/panel/btn_cancel");
             Assert.True(Shown(DialogIndex.Trigger_ADS));
+            Advertisement.TestResult = ShowResult.Failed;
+            Click("btn_get", 1.5f);
+            Assert.True(Shown(DialogIndex.Trigger_ADS) && !Shown(DialogIndex.Reward));
+            Advertisement.TestResult = ShowResult.Finished;
             Click("btn_get", 1.5f);
             Assert.False(Shown(DialogIndex.Trigger_ADS));
             Assert.Contains("COINS | 150 | CLAIM", Program.Screen());
@@ -100,6 +108,14 @@ namespace Tests
             Assert.Equal(1, calls);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(AudioListener.pause);
+
+            // A plain interstitial gives them back too.
+            AdsManager.Instance.ShowInterstitial(true);
+            EngineHost.Step();
+            Assert.Equal(0f, Time.timeScale);
+            EngineHost.RunSeconds(1.2f);
+            Assert.Equal(1f, Time.timeScale);
+            Assert.False(AudioListener.pause);
         }
 
         // Unity Ads busy: IronSource shows; Unity Ads and IronSource busy: AppLovin, which pauses too.
@@ -124,6 +140,15 @@ namespace Tests
             Assert.True(result);
             Assert.Contains("[AppLovin] event REWARDAPPROVEDINFO", GameStart.Log.ToString());
             Assert.Equal(1f, Time.timeScale);
+
+            // AppLovin's video closed early reports no reward.
+            result = null;
+            AppLovin.TestClosedEarly = true;
+            Advertisement.Show("video", null);
+            IronSource.Agent.showInterstitial();
+            AdsManager.Instance.ShowRewardedAds(r => result = r);
+            EngineHost.RunSeconds(1.2f);
+            Assert.False(result);
         }
 
         // A run's end as Gameplay writes it: the brains of the run, then the Result dialog; then "play again".

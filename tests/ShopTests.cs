@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Advertisements;
 using Xunit;
 using static Tests.Session;
 using Object = UnityEngine.Object;
@@ -23,6 +24,10 @@ namespace Tests
             Menu();
             Click("btn_shop");
             Assert.True(Shown(DialogIndex.Shop));
+            Advertisement.TestResult = ShowResult.Failed; // the free coins' ad: no reward, no prize
+            Click("btn_ads", 1.5f);
+            Assert.False(Shown(DialogIndex.Reward));
+            Advertisement.TestResult = ShowResult.Finished;
             Assert.Equal("hats", Shop.Find("portrait/Panel/Frame/LabelShop").GetComponent<TMP_Text>().text);
             GameObject hats = Shop.Find("portrait/Panel/Frame/ContentUI/tabs_sub/scvHatCoinsShop").gameObject;
             GameObject upgrades = Shop.Find("portrait/Panel/Frame/ContentUI/scvUpgradeShop").gameObject;
@@ -174,6 +179,10 @@ namespace Tests
             Assert.False(Data.equippedHats[5]);
 
             Click("tab_videos");
+            Advertisement.TestResult = ShowResult.Failed; // a video without reward counts nothing
+            Click("btn_unlock_ads", 1, 1.5f);
+            Assert.Equal(0, Data.commonData.watchAdsTimeOfHat[8]);
+            Advertisement.TestResult = ShowResult.Finished;
             for (int i = 0; i < 3; i++)
             {
                 Assert.False(Data.ownedHats[8]);

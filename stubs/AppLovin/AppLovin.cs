@@ -5,6 +5,8 @@ public static class AppLovin
 {
     static string s_listener;
     static bool s_showing;
+    // A rewarded video closed before its end (no approval); only a test sets it.
+    public static bool TestClosedEarly;
     static bool s_initialized => AdPlayback.Loaded("AppLovin");
 
     static bool Showing => s_showing && AdPlayback.Alive;
@@ -35,7 +37,7 @@ public static class AppLovin
     public static void ShowRewardedInterstitial()
     {
         if (Begin("VIDEOBEGAN"))
-            AdPlayback.After(AdPlayback.AdSeconds, () => End("VIDEOSTOPPED", "REWARDAPPROVEDINFO", "HIDDENREWARDED"));
+            AdPlayback.After(AdPlayback.AdSeconds, () => End(TestClosedEarly ? new[] { "VIDEOSTOPPED", "HIDDENREWARDED" } : new[] { "VIDEOSTOPPED", "REWARDAPPROVEDINFO", "HIDDENREWARDED" }));
     }
 
     public static void ShowInterstitial()

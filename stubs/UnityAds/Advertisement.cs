@@ -19,6 +19,8 @@ namespace UnityEngine.Advertisements
     public static class Advertisement
     {
         static bool s_showing;
+        // How a shown ad ends; only a test sets another (a skipped or failed ad).
+        public static ShowResult TestResult = ShowResult.Finished;
         static bool s_initialized => AdPlayback.Loaded("UnityAds");
         public static bool isShowing => s_showing && AdPlayback.Alive;
 
@@ -48,8 +50,8 @@ namespace UnityEngine.Advertisements
             AdPlayback.After(AdPlayback.AdSeconds, () =>
             {
                 s_showing = false;
-                Debug.Log("[UnityAds] finished " + (placementId ?? "default placement"));
-                cb?.Invoke(ShowResult.Finished);
+                Debug.Log("[UnityAds] " + TestResult.ToString().ToLowerInvariant() + " " + (placementId ?? "default placement"));
+                cb?.Invoke(TestResult);
             });
         }
     }
