@@ -8,6 +8,7 @@ using UnityEngine;
 /// A daily mission row from config_quests. progress and maxProgress hold the player's state, and
 /// MissionLst resets them when it is built.
 /// </summary>
+[Serializable]
 public class Mission
 {
 	public int Id;

@@ -180,14 +180,13 @@ public class MissionDataManager : Singleton<MissionDataManager>
 	public void InitMissionInfoData(Action callback)
 	{
 		missionConfig = GetComponent<MissionConfig>();
+		allTypeCount = missionConfig.AllTypeMission();
 
 		if (PlayerPrefs.HasKey("KEY_MS_Target"))
 		{
 			string json = PlayerPrefs.GetString("KEY_MS_Target");
 			currentMissionInfo = JsonUtility.FromJson<MissionInfo>(json);
 
-			// allTypeCount is still 0 on this path because it is set further down, so
-			// CreateMissionTarget picks type 0 here.
 			if (currentMissionInfo.isFinish)
 			{
 				currentMissionInfo = CreateMissionTarget(DifficultMisison.Easy);
@@ -202,8 +201,6 @@ public class MissionDataManager : Singleton<MissionDataManager>
 			prevType = currentMissionInfo.type;
 			SaveMissionInfoData();
 		}
-
-		allTypeCount = missionConfig.AllTypeMission();
 
 		if (callback != null)
 		{

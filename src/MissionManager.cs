@@ -84,14 +84,12 @@ public class MissionManager : Singleton<MissionManager>
     {
         while (true)
         {
-            // This counts the seconds left until midnight, between 1 and 86400. At 23:59:59 it is
-            // 1, and that tick runs ResetDay.
+            // This counts the seconds left until midnight, between 1 and 86400.
             int curTime = DateTime.Now.Hour * 3600 + DateTime.Now.Minute * 60 + DateTime.Now.Second;
             int timeCount = 86400 - curTime;
 
-            // The reset fires only if a tick lands exactly on the last second, and ResetDay itself
-            // checks IsChangeDay.
-            if (timeCount == 1)
+            // The first tick of a new day runs ResetDay.
+            if (this.IsChangeDay)
             {
                 this.ResetDay();
             }

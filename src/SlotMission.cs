@@ -111,7 +111,7 @@ public class SlotMission : MonoBehaviour
                 // && binds tighter than ||. A mission of this slot is kept if the first tier of
                 // its bonus upgrade is bought, or if it has no bonus and is not type 2, or if it
                 // is type 2 and CheckMission finds something still unowned.
-                if (allMisions[i].slot == slot && CheckUpgrade((BonusType)allMisions[i].bonus) || (allMisions[i].slot == slot && allMisions[i].bonus == 0 && allMisions[i].typeMission != 2 || (allMisions[i].slot == slot && allMisions[i].typeMission == 2 && CheckMission(allMisions[i]))))
+                if (allMisions[i].slot == slot && allMisions[i].bonus != 0 && CheckUpgrade((BonusType)allMisions[i].bonus) || (allMisions[i].slot == slot && allMisions[i].bonus == 0 && allMisions[i].typeMission != 2 || (allMisions[i].slot == slot && allMisions[i].typeMission == 2 && CheckMission(allMisions[i]))))
                 {
                     missions.Add(allMisions[i]);
                 }

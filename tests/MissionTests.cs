@@ -201,12 +201,59 @@ namespace Tests
                 data.CurDayMission = DateTime.Now.Day % 28 + 1;
                 data.ClaimBigReward = true;
                 for (int i = 0; i < 3; i++) { data.CurrentMission[i] = 106; data.CurrentProcess[i] = data.MaxProcess[i] = 1; data.ClaimMission[i] = true; }
+                // Every hat owned and the first upgrade bought: of the shop missions only "Buy 1 upgrade" is left.
+                data.boughtSkillUpgrades[0] = true;
+                Array.Fill(data.ownedHats, true);
             });
             EngineHost.RunSeconds(3f);
             Assert.Equal(DateTime.Now.Day, Data.CurDayMission);
             Assert.False(Data.ClaimBigReward);
             Assert.Equal(new[] { false, false, false }, Data.ClaimMission);
             Assert.Equal(new[] { 0, 0, 0 }, Data.CurrentProcess);
+            Assert.Equal(373, Data.CurrentMission[2]);
+
+            // Left running past midnight: the stored day is the day before, and the next tick renews the missions.
+            Data.CurDayMission = DateTime.Now.Day % 28 + 1;
+            Data.ClaimMission[0] = true;
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(DateTime.Now.Day, Data.CurDayMission);
+            Assert.False(Data.ClaimMission[0]);
+        }
+
+        // Daily mission rows saved through SaveMissionData come back with their progress at the next launch.
+        [Fact]
+        public void SavedDailyMissionRowsComeBackAtTheNextLaunch()
+        {
+            Menu(data =>
+            {
+                data.CurDayMission = DateTime.Now.Day;
+                int[] ids = { 106, 206, 373 };
+                for (int i = 0; i < 3; i++) { data.CurrentMission[i] = ids[i]; data.CurrentProcess[i] = 0; data.MaxProcess[i] = 1; }
+            });
+            MissionDataManager.Instance.FindMission(101).progress = 7;
+            MissionDataManager.Instance.SaveMissionData();
+            GameStart.Restart();
+            ToMenu();
+            Assert.Equal(7, MissionDataManager.Instance.FindMission(101).progress);
+        }
+
+        // A finished target saved before the launch is swapped for an Easy one drawn from all the types.
+        [Fact]
+        public void AFinishedSavedMissionIsSwappedAtLaunchForAnEasyOneOfAnyType()
+        {
+            GameStart.Boot(data =>
+            {
+                data.HasDoneTutorial = true;
+                PlayerPrefs.SetString(MissionDataManager.KEY_MS_Target, JsonUtility.ToJson(new MissionInfo { type = 8, typeName = "COLLECTOR",
+                    description = "Collect %d coins", target1 = 5, target2 = 10, target3 = 20, currentTarget = 3, doing = 20, isFinish = true }));
+            });
+            EngineHost.RunSeconds(3f);
+            MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+            Assert.False(mission.isFinish);
+            Assert.Equal(DifficultMisison.Easy, mission.difficult);
+            Assert.NotEqual(1, mission.type); // the draw of the reset's seed; with no types counted it was always the first
+            Assert.Equal(mission.typeName, Text(ViewManager.Instance.currentView, "FrameMission/lblTypeName"));
+            NoException();
         }
     }
 }
