@@ -409,12 +409,13 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 							isCountGainMonster = false;
 						}
 					}
-					// Each call starts a new 5-second timer without cancelling earlier ones.
-					StartCoroutine(GetMonsterNoDieInS());
+					// Each call restarts the 5-second timer.
+					StopCoroutine("GetMonsterNoDieInS");
+					StartCoroutine("GetMonsterNoDieInS");
 				}
 				else
 				{
-					StopCoroutine(GetMonsterNoDieInS());
+					StopCoroutine("GetMonsterNoDieInS");
 				}
 				break;
 			case 12:
@@ -530,8 +531,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		while (true)
 		{
 			yield return new WaitForSeconds(1f);
-			// Gated by isRunLessMeter, not isRunLessTime.
-			if (isRunLessMeter)
+			if (isRunLessTime)
 			{
 				if (Gameplay.Instance.IsPlaying)
 				{
