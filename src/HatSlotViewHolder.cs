@@ -117,8 +117,12 @@ public class HatSlotViewHolder : CellViewsHolder
 
     public void UpdateHat(HatSlot data)
     {
-        // Cleared because a recycled cell may have been the selected one for another hat.
+        // Cleared because a recycled cell may have been the selected one for another hat, or shown
+        // another currency's widgets.
         selectBorder.SetActive(false);
+        foreach (Component widget in new Component[] { lockIcon, lockAds, lockMission, btnBuyUseCoins, btnBuyUseToken,
+            btnBuyUseAds, btnEquip, btnUnequip, countAds, countMission })
+            widget.gameObject.SetActive(false);
         iconHat.sprite = data.hatSprite;
         iconHat.SetNativeSize();
         hatIndex = data.hatIndex;
@@ -223,6 +227,7 @@ public class HatSlotViewHolder : CellViewsHolder
         if (sAds >= data.currency.amount || LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex])
         {
             iconHat.material = null;
+            lockAds.gameObject.SetActive(false);
             btnBuyUseAds.gameObject.SetActive(false);
             txtCountAds.transform.parent.gameObject.SetActive(false);
 

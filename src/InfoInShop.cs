@@ -103,14 +103,14 @@ public class InfoInShop : MonoBehaviour
     }
 
     /// <summary>
-    /// This sets the same panel states as ShowUpgrade, and the condition panels stay hidden.
+    /// This shows the condition panels and hides the upgrade and mission panels.
     /// </summary>
     private void ShowCondition()
     {
         panel_Mission.SetActive(false);
-        panel_Upgrade_Portrail.SetActive(true);
-        panel_Upgrade_Landscape.SetActive(true);
-        panel_ConditionUpgrade_Portrail.SetActive(false);
-        panel_ConditionUpgrade_Landscape.SetActive(false);
+        panel_Upgrade_Portrail.SetActive(false);
+        panel_Upgrade_Landscape.SetActive(false);
+        panel_ConditionUpgrade_Portrail.SetActive(true);
+        panel_ConditionUpgrade_Landscape.SetActive(true);
     }
 }

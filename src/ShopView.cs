@@ -37,6 +37,7 @@ public class ShopView : MonoBehaviour
 
     public MonsterReviewManager[] monstersUpgrade;
     public GameObject[] upgradeBonus;
+    private IEnumerator waitEndAnimNinja;
 
     private void Awake()
     {
@@ -236,8 +237,10 @@ public class ShopView : MonoBehaviour
                 {
                     // Stops a pending delayed shot so repeated clicks during the appear animation
                     // fire only one shuriken, 1 s later.
-                    StopCoroutine("WaitEndAnimNinja");
-                    StartCoroutine(WaitEndAnimNinja(1f, shuriken));
+                    if (waitEndAnimNinja != null)
+                        StopCoroutine(waitEndAnimNinja);
+                    waitEndAnimNinja = WaitEndAnimNinja(1f, shuriken);
+                    StartCoroutine(waitEndAnimNinja);
                 }
             }
             else if (orderUpgrade == 2)

@@ -69,9 +69,9 @@ public class UIHatMissionShopScrollViewAdapter : GridAdapter<GridParams, HatSlot
         List<IAPGroup> IAPs = SIS.IAPManager.GetInstance().IAPs; 
         hatGroup = IAPs.Find(group => group.name == "HATSHOP");
 
-        // The >= check keeps zero amounts too, so every item needs at least four virtualPrice
-        // entries. A hat can appear in both grids.
-        missionsHat.AddRange (hatGroup.items.FindAll(item => item.virtualPrice[3].amount >= 0));
+        // Every item needs at least four virtualPrice entries. Only positive amounts (a quest group)
+        // count as mission hats.
+        missionsHat.AddRange (hatGroup.items.FindAll(item => item.virtualPrice[3].amount > 0));
 
         if (missionsHat.Count > 0) {
             this.LazyAddItems (missionsHat.Count);

@@ -104,9 +104,9 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
         List<SIS.IAPGroup> list = SIS.IAPManager.GetInstance().IAPs;
         upgradeGroup = list.Find((group) => { return group.name == "UPGRADESHOP"; });
         filterIAPItem.Clear();
-        filterIAPItem.AddRange(upgradeGroup.items.FindAll((item) => item.virtualPrice[0].amount >= 0));
         if (upgradeGroup != null)
         {
+            filterIAPItem.AddRange(upgradeGroup.items.FindAll((item) => item.virtualPrice[0].amount >= 0));
             // Models are created lazily through CreateNewModel, so filterIAPItem must be filled
             // before this call.
             this.LazyAddItems(filterIAPItem.Count);

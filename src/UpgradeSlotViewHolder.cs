@@ -35,6 +35,9 @@ public class UpgradeSlotViewHolder : CellViewsHolder
             {
                 for (int i = 0; i < conditionList.Count; i++)
                 {
+                    // A NONE entry ends the list, as in the info panel.
+                    if (conditionList[i] == TypeConditionIndex.NONE)
+                        break;
                     bool value = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1];
                     if (value == false)
                     {
@@ -269,6 +272,8 @@ public class UpgradeSlotViewHolder : CellViewsHolder
         {
             for (int i = 0; i < conditionList.Count; i++)
             {
+                if (conditionList[i] == TypeConditionIndex.NONE)
+                    break;
                 bool value = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1];
                 if (value == false)
                 {

@@ -13,6 +13,7 @@ namespace Tests
     public class ShopTests
     {
         static Transform Shop => DialogManager.Instance.FindDialog(DialogIndex.Shop).transform;
+        const string HatTabs = "portrait/Panel/Frame/ContentUI/tabs_sub/";
         static string Texts(Transform t) => string.Join(" | ", t.GetComponentsInChildren<TMP_Text>().Select(x => x.text));
 
         static void Hide(DialogIndex dialog) => DialogManager.Instance.HideDialog(DialogManager.Instance.FindDialog(dialog));
@@ -51,7 +52,8 @@ namespace Tests
             NoException();
         }
 
-        // A tier needs the tier before it; a listed prerequisite (Tsunami Lv4 needs Horde Lv3) is checked too; a free tier is owned.
+        // A tier needs the tier before it; a listed prerequisite (Tsunami Lv4 needs Horde Lv3) is checked too, up to a NONE
+        // entry that ends the list; a free tier is owned.
         [Fact]
         public void UpgradePrerequisitesGateTheBuy()
         {
@@ -61,6 +63,7 @@ namespace Tests
             Assert.True(Data.boughtSkillUpgrades[8]); // Ninja Lv1 costs nothing
             Click("UpgradeCell(Clone)", 9);
             Assert.Contains("OWNED", Texts(Shop));
+            Click("UpgradeCell(Clone)", 10); // Ninja Lv2's preview throws a shuriken
             Click("UpgradeCell(Clone)", 2);
             Assert.False(EngineHost.Click("btn_upgrade", 2));
             Assert.Contains("UNLOCK THE LEVEL BEFORE FIRST", Texts(Shop));
@@ -76,6 +79,7 @@ namespace Tests
                 Click("btn_upgrade", 2);
             }
             Assert.Equal(10000 - 500 - 2000 - 6000, Data.gold);
+            UpgradeConfig.Instance.FindUpgrade(TypeConditionIndex.Tsunami_4).conditions.Add(TypeConditionIndex.NONE);
             Click("UpgradeCell(Clone)", 8);
             Click("btn_upgrade", 2);
             Assert.True(Data.boughtSkillUpgrades[7]);
@@ -153,7 +157,9 @@ namespace Tests
             NoException();
         }
 
-        // Tokens buy after the confirm pop-up, three videos unlock the Santa Hat, a done quest group (1) the Army Helmet.
+        // Tokens buy after the confirm pop-up, three videos unlock the Santa Hat (its lock goes), a done quest group (1) the
+        // Army Helmet; only the two quest hats are in the missions tab. A cell rebound to another currency's hat (as a
+        // scroll view recycles it) shows only that hat's widgets.
         [Fact]
         public void HatsUnlockByTokensVideosAndMissionsAndEquip()
         {
@@ -181,13 +187,18 @@ namespace Tests
             }
             Assert.Equal(3, Data.commonData.watchAdsTimeOfHat[8]);
             Assert.True(Data.ownedHats[8]);
+            Assert.False(Shop.Find(HatTabs + "scvHatVideoShop/Content").GetChild(0).Find("Views/lockAds").gameObject.activeSelf);
             Click("btn_equip", 1);
             Assert.True(Data.equippedHats[8]);
 
             Click("tab_missions");
+            Assert.Equal(2, Shop.Find(HatTabs + "scvHatMissionShop/Content").childCount);
             Click("btn_equip", 1);
             Assert.True(Data.ownedHats[10] && Data.equippedHats[10]);
             Assert.Contains("Equipped Hat: 2", Texts(Shop));
+            HatSlotViewHolder cell = Shop.GetComponentInChildren<UIHatTokenShopScrollViewAdapter>(true).GetCellViewsHolder(0);
+            cell.UpdateHat(Shop.GetComponentInChildren<UIHatMissionShopScrollViewAdapter>().Data[1]);
+            Assert.Equal(new[] { "lockMission", "countMission" }, cell.root.Find("Views").Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "icon").Select(t => t.name));
             Click("btn_back");
             Assert.Equal(new[] { "hat_08", "hat_10" }, Gameplay.Instance.EquippedHatIdx);
             NoException();
@@ -213,6 +224,20 @@ namespace Tests
             Assert.Equal("Theme1(Clone)", Gameplay.Instance.currentActiveTheme.name);
             Assert.Equal(new[] { "Theme1(Clone)" }, GameObject.FindGameObjectsWithTag("Theme").Where(t => t.activeSelf).Select(t => t.name));
             NoException();
+        }
+
+        // The info panel's condition view, with its panels wired: only the condition panels show.
+        [Fact]
+        public void InfoPanelShowsTheConditionView()
+        {
+            Menu();
+            Click("btn_upgrade");
+            InfoInShop info = Shop.GetComponentInChildren<InfoInShop>();
+            GameObject[] panels = { info.panel_Mission = new GameObject("mission"), info.panel_Upgrade_Portrail = new GameObject("upgrade"),
+                info.panel_Upgrade_Landscape = new GameObject("upgrade"), info.panel_ConditionUpgrade_Portrail = new GameObject("condition"),
+                info.panel_ConditionUpgrade_Landscape = new GameObject("condition") };
+            info.ShowInfo(TypeShop.ConditionUpgrade, 0);
+            Assert.Equal(new[] { "condition", "condition" }, panels.Where(p => p.activeSelf).Select(p => p.name));
         }
 
         // X2 Monsters, Bonus +10s, Coins Bomb and Coins Car picked before the run: used up, saved, and in effect.
