@@ -27,8 +27,7 @@ public class BackBtnManager : Singleton<BackBtnManager>
     // Update is called once per frame
     private void Update()
     {
-        // On an empty stack lstBack.Count - 1 is -1, and HideCurUI then fails indexing the last
-        // entry.
+        // On an empty stack lstBack.Count - 1 is -1, and HideCurUI then does nothing.
         if (Input.GetKeyUp(KeyCode.Escape))
         {
             HideCurUI(lstBack.Count - 1);
@@ -64,7 +63,7 @@ public class BackBtnManager : Singleton<BackBtnManager>
     /// </summary>
     private void HideCurUI(int indexInLst)
     {
-        if (canBackBtn)
+        if (canBackBtn && lstBack.Count > 0)
             if (lstBack[lstBack.Count - 1].elementName == ViewIndex.MainMenu.ToString()) ShowPopUpQuit();
             else
             {

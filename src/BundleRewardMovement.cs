@@ -110,11 +110,11 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
     {
         int poolSize = m_imageSpritePool.Length;
         int cursorStart = currentImageSpritePoolCursor;
-        // The scan runs only from the cursor to the end of the array and does not wrap within one
-        // call, so null can come back while slots before the cursor are free. Callers then skip
-        // that reward item.
-        for (int i = cursorStart; i < poolSize; i++)
+        // The scan starts at the cursor and wraps round to the slots before it, so null comes back
+        // only when every slot is busy. Callers then skip that reward item.
+        for (int n = 0; n < poolSize; n++)
         {
+            int i = (cursorStart + n) % poolSize;
             if (!m_imageSpritePool[i].gameObject.activeSelf)
             {
                 var spriteRenderer = m_imageSpritePool[i].GetComponent<SpriteRenderer>();
@@ -139,8 +139,9 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
     {
         int poolSize = m_imageSpritePool.Length;
         int cursorStart = currentImageSpritePoolCursor;
-        for (int i = cursorStart; i < poolSize; i++)
+        for (int n = 0; n < poolSize; n++)
         {
+            int i = (cursorStart + n) % poolSize;
             if (!m_imageSpritePool[i].gameObject.activeSelf)
             {
                 // This is the mirror of GetReadyImageObject: the Image is disabled and the
@@ -285,6 +286,9 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
                     moveAnim.DoUIMoveAnim(imageInPool.GetComponent<RectTransform>(), target, moveDuration, () =>
                     {
                         imageInPool.gameObject.SetActive(false);
+                        // Back under this kept object, so a later scene change does not destroy it
+                        // with the canvas.
+                        imageInPool.transform.SetParent(transform, false);
                         if (endAnim != null)
                         {
                             // Passing true makes ZoomBounceAnim call cb as the bounce starts, not
@@ -312,7 +316,7 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
                 {
                     moveAnim.DoMoveAnim(gameObjectInPool, target.transform, moveDuration, () =>
                     {
-                        gameObject.SetActive(false);
+                        gameObjectInPool.SetActive(false);
                         endAnim.DoAnim(target.transform, endDuration, true, cb);
                     });
                 });
@@ -333,7 +337,7 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
                 {
                     moveAnim.DoMoveAnim(gameObjectInPool, target.transform, moveDuration, () =>
                     {
-                        this.gameObject.SetActive(false);
+                        gameObjectInPool.SetActive(false);
                         endAnim.DoAnim(target.transform, endDuration, true, cb);
                     });
                 });

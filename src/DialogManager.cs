@@ -66,9 +66,11 @@ public class DialogManager : Singleton<DialogManager> {
 
     public void HideAllDialog(System.Action callback = null) {
         // Throws when no dialog is open. The callback fires when the top dialog starts hiding, not
-        // when it finishes.
-        dialogs[dialogs.Count - 1].OnOutAnimationsFinish.RemoveListener(() => HandleHideAllDialog(callback));
-        dialogs[dialogs.Count - 1].OnOutAnimationsStart.AddListener(() => HandleHideAllDialog(callback));
+        // when it finishes, and once: the listener removes itself.
+        UIElement top = dialogs[dialogs.Count - 1];
+        UnityEngine.Events.UnityAction onHide = null;
+        onHide = () => { top.OnOutAnimationsStart.RemoveListener(onHide); HandleHideAllDialog(callback); };
+        top.OnOutAnimationsStart.AddListener(onHide);
 
         for (int i = 0; i < dialogs.Count; i++) {
             // Only visible dialogs are removed from the back-button list, but all of them are

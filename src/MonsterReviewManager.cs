@@ -35,8 +35,9 @@ public class MonsterReviewManager : Singleton<MonsterReviewManager> {
         // This replaces the inspector array with the active children only, since inactive ones are
         // skipped by default.
         monsters = GetComponentsInChildren<MonsterReviewObject>();
-        // Starts on the second monster, so with a single monster none is shown.
+        // Starts on the second monster, or the first when there is only one.
         indexCurMonster = 1;
+        if (indexCurMonster >= monsters.Length) indexCurMonster = 0;
         NotHaveHat();
         for (int i = 0; i < monsters.Length; i++)
         {

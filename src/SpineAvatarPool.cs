@@ -95,6 +95,7 @@ public class SpineAvatarPool : MonoBehaviour
 
     public void ClearAll()
     {
+        m_pools.RemoveAll(item => item.gameObject == null);
         foreach (var item in m_pools)
         {
             item.gameObject.SetActive(false);
@@ -116,6 +117,7 @@ public class SpineAvatarPool : MonoBehaviour
             return null;
         }
 
+        m_pools.RemoveAll(item => item.gameObject == null);
         int iSearchIndex = -1;
         for (int i = 0; i < m_pools.Count; i++)
         {
@@ -131,6 +133,7 @@ public class SpineAvatarPool : MonoBehaviour
         if (iSearchIndex != -1)
         {
             spinObject = m_pools[iSearchIndex].skeletonAnimation;
+            spinObject.transform.SetParent(pr != null ? pr : m_unsedHolder, false);
         }
         else
         {
@@ -147,6 +150,7 @@ public class SpineAvatarPool : MonoBehaviour
 
     void Update()
     {
+        m_pools.RemoveAll(item => item.gameObject == null);
         foreach (var item in m_pools)
         {
             bool bIsEnable = item.gameObject.activeSelf;
@@ -158,6 +162,7 @@ public class SpineAvatarPool : MonoBehaviour
             if (item.bInUsed && !bIsEnable)
             {
                 item.skeletonAnimation.transform.SetParent(m_unsedHolder, false);
+                item.gameObject.SetActive(false);
                 item.bInUsed = false;
             }
         }

@@ -27,12 +27,13 @@ public class UIHelper : MonoBehaviour
     public T New<T>(Transform parentHolder) where T : MonoBehaviour
     {
         string typeClass = typeof(T).FullName;
-        GameObject go = Instantiate(Resources.Load(string.Format("prefabs/{0}", typeClass), typeof(GameObject))) as GameObject;
+        GameObject go = Resources.Load(string.Format("prefabs/{0}", typeClass), typeof(GameObject)) as GameObject;
         if (go == null)
         {
             Debug.LogError("khong tin thay file prefab: " + string.Format("prefabs/{0}", typeClass));
             return null;
         }
+        go = Instantiate(go);
 
         go.gameObject.SetActive(true);
 

@@ -35,12 +35,15 @@ public class UIZombieHatAvatar : MonoBehaviour
     }
     public void ChangeAnimation()
     {
-        // Example: a roll of 5 becomes 6 and is rerolled to 0–3. After the final +1 the ID lies in
-        // 1–12, with 6 drawn only by the reroll.
+        // Example: a roll of 5 becomes 6 and is rerolled to 0–3, then +1. The ID lies in 1–12 and
+        // is never 6.
         m_zoombieID = GLRandom.Range(0, 12);
         m_zoombieID++;
-        if (m_zoombieID == 6) m_zoombieID = GLRandom.Range(0, 4);
-        m_zoombieID++;
+        if (m_zoombieID == 6)
+        {
+            m_zoombieID = GLRandom.Range(0, 4);
+            m_zoombieID++;
+        }
         zombieGraphic.AnimationState.SetAnimation(0, "Move_" + m_zoombieID, true);
         for (int i = 0; i < 12; i++)
         {
@@ -58,7 +61,7 @@ public class UIZombieHatAvatar : MonoBehaviour
                     Attachment attachment = zombieGraphic.Skeleton.GetAttachment(slotID, m_wearingHatId);
                     slot.Attachment = attachment;
                 }
-                else
+                else if (slot != null)
                 {
                     slot.A = 0;
                 }

@@ -92,7 +92,7 @@ public class ViewManager : Singleton<ViewManager>
         currentView.OnInAnimationsFinish.RemoveAllListeners();
         currentView.OnInAnimationsFinish.AddListener(() =>
         {
-            BackBtnManager.Instance.AddLstBack(currentView);
+            BackBtnManager.Instance.AddLstBack(dic[viewIndex]);
             BackBtnManager.Instance.canBackBtn = true;
             callback?.Invoke();
         });

@@ -151,7 +151,8 @@ namespace Tests
         }
 
         // The pool (made by UIHelper.New from prefabs/SpineAvatarPool) hands out clones and takes back the ones
-        // switched off.
+        // switched off or under a parent switched off; a reused one goes under the parent asked for; one destroyed
+        // with its parent leaves the pool.
         [Fact]
         public void SpineAvatarPoolReusesAvatarsSwitchedOff()
         {
@@ -165,9 +166,23 @@ namespace Tests
             Assert.Equal("Unused", a.transform.parent.name);
             Assert.Same(a, SpineAvatarPool.Instance.New("Tsunami_Spine"));
             Assert.True(a.gameObject.activeSelf);
+            Transform other = new GameObject("other").transform;
+            a.gameObject.SetActive(false);
+            EngineHost.Step();
+            Assert.Same(a, SpineAvatarPool.Instance.New("Tsunami_Spine", other));
+            Assert.Same(other, a.transform.parent);
+            other.gameObject.SetActive(false);
+            EngineHost.Step();
+            Assert.Same(a, SpineAvatarPool.Instance.New("Tsunami_Spine", holder));
+            Object.Destroy(holder.gameObject);
+            EngineHost.Step(2);
+            Assert.NotNull(SpineAvatarPool.Instance.New("Tsunami_Spine"));
+            NoException();
         }
 
-        // Coins flying to a counter: three UI items and two world sprites each call back once and go back to the pool.
+        // Coins flying to a counter: three UI items, two world sprites, two pooled copies and two given objects each call
+        // back once and go back to the pool (switched off, the flyer itself left on); after a scene change the UI
+        // items fly again.
         [Fact]
         public void RewardFlyOutCallsBackOncePerItem()
         {
@@ -182,11 +197,64 @@ namespace Tests
                 new RandomScaleUpAnim(100), new MoveSplineAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
             fly.DoAnimRewardMovement(coin, Vector3.zero, 2, target.gameObject, 0.3f, 0.5f, 0.3f,
                 new BounceAnim(), new MoveLinearAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
+            GameObject star = new GameObject("star");
+            BundleRewardMovement.PreloadObject(star, 2);
+            fly.DoAnimRewardMovement(star, Vector3.zero, 2, target.gameObject, 0.3f, 0.5f, 0.3f,
+                new BounceAnim(), new MoveLinearAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
+            GameObject[] items = { new GameObject("item"), new GameObject("item") };
+            fly.DoAnimRewardMovement(items, Vector3.zero, target.gameObject, 0.3f, 0.5f, 0.3f,
+                new BounceAnim(), new MoveLinearAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
             EngineHost.RunSeconds(4);
-            Assert.Equal(5, done);
+            Assert.Equal(9, done);
             Assert.Equal(Vector3.one, target.localScale);
             Assert.Equal(0, Object.FindObjectsOfType<Image>().Count(i => i.name == "ImageSpriteObject"));
+            Assert.True(star.activeSelf && fly.gameObject.activeSelf);
+            Assert.DoesNotContain(Object.FindObjectsOfType<Transform>(), t => t.name == "star(Clone)");
+            Assert.False(items[0].activeSelf || items[1].activeSelf);
+
+            UnityEngine.SceneManagement.SceneManager.LoadScene(Scenes.Main);
+            EngineHost.Step();
+            Assert.Equal(100, Object.FindObjectsOfType<Image>(true).Count(i => i.name == "ImageSpriteObject"));
+            canvas = Attach<Canvas>();
+            target = new GameObject("counter").AddComponent<RectTransform>();
+            fly.DoUIAnimRewardMovement(coin, Vector2.zero, canvas, 3, target, 0.3f, 0.5f, 0.3f,
+                new RandomScaleUpAnim(100), new MoveSplineAndFade(1, 0.5f), new ZoomBounceAnim(target, 1, 0.2f), () => done++);
+            EngineHost.RunSeconds(0.8f);
+            Assert.Equal(3, Object.FindObjectsOfType<Image>().Count(i => i.name == "ImageSpriteObject"));
             NoException();
+        }
+
+        // Hiding all dialogs calls back once; a later hide of the same dialog calls nothing.
+        [Fact]
+        public void HideAllDialogCallsBackOnce()
+        {
+            Menu();
+            int calls = 0;
+            Click("btn_settings");
+            DialogManager.Instance.HideAllDialog(() => calls++);
+            EngineHost.RunSeconds(0.5f);
+            Click("btn_settings");
+            Click("btn_back");
+            Assert.Equal(1, calls);
+        }
+
+        // The preview zombie's random move: an id from 1 to 12 but 6, wearing the hat in that zombie's slot.
+        [Fact]
+        public void ZombieHatAvatarPicksAZombieThatExistsAndShowsItsHat()
+        {
+            Menu();
+            SkeletonGraphic graphic = Attach<SkeletonGraphic>();
+            UIZombieHatAvatar avatar = Attach<UIZombieHatAvatar>(graphic.gameObject);
+            EngineHost.Step();
+            avatar.WearingHatId = "hat_03";
+            var ids = new SortedSet<int>();
+            for (int i = 0; i < 300; i++)
+            {
+                avatar.ChangeAnimation();
+                ids.Add(avatar.ZombieId);
+                Assert.Equal("hat_03", graphic.Skeleton.FindSlot("Hat_" + avatar.ZombieId).Attachment?.Name);
+            }
+            Assert.Equal(new[] { 1, 2, 3, 4, 5, 7, 8, 9, 10, 11, 12 }, ids);
         }
 
         [Fact]
