@@ -13,12 +13,12 @@ public class SFXUIManager : MonoBehaviour
         bool isSound = LocalPlayerProfile.Instance.gameData.SoundStatus;
         if (!isSound)
         {
-            audioSource.mute = false;
+            audioSource.mute = true;
             SFXManager.instance.OffSound();
         }
         else
         {
-            audioSource.mute = true;
+            audioSource.mute = false;
             SFXManager.instance.OnSound();
         }
     }

@@ -14,7 +14,17 @@ namespace Tests
         [Fact]
         public void SettingsSwitchesMuteAndAreSavedPurchasesGoToBilling()
         {
+            // A UI sound source (SFXUIManager) made as a scene would, muted from the saved switch as it wakes.
+            AudioSource UISounds()
+            {
+                GameObject go = new GameObject("SFXUIManager");
+                go.SetActive(false);
+                go.AddComponent<SFXUIManager>().audioSource = go.AddComponent<AudioSource>();
+                go.SetActive(true);
+                return go.GetComponent<AudioSource>();
+            }
             Menu();
+            Assert.False(UISounds().mute);
             Click("btn_settings");
             Transform sound = DialogManager.Instance.FindDialog(DialogIndex.Setting).transform.Find("Frame/Sound");
             Assert.Equal("music_on", sound.Find("btn_music").GetComponent<Image>().sprite.name);
@@ -24,6 +34,7 @@ namespace Tests
             Assert.Equal("sound_off", sound.Find("btn_sound").GetComponent<Image>().sprite.name);
             Assert.True(MusicManager.instance.bgMusic.mute);
             Assert.True(SFXManager.instance.sfxAudio.mute);
+            Assert.True(UISounds().mute);
             Assert.Equal(0f, DoozyUI.UIManager.Soundy.masterVolume);
             string saved = File.ReadAllText(Path.Combine(GameStart.DataPath, "profile_common.json"));
             Assert.Contains("\"bgmStatus\": false", saved);
