@@ -315,7 +315,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         UnityWebRequest uwr = UnityWebRequest.Get(url);
         yield return uwr.SendWebRequest();
 
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             var str = "Error: " + uwr.error;
             cb(false,str);
@@ -337,7 +337,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         yield return uwr.SendWebRequest();
 
 
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             var str = "Error: " + uwr.error;
             cb(false, str);
@@ -376,7 +376,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         yield return uwr.SendWebRequest();
 
 
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             var str = "Error: " + uwr.error;
             cb(false, str);
@@ -402,7 +402,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         yield return uwr.SendWebRequest();
 
 
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             var str = "Error: " + uwr.error;
             cb?.Invoke(false);
@@ -428,7 +428,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         yield return uwr.SendWebRequest();
 
 
-        if (uwr.isNetworkError)
+        if (uwr.isNetworkError || uwr.isHttpError)
         {
             var str = "Error: " + uwr.error;
             cb?.Invoke(false);

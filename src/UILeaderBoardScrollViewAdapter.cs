@@ -234,7 +234,7 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
 
     /// <summary>
     /// Submitting the score doubles as the request for the local user's rank; only on success does
-    /// the header and list refresh follow.
+    /// the header and list refresh follow. On failure the loading popup goes.
     /// </summary>
     public void GetLocalUserDataFromServer()
     {
@@ -250,6 +250,8 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
                  else
                  {
                      LoggerUtils.LogError("CAnnot get leaderboard!!!");
+                     UIElement panelLoading = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.LoadingPopup);
+                     Singleton<DialogManager>.Instance.HideDialog(panelLoading, true);
                  }
              });
     }

@@ -87,6 +87,14 @@ namespace Tests
             Click("btn_confirm");
             Click("BackBtnLeaderboard_Portrail");
 
+            // The leaderboard server answers with an error page (404): the leaderboard opens, the loading popup goes.
+            AltalixLeaderBoardServices.Instance.apiUrl = InternetConntectionWatcher.Instance.checkInternetUrl + "gone?";
+            Click("btn_leaderboard");
+            Assert.True(Dialog(DialogIndex.Leaderboard).isVisible);
+            Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
+            NoException();
+            Click("BackBtnLeaderboard_Portrail");
+
             var server = new LeaderboardServer.Server();
             InternetConntectionWatcher.Instance.checkInternetUrl = server.Start();
             server.Stop();

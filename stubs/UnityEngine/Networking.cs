@@ -32,6 +32,7 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError => m_Result == Result.ConnectionError;
+        public bool isHttpError => m_Result == Result.ProtocolError;
         public bool isDone { get { Wait(); return m_Result != Result.InProgress; } }
 
         UnityWebRequest(string url) { this.url = url; }
