@@ -116,6 +116,11 @@ public class GoogleLeaderboard : Singleton_Template<GoogleLeaderboard> {
                     foreach (var score in data.Scores)
                     {
                         var profile = FindUser(users, score.userID);
+                        // A player whose profile did not load keeps the entry's default name.
+                        if (null == profile)
+                        {
+                            continue;
+                        }
 
                         // Entries are matched by player id, so a repeated id only ever updates its
                         // first entry.
@@ -138,22 +143,25 @@ public class GoogleLeaderboard : Singleton_Template<GoogleLeaderboard> {
     }
 
     /// <summary>
-    /// The cached branch reads whichever board GetLeaderBoardData loaded last, regardless of
-    /// leaderBoardId. Without a cache, only one top score is requested because just the local
-    /// player's PlayerScore is read.
+    /// The cached branch serves only the board GetLeaderBoardData loaded last; another board is
+    /// loaded. Without a cache, only one top score is requested because just the local player's
+    /// PlayerScore is read. A player without a score on the board stays unranked.
     /// </summary>
     public void LoadLocalUserDataAndDisplay(string leaderBoardId, System.Action<LeaderBoardUserData> cb)
     { 
         //Collect Local User 
-        if (null == Social.localUser || null == currentLeaderBoardData)
+        if (null == Social.localUser || null == currentLeaderBoardData || currentLeaderBoardData.Id != leaderBoardId)
         {
             GetLeaderBoardData(leaderBoardId, 1, (LeaderboardScoreData data) =>
             {
                 LeaderBoardUserData userData = new LeaderBoardUserData();
                 userData.PlayerName = Social.localUser.userName;
-                userData.PlayerRank = data.PlayerScore.rank;
                 userData.PlayerId = Social.localUser.id;
-                userData.PlayerScore = data.PlayerScore.formattedValue;
+                if (null != data.PlayerScore)
+                {
+                    userData.PlayerRank = data.PlayerScore.rank;
+                    userData.PlayerScore = data.PlayerScore.formattedValue;
+                }
                 if (null != cb)
                 {
                     cb(userData);
@@ -166,9 +174,12 @@ public class GoogleLeaderboard : Singleton_Template<GoogleLeaderboard> {
             {
                 LeaderBoardUserData userData = new LeaderBoardUserData();
                 userData.PlayerName = Social.localUser.userName;
-                userData.PlayerRank = currentLeaderBoardData.PlayerScore.rank;
                 userData.PlayerId = Social.localUser.id;
-                userData.PlayerScore = currentLeaderBoardData.PlayerScore.formattedValue;
+                if (null != currentLeaderBoardData.PlayerScore)
+                {
+                    userData.PlayerRank = currentLeaderBoardData.PlayerScore.rank;
+                    userData.PlayerScore = currentLeaderBoardData.PlayerScore.formattedValue;
+                }
                 if (null != cb)
                 {
                     cb(userData);

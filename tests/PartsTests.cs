@@ -102,6 +102,20 @@ namespace Tests
                 GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_brains", user => me = user);
                 Assert.Equal(("g-7", "Zed", 1, "1200"), (top.Single().PlayerId, top[0].PlayerName, top[0].PlayerRank, top[0].PlayerScore));
                 Assert.Equal(("Zed", 1, "1200"), (me.PlayerName, me.PlayerRank, me.PlayerScore));
+
+                // Another player signs in on the device: the first one's profile doesn't load, their row keeps no name.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "g-8");
+                Environment.SetEnvironmentVariable("SOCIAL_USER_NAME", "Ann");
+                Social.localUser.Authenticate(null);
+                GoogleLeaderboard.Instance.UpdateScore("lb_brains", 1500);
+                GoogleLeaderboard.Instance.UpdateScore("lb_coins", 30);
+                GoogleLeaderboard.Instance.LoadUserAndDisplay("lb_brains", 10, list => top = list.ToList());
+                Assert.Equal(new[] { "Ann 1500", "Unknow 1200" }, top.Select(u => u.PlayerName + " " + u.PlayerScore));
+                // The player's own entry is the one of the board asked for; on a board without their score, unranked.
+                GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_coins", user => me = user);
+                Assert.Equal(("Ann", 1, "30"), (me.PlayerName, me.PlayerRank, me.PlayerScore));
+                GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_days", user => me = user);
+                Assert.Equal(("Ann", int.MaxValue), (me.PlayerName, me.PlayerRank));
             }
             finally
             {

@@ -23,6 +23,7 @@ namespace GooglePlayGames.BasicApi
 
     public class LeaderboardScoreData
     {
+        public string Id;
         public bool Valid;
         public ulong ApproximateCount;
         public IScore PlayerScore;
@@ -60,7 +61,7 @@ namespace GooglePlayGames
         {
             Debug.Log("[PlayGames] load scores " + leaderboardId + " " + start + " " + rowCount + " " + collection + " " + timeSpan);
             IScore[] all = m_local.Board(leaderboardId);
-            callback?.Invoke(new LeaderboardScoreData { Valid = true, ApproximateCount = (ulong)all.Length, Scores = all.Take(rowCount).ToArray(),
+            callback?.Invoke(new LeaderboardScoreData { Id = leaderboardId, Valid = true, ApproximateCount = (ulong)all.Length, Scores = all.Take(rowCount).ToArray(),
                 PlayerScore = all.FirstOrDefault(s => s.userID == m_local.localUser.id) });
         }
 
