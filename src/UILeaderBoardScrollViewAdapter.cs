@@ -77,8 +77,8 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
 
     /// <summary>
     /// Chain: authenticate, fetch the social name, store it locally, push it to the leaderboard,
-    /// then push the social profile, then refresh. A step that fails leaves the loading popup open
-    /// except on the cancel branch.
+    /// then push the social profile, then refresh. The loading popup also closes when the name push
+    /// fails, and the log-in button stays for another try.
     /// </summary>
     void HandleLogInFaceBook()
     {
@@ -111,6 +111,10 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
                                 GetLocalUserDataFromServer();
                                 Singleton<DialogManager>.Instance.HideDialog(loadingPopup, true);
                             });
+                        }
+                        else
+                        {
+                            Singleton<DialogManager>.Instance.HideDialog(loadingPopup, true);
                         }
                     });
                 });

@@ -58,8 +58,15 @@ namespace Tests
             {
                 MenuWithOwnBoard();
                 Click("btn_leaderboard");
-                Click("btn_login_fb");
                 UIElement leaderboard = Dialog(DialogIndex.Leaderboard);
+                // The server fails the renaming (404): the loading popup goes, the log-in button stays for another try.
+                string apiUrl = AltalixLeaderBoardServices.Instance.apiUrl;
+                AltalixLeaderBoardServices.Instance.apiUrl = InternetConntectionWatcher.Instance.checkInternetUrl + "gone?";
+                Click("btn_login_fb");
+                Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
+                Assert.True(leaderboard.transform.Find("portrait/FrameTotal/PlayerFrame/btn_login_fb").gameObject.activeSelf);
+                AltalixLeaderBoardServices.Instance.apiUrl = apiUrl;
+                Click("btn_login_fb");
                 Assert.Equal("Zed Zombie", Name(leaderboard, "portrait/FrameTotal/PlayerFrame/lblName"));
                 // The list comes back from the server with the new name.
                 Assert.Equal("Zed Zombie", Name(leaderboard, "portrait/FrameTotal/scvLeaderboard/Content/Item(Clone)/lblName"));
