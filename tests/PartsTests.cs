@@ -129,6 +129,7 @@ namespace Tests
         public void SocialLeaderboardReportsToTheSavedBoardAndFindsThePlayer()
         {
             Menu();
+            Social.Active = new UnityEngine.SocialPlatforms.Local { OthersKnown = true };
             Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u1");
             try
             {
@@ -141,6 +142,16 @@ namespace Tests
                 TalroDor.social.LeaderboardManager.GetScoreUser((s, r) => mine = (s, r));
                 Assert.Equal(("300", 1), mine);
                 LeaderBoardUserData local = null;
+                TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
+                Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
+
+                // A second player scores less on this device; back as the first, the board still finds them.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u2");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.ReportScore(100);
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u1");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.lb.LoadScores(null);
                 TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
                 Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
             }

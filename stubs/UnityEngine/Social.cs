@@ -74,6 +74,9 @@ namespace UnityEngine.SocialPlatforms
         public readonly List<string> Calls = new List<string>();
         readonly LocalUser m_User = new LocalUser();
         readonly Dictionary<string, Dictionary<string, long>> m_boards = new Dictionary<string, Dictionary<string, long>>();
+        readonly Dictionary<string, string> m_names = new Dictionary<string, string>();
+        // Set by a test only: LoadUsers also answers the other players who signed in on this device.
+        public bool OthersKnown;
         public ILocalUser localUser => m_User;
         void Log(string call) { Calls.Add(call); Debug.Log("Social: " + call); }
         public void Authenticate(ILocalUser user, Action<bool> callback)
@@ -83,12 +86,16 @@ namespace UnityEngine.SocialPlatforms
             m_User.authenticated = !string.IsNullOrEmpty(id);
             m_User.m_id = id ?? "";
             m_User.m_name = Environment.GetEnvironmentVariable("SOCIAL_USER_NAME") ?? m_User.m_id;
+            if (m_User.authenticated) m_names[m_User.m_id] = m_User.m_name;
             callback?.Invoke(m_User.authenticated);
         }
         public void LoadUsers(string[] userIDs, Action<IUserProfile[]> callback)
         {
             Log("LoadUsers " + string.Join(",", userIDs));
-            callback?.Invoke(m_User.authenticated && Array.IndexOf(userIDs, m_User.id) >= 0 ? new IUserProfile[] { m_User } : new IUserProfile[0]);
+            if (OthersKnown)
+                callback?.Invoke(userIDs.Where(m_names.ContainsKey).Select(id => (IUserProfile)new LocalUser { m_id = id, m_name = m_names[id] }).ToArray());
+            else
+                callback?.Invoke(m_User.authenticated && Array.IndexOf(userIDs, m_User.id) >= 0 ? new IUserProfile[] { m_User } : new IUserProfile[0]);
         }
         public void ReportScore(long score, string board, Action<bool> callback)
         {

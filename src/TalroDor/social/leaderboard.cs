@@ -126,6 +126,7 @@ namespace TalroDor.social
             // load.
             Social.LoadUsers(usersID.ToArray(), (users) =>
             {
+                bool localFound = false;
                 foreach (var score in lb.scores)
                 {
                     IUserProfile user = FindUser(users, score.userID);
@@ -142,6 +143,7 @@ namespace TalroDor.social
 
                     if (score.userID == Social.localUser.id)
                     {
+                        localFound = true;
                         if (userLocalData == null)
                         {
                             userLocalData = new LeaderBoardUserData("Unindetified", int.MaxValue, "xxxxx", "Unknow", "{fbID:-1}");
@@ -151,10 +153,10 @@ namespace TalroDor.social
                         userLocalData.PlayerScore = score.value.ToString();
                         userLocalData.PlayerRank = score.rank;
                     }
-                    else
+                    else if (!localFound)
                     {
-                        // A rank of 100000 and a score of "0" stand for "not on the board".
-                        // GetScoreUser uses the same values.
+                        // A rank of 100000 and a score of "0" stand for "not on the board", until the
+                        // local player's own score comes. GetScoreUser uses the same values.
                         userLocalData = new LeaderBoardUserData("Unindetified", int.MaxValue, "xxxxx", "Unknow", "{fbID:-1}");
                         userLocalData.PlayerId = Social.localUser.id;
                         userLocalData.PlayerName = Social.localUser.userName;
