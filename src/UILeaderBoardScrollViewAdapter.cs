@@ -208,7 +208,11 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
         playerScoreText.text = LocalStatisticsTracker.Instance.trackingData.playerData.maxScore.ToString();
 
         // Ranks 1 to 3 get their own badge; everything else, including 0 or negative, uses the
-        // generic badge. Previously shown badges are not hidden here.
+        // generic badge. The badge of an earlier refresh is hidden first.
+        displayTop1.SetActive(false);
+        displayTop2.SetActive(false);
+        displayTop3.SetActive(false);
+        displayTopOther.SetActive(false);
         if (lbData.PlayerRank == 1)
         {
             displayTop1.gameObject.SetActive(true);

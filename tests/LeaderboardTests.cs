@@ -13,9 +13,9 @@ namespace Tests
     public class LeaderboardTests
     {
         static string Name(Component root, string path) => root.transform.Find(path).GetComponent<Text>().text;
-        // A list row: name, score and the rank on its badge.
-        static string Row(Transform r) => Name(r, "lblName") + " " + Text(r, "panel_brain/lbl") + " #" +
-            new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Text(r, b + "/lbl")).Single();
+        // The rank on the one badge shown, and a list row: name, score and that rank.
+        static string Badge(Transform r) => new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Text(r, b + "/lbl")).Single();
+        static string Row(Transform r) => Name(r, "lblName") + " " + Text(r, "panel_brain/lbl") + " #" + Badge(r);
 
         // The main menu with the leaderboard on a board of its own (the server lives for the whole test run).
         static string MenuWithOwnBoard()
@@ -46,6 +46,12 @@ namespace Tests
             // The rival's Facebook avatar: the server has none, so the row keeps the default.
             Assert.Null(list.GetChild(0).Find("RawImage").GetComponent<RawImage>().texture);
             Assert.True(player.userID.Length == 10 && player.userName == "Player" + player.userID);
+
+            // The player climbs above the rival: the header shows the new rank's badge alone.
+            Click("BackBtnLeaderboard_Portrail");
+            LocalStatisticsTracker.Instance.trackingData.playerData.maxScore = 70;
+            Click("btn_leaderboard");
+            Assert.Equal("1", Badge(leaderboard.transform.Find("portrait/FrameTotal/PlayerFrame")));
             NoException();
         }
 
