@@ -126,6 +126,7 @@ public class LeaderBoardItemViewHolder : BaseItemViewsHolder
         // started.
         RawImage saveAvatar = avatar;
         string saveFBID = fbID;
+        LeaderBoardSlot saveModel = m_dataModel;
         if (fbAvatar.ContainsKey(fbID))
         {
             saveAvatar.texture = fbAvatar[fbID];
@@ -136,9 +137,12 @@ public class LeaderBoardItemViewHolder : BaseItemViewsHolder
             {
                 Debug.Log("CALL FB GEt Profile pic!!");
                 // The row may have been recycled to another player by the time the picture
-                // arrives.
+                // arrives; then it keeps that player's avatar.
                 fbAvatar[fbID] = texture;
-                saveAvatar.texture = texture;
+                if (saveModel == m_dataModel)
+                {
+                    saveAvatar.texture = texture;
+                }
             });
         }
     }
