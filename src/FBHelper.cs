@@ -21,5 +21,6 @@ public class FBHelper
 
         // On a download error the callback gets no picture (null), so callers waiting on it go on.
         callback.Invoke(www.error != null ? null : www.texture);
+        www.Dispose();
     }
 }

@@ -48,6 +48,7 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 			} else {
 				m_HasInternet = true;
 			}
+			url.Dispose();
 			m_HasCheckNetworkDone = true;
 		}
 		else

@@ -216,6 +216,7 @@ public class UILoading : MonoBehaviour
             {
                 m_HasInternet = true;
             }
+            url.Dispose();
             m_HasCheckNetworkDone = true;
         }
         else

@@ -88,5 +88,7 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         public string error { get { m_Request.Wait(); return m_Request.error; } }
         public Texture2D texture { get { m_Request.Wait(); var t = new Texture2D(2, 2); t.LoadImage(m_Request.downloadHandler.m_Data); return t; } }
+        // Nothing native to release here: HttpClient's response is disposed when the request finishes.
+        public void Dispose() { }
     }
 }
