@@ -154,6 +154,11 @@ namespace Tests
                 TalroDor.social.LeaderboardManager.lb.LoadScores(null);
                 TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
                 Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
+                // A player without a score hears they're not on the board.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u3");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.GetScoreUser((s, r) => mine = (s, r));
+                Assert.Equal(("0", 100000), mine);
             }
             finally
             {

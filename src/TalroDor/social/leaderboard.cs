@@ -188,8 +188,8 @@ namespace TalroDor.social
         }
       
         /// <summary>
-        /// The callback fires only if the local user is among the loaded scores. Otherwise it is
-        /// never called, and the load result is ignored.
+        /// The callback gets the local user's score and rank, or "0" and 100000 when they are not
+        /// among the loaded scores. The load result is ignored.
         /// </summary>
         public static void GetScoreUser(Action<string,int> callback)
         {
@@ -211,6 +211,10 @@ namespace TalroDor.social
                         }
 
                     }
+                }
+                if (callback != null && !lb.scores.Any(s => s.userID == Social.localUser.id))
+                {
+                    callback(score, rank);
                 }
             });
         }
