@@ -77,8 +77,8 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
 
     /// <summary>
     /// Chain: authenticate, fetch the social name, store it locally, push it to the leaderboard,
-    /// then push the social profile, then refresh. A step that fails leaves the loading popup open
-    /// except on the cancel branch.
+    /// then push the social profile, then refresh. The loading popup also closes when the name push
+    /// fails, and the log-in button stays for another try.
     /// </summary>
     void HandleLogInFaceBook()
     {
@@ -111,6 +111,10 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
                                 GetLocalUserDataFromServer();
                                 Singleton<DialogManager>.Instance.HideDialog(loadingPopup, true);
                             });
+                        }
+                        else
+                        {
+                            Singleton<DialogManager>.Instance.HideDialog(loadingPopup, true);
                         }
                     });
                 });
@@ -204,7 +208,11 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
         playerScoreText.text = LocalStatisticsTracker.Instance.trackingData.playerData.maxScore.ToString();
 
         // Ranks 1 to 3 get their own badge; everything else, including 0 or negative, uses the
-        // generic badge. Previously shown badges are not hidden here.
+        // generic badge. The badge of an earlier refresh is hidden first.
+        displayTop1.SetActive(false);
+        displayTop2.SetActive(false);
+        displayTop3.SetActive(false);
+        displayTopOther.SetActive(false);
         if (lbData.PlayerRank == 1)
         {
             displayTop1.gameObject.SetActive(true);
@@ -234,7 +242,7 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
 
     /// <summary>
     /// Submitting the score doubles as the request for the local user's rank; only on success does
-    /// the header and list refresh follow.
+    /// the header and list refresh follow. On failure the loading popup goes.
     /// </summary>
     public void GetLocalUserDataFromServer()
     {
@@ -250,6 +258,8 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
                  else
                  {
                      LoggerUtils.LogError("CAnnot get leaderboard!!!");
+                     UIElement panelLoading = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.LoadingPopup);
+                     Singleton<DialogManager>.Instance.HideDialog(panelLoading, true);
                  }
              });
     }

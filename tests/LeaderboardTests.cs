@@ -13,9 +13,9 @@ namespace Tests
     public class LeaderboardTests
     {
         static string Name(Component root, string path) => root.transform.Find(path).GetComponent<Text>().text;
-        // A list row: name, score and the rank on its badge.
-        static string Row(Transform r) => Name(r, "lblName") + " " + Text(r, "panel_brain/lbl") + " #" +
-            new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Text(r, b + "/lbl")).Single();
+        // The rank on the one badge shown, and a list row: name, score and that rank.
+        static string Badge(Transform r) => new[] { "top_1", "top_2", "top_3", "top_others" }.Where(b => r.Find(b).gameObject.activeSelf).Select(b => Text(r, b + "/lbl")).Single();
+        static string Row(Transform r) => Name(r, "lblName") + " " + Text(r, "panel_brain/lbl") + " #" + Badge(r);
 
         // The main menu with the leaderboard on a board of its own (the server lives for the whole test run).
         static string MenuWithOwnBoard()
@@ -46,6 +46,12 @@ namespace Tests
             // The rival's Facebook avatar: the server has none, so the row keeps the default.
             Assert.Null(list.GetChild(0).Find("RawImage").GetComponent<RawImage>().texture);
             Assert.True(player.userID.Length == 10 && player.userName == "Player" + player.userID);
+
+            // The player climbs above the rival: the header shows the new rank's badge alone.
+            Click("BackBtnLeaderboard_Portrail");
+            LocalStatisticsTracker.Instance.trackingData.playerData.maxScore = 70;
+            Click("btn_leaderboard");
+            Assert.Equal("1", Badge(leaderboard.transform.Find("portrait/FrameTotal/PlayerFrame")));
             NoException();
         }
 
@@ -58,8 +64,15 @@ namespace Tests
             {
                 MenuWithOwnBoard();
                 Click("btn_leaderboard");
-                Click("btn_login_fb");
                 UIElement leaderboard = Dialog(DialogIndex.Leaderboard);
+                // The server fails the renaming (404): the loading popup goes, the log-in button stays for another try.
+                string apiUrl = AltalixLeaderBoardServices.Instance.apiUrl;
+                AltalixLeaderBoardServices.Instance.apiUrl = InternetConntectionWatcher.Instance.checkInternetUrl + "gone?";
+                Click("btn_login_fb");
+                Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
+                Assert.True(leaderboard.transform.Find("portrait/FrameTotal/PlayerFrame/btn_login_fb").gameObject.activeSelf);
+                AltalixLeaderBoardServices.Instance.apiUrl = apiUrl;
+                Click("btn_login_fb");
                 Assert.Equal("Zed Zombie", Name(leaderboard, "portrait/FrameTotal/PlayerFrame/lblName"));
                 // The list comes back from the server with the new name.
                 Assert.Equal("Zed Zombie", Name(leaderboard, "portrait/FrameTotal/scvLeaderboard/Content/Item(Clone)/lblName"));
@@ -85,6 +98,14 @@ namespace Tests
             Assert.True(popup.isVisible);
             Assert.Equal("Log in facebook canceled", Text(popup, "panel/ContentField/lblContent"));
             Click("btn_confirm");
+            Click("BackBtnLeaderboard_Portrail");
+
+            // The leaderboard server answers with an error page (404): the leaderboard opens, the loading popup goes.
+            AltalixLeaderBoardServices.Instance.apiUrl = InternetConntectionWatcher.Instance.checkInternetUrl + "gone?";
+            Click("btn_leaderboard");
+            Assert.True(Dialog(DialogIndex.Leaderboard).isVisible);
+            Assert.False(Dialog(DialogIndex.LoadingPopup).isVisible);
+            NoException();
             Click("BackBtnLeaderboard_Portrail");
 
             var server = new LeaderboardServer.Server();

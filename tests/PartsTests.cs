@@ -102,6 +102,20 @@ namespace Tests
                 GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_brains", user => me = user);
                 Assert.Equal(("g-7", "Zed", 1, "1200"), (top.Single().PlayerId, top[0].PlayerName, top[0].PlayerRank, top[0].PlayerScore));
                 Assert.Equal(("Zed", 1, "1200"), (me.PlayerName, me.PlayerRank, me.PlayerScore));
+
+                // Another player signs in on the device: the first one's profile doesn't load, their row keeps no name.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "g-8");
+                Environment.SetEnvironmentVariable("SOCIAL_USER_NAME", "Ann");
+                Social.localUser.Authenticate(null);
+                GoogleLeaderboard.Instance.UpdateScore("lb_brains", 1500);
+                GoogleLeaderboard.Instance.UpdateScore("lb_coins", 30);
+                GoogleLeaderboard.Instance.LoadUserAndDisplay("lb_brains", 10, list => top = list.ToList());
+                Assert.Equal(new[] { "Ann 1500", "Unknow 1200" }, top.Select(u => u.PlayerName + " " + u.PlayerScore));
+                // The player's own entry is the one of the board asked for; on a board without their score, unranked.
+                GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_coins", user => me = user);
+                Assert.Equal(("Ann", 1, "30"), (me.PlayerName, me.PlayerRank, me.PlayerScore));
+                GoogleLeaderboard.Instance.LoadLocalUserDataAndDisplay("lb_days", user => me = user);
+                Assert.Equal(("Ann", int.MaxValue), (me.PlayerName, me.PlayerRank));
             }
             finally
             {
@@ -115,6 +129,7 @@ namespace Tests
         public void SocialLeaderboardReportsToTheSavedBoardAndFindsThePlayer()
         {
             Menu();
+            Social.Active = new UnityEngine.SocialPlatforms.Local { OthersKnown = true };
             Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u1");
             try
             {
@@ -129,6 +144,21 @@ namespace Tests
                 LeaderBoardUserData local = null;
                 TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
                 Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
+
+                // A second player scores less on this device; back as the first, the board still finds them.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u2");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.ReportScore(100);
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u1");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.lb.LoadScores(null);
+                TalroDor.social.LeaderboardManager.LoadUsersProfile(5, (list, user) => local = user);
+                Assert.Equal(("u1", "300", 1), (local.PlayerId, local.PlayerScore, local.PlayerRank));
+                // A player without a score hears they're not on the board.
+                Environment.SetEnvironmentVariable("SOCIAL_USER_ID", "u3");
+                Social.localUser.Authenticate(null);
+                TalroDor.social.LeaderboardManager.GetScoreUser((s, r) => mine = (s, r));
+                Assert.Equal(("0", 100000), mine);
             }
             finally
             {

@@ -32,6 +32,7 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public string error { get; private set; }
         public bool isNetworkError => m_Result == Result.ConnectionError;
+        public bool isHttpError => m_Result == Result.ProtocolError;
         public bool isDone { get { Wait(); return m_Result != Result.InProgress; } }
 
         UnityWebRequest(string url) { this.url = url; }
@@ -87,5 +88,7 @@ namespace UnityEngine
         public override bool keepWaiting => !isDone;
         public string error { get { m_Request.Wait(); return m_Request.error; } }
         public Texture2D texture { get { m_Request.Wait(); var t = new Texture2D(2, 2); t.LoadImage(m_Request.downloadHandler.m_Data); return t; } }
+        // Nothing native to release here: HttpClient's response is disposed when the request finishes.
+        public void Dispose() { }
     }
 }
