@@ -137,7 +137,12 @@ public class LeaderBoardItemViewHolder : BaseItemViewsHolder
             {
                 Debug.Log("CALL FB GEt Profile pic!!");
                 // The row may have been recycled to another player by the time the picture
-                // arrives; then it keeps that player's avatar.
+                // arrives; then it keeps that player's avatar. A failed download (no picture)
+                // keeps the default avatar.
+                if (texture == null)
+                {
+                    return;
+                }
                 fbAvatar[fbID] = texture;
                 if (saveModel == m_dataModel)
                 {
