@@ -908,6 +908,7 @@ public class Gameplay : MonoBehaviour {
 			return;
 		}
 		m_bEnded = true;
+		Reset();
 		EnterGame();
 	}
 	/// <summary>
@@ -1022,8 +1023,8 @@ public class Gameplay : MonoBehaviour {
 
 		var secondChance = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.Second_Chance);
 		Singleton<DialogManager>.Instance.HideDialog(secondChance);
-		TrackingManager.Instance.sendTrackingGAProgression(GameAnalyticsSDK.GAProgressionStatus.Complete, "Round", m_brainCollected);
-		TrackingManager.Instance.sendTracking( "Complete Round", m_brainCollected );
+		TrackingManager.Instance.sendTrackingGAProgression(GameAnalyticsSDK.GAProgressionStatus.Complete, "Round", LocalPlayerProfile.Instance.gameResultData.BrainCollected);
+		TrackingManager.Instance.sendTracking( "Complete Round", LocalPlayerProfile.Instance.gameResultData.BrainCollected );
 
 		LocalStatisticsTracker.Instance.Save();
 		LoggerUtils.LogError(LocalStatisticsTracker.Instance.sessionData.InfoString());

@@ -138,6 +138,14 @@ namespace Tests
                 speed = Gameplay.Instance.GetCurrenMoveXSpeed();
             }
             Assert.InRange(MissionTargetManager.Instance.CurrentMissionTarget.doing, 1, HoleObject.s_lastSpawnId);
+
+            // Quit mid-run (to the menu): the next run starts in the first zone, at the first speed.
+            Gameplay.Instance.OnQuit();
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(EngineHost.Click("btnRun"));
+            EngineHost.RunSeconds(1);
+            Assert.Equal("Downtown", zone.text);
+            Assert.Equal(3f, Gameplay.Instance.GetCurrenMoveXSpeed());
             NoException();
         }
     }
