@@ -115,6 +115,7 @@ public class DataBindingRider : MonoBehaviour
 
     public bool Dead
     {
+        get { return ani.GetBool(AniKeyDead); }
         set
         {
             ani.SetBool(AniKeyDead, value);

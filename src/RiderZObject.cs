@@ -113,9 +113,10 @@ public class RiderZObject : ZombieObject
         if (coll.collider.enabled == false)
             return;
 
-        // Cleared on every contact, so KillByMovingCar only acts for a moving car hit in this same
-        // collision.
-        movingCar = null;
+        // Cleared on every contact but during a death, so KillByMovingCar still finds the moving
+        // car that killed the rider when its death clip ends.
+        if (!dataBindingRider.Dead)
+            movingCar = null;
         bool isLeftSide = false;
         bool isTopSide = false;
 

@@ -162,6 +162,32 @@ namespace Tests
             Clean();
         }
 
+        // A rider that a moving car hits in a jump dies through its death clip though it meets a human on the way.
+        [Fact]
+        public void ARiderHitByAMovingCarDiesThoughItMeetsAHumanInItsDeathClip()
+        {
+            Form(BonusType.RiderZ);
+            BasePlayerObject head = Game.GetHeadZombie();
+            MovingCar car = MovingCar(4);
+            bool tapped = false;
+            for (int i = 0; i < 240 && car.GetComponent<Collider2D>().enabled; i++)
+            {
+                if (!tapped && car.mapPos.x - head.mapPos.x < 3)
+                {
+                    tapped = true;
+                    EngineHost.PointerDown();
+                    EngineHost.PointerUp();
+                }
+                EngineHost.Step();
+            }
+            HumanObject human = Game.SpawnGameObject<HumanObject>();
+            human.Setup(0, head.mapPos + new Vector2(0.6f, 0.3f));
+            EngineHost.RunSeconds(0.6f);
+            Assert.False(human.boxCollider2D.enabled);
+            Assert.False(head.gameObject.activeSelf);
+            Clean();
+        }
+
         // The ghost's flame freezes a bomb ahead from level 1 (below, the bomb kills the ghost, and with the last one
         // gone the run ends); the dragon's flame, from level 1, sets off a bomb ahead and sets humans on fire, who then
         // count as the dragon's.

@@ -150,6 +150,7 @@ namespace UnityEngine
         public void SetBool(string name, bool value) => m_Params[StringToHash(name)] = value;
         public void SetBool(int id, bool value) => m_Params[id] = value;
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
+        public bool GetBool(int id) => m_Params.TryGetValue(id, out var v) && v is bool b && b;
         public void Play(string stateName) => Enter(stateName.Substring(stateName.LastIndexOf('.') + 1));
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = Clip(state)?.length ?? 1 };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
