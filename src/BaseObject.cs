@@ -70,12 +70,13 @@ public class BaseObject : MonoBehaviour
 
 
     /// <summary>
-    /// Does nothing without a skeleton. A running, incomplete animation whose name contains
-    /// animName is cleared first, so the same clip restarts from the beginning.
+    /// Does nothing without a skeleton or before its animation state is initialised. A running,
+    /// incomplete animation whose name contains animName is cleared first, so the same clip
+    /// restarts from the beginning.
     /// </summary>
     public virtual void PlayAnim(string animName, bool bLoop = false, Spine.AnimationState.TrackEntryDelegate onCompleteCallBack = null)
     {
-        if (skeletonAnimation == null)
+        if (skeletonAnimation == null || skeletonAnimation.AnimationState == null)
             return;
         if (skeletonAnimation.AnimationState != null && skeletonAnimation.AnimationState.GetCurrent(0) != null &&
             skeletonAnimation.AnimationName.Contains(animName) &&
