@@ -235,26 +235,29 @@ public class VehicleObject : BaseObject
 
             IsFlipping = true;
             boxCollider2D.enabled = false;
-            // Analytic
-            if (car_ID < 2)
+            // Analytic (a ghost's flip has been counted by FlipByGhost)
+            if (!typeof(DragonObject).IsInstanceOfType(hitByObject))
             {
-                Gameplay.Instance.StatisticDustbins();
-                SFXManager.instance.PlaySound(TypeSound.Flip_Car_2);
+                if (car_ID < 2)
+                {
+                    Gameplay.Instance.StatisticDustbins();
+                    SFXManager.instance.PlaySound(TypeSound.Flip_Car_2);
+                }
+                else if (car_ID < 4)
+                {
+                    Gameplay.Instance.StatisticCar();
+                    SFXManager.instance.PlaySound(TypeSound.Flip_Car_4);
+                }
+                else if (car_ID == 4)
+                {
+                    SFXManager.instance.PlaySound(TypeSound.Flip_Bus_8);
+                }
+                else
+                {
+                    SFXManager.instance.PlaySound(TypeSound.Flip_Tank_16);
+                }
+                MissionTargetManager.Instance.TriggerMission(MissionTrigger.DESTROY_VEHICLE, null);
             }
-            else if (car_ID < 4)
-            {
-                Gameplay.Instance.StatisticCar();
-                SFXManager.instance.PlaySound(TypeSound.Flip_Car_4);
-            }
-            else if (car_ID == 4)
-            {
-                SFXManager.instance.PlaySound(TypeSound.Flip_Bus_8);
-            }
-            else
-            {
-                SFXManager.instance.PlaySound(TypeSound.Flip_Tank_16);
-            }
-            MissionTargetManager.Instance.TriggerMission(MissionTrigger.DESTROY_VEHICLE, null);
         }
         if (m_value>=m_maxValue)
         {

@@ -16,10 +16,11 @@ namespace Tests
 
         // A run from the menu (tutorial done, the form's upgrades bought up to level, a starter buff picked), half a second
         // in on the flat first ground.
-        static void Run(BonusType type = BonusType.None, int level = -1, int buff = -1)
+        static void Run(BonusType type = BonusType.None, int level = -1, int buff = -1, Action mission = null)
         {
             GameStart.Boot(d =>
             {
+                mission?.Invoke();
                 d.HasDoneTutorial = true;
                 for (int j = 0; j <= level; j++)
                     d.boughtSkillUpgrades[(int)type * 4 + j] = true;
@@ -35,9 +36,9 @@ namespace Tests
         }
 
         // The form taken, and its transform pause over.
-        static void Form(BonusType type, int level = -1, int buff = -1)
+        static void Form(BonusType type, int level = -1, int buff = -1, Action mission = null)
         {
-            Run(type, level, buff);
+            Run(type, level, buff, mission);
             Game.OnGainBonus(type);
             EngineHost.RunSeconds(2.5f);
         }
@@ -240,6 +241,21 @@ namespace Tests
             Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { Session.flipVehicleTime[g], Session.flipCarTime[g], Session.flipBusTime[g], Session.flipTankTime[g] });
             Assert.Equal(destroyed + 2, LocalStatisticsTracker.Instance.trackingData.ingameData.numberOfVehicleDestroy);
             Assert.True(int.Parse(Coins) > 0);
+            Clean();
+        }
+
+        // A ghost horde (below level 3) that runs into a dust bin flips it, and it counts once for the vehicle mission.
+        [Fact]
+        public void AGhostHordeFlipsAVehicleItRunsIntoCountingItOnce()
+        {
+            Form(BonusType.Dragon, mission: () => SaveMission(16, "WRECKER", "Destroy %d vehicles", "%d vehicles to go", 10, 20, 30));
+            Game.SpawnGameObject<HumanObject>().Setup(0, Ahead(2));
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(2, Game.CountZombie());
+            VehicleObject dustBin = Vehicle(0, 3);
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(dustBin.IsFlipping);
+            Assert.Equal(1, MissionTargetManager.Instance.CurrentMissionTarget.doing);
             Clean();
         }
 
