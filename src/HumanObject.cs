@@ -553,6 +553,7 @@ public class HumanObject : BaseObject
 
 			
 			rectTransform.anchoredPosition = m_tornadoCauseDeath.anchoredPosition;
+			return;
 		}
 
         if ( IsVehicleHuman == true )

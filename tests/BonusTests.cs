@@ -244,6 +244,21 @@ namespace Tests
             Clean();
         }
 
+        // A human the tornado kills is carried along with it until its death clip ends.
+        [Fact]
+        public void ATornadoCarriesTheHumanItKills()
+        {
+            Form(BonusType.Tsunami);
+            BasePlayerObject tornado = Game.GetHeadZombie();
+            HumanObject human = Game.SpawnGameObject<HumanObject>();
+            human.Setup(0, Ahead(3));
+            for (int i = 0; i < 120 && human.boxCollider2D.enabled; i++)
+                EngineHost.Step();
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(tornado.rectTransform.anchoredPosition, human.rectTransform.anchoredPosition);
+            Clean();
+        }
+
         // A ghost horde (below level 3) that runs into a dust bin flips it, and it counts once for the vehicle mission.
         [Fact]
         public void AGhostHordeFlipsAVehicleItRunsIntoCountingItOnce()
