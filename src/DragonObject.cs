@@ -85,6 +85,7 @@ public class DragonObject : ZombieObject
             if (m_canKeepJump)
             {
                 m_releaseJumpTime = m_jumpTime * 1.1f;
+                return true;
             }
             else
             {

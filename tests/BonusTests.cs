@@ -259,6 +259,23 @@ namespace Tests
             Clean();
         }
 
+        // The ghost's jump held for 0.3 s rises once, 0.5 + 1.1 x 0.3 high, and comes down.
+        [Fact]
+        public void AHeldJumpStretchesTheGhostsJumpOnce()
+        {
+            Form(BonusType.Dragon);
+            BasePlayerObject ghost = Game.GetHeadZombie();
+            float ground = ghost.mapPos.y, peak = ground;
+            EngineHost.PointerDown();
+            EngineHost.RunSeconds(0.3f);
+            EngineHost.PointerUp();
+            for (int i = 0; i < 90; i++, peak = Mathf.Max(peak, ghost.mapPos.y))
+                EngineHost.Step();
+            Assert.InRange(peak - ground, 0.75f, 0.9f);
+            Assert.False(ghost.isJumping);
+            Clean();
+        }
+
         // A ghost horde (below level 3) that runs into a dust bin flips it, and it counts once for the vehicle mission.
         [Fact]
         public void AGhostHordeFlipsAVehicleItRunsIntoCountingItOnce()
