@@ -100,8 +100,7 @@ public class DragonController : ZombieController {
 
     public override void ProcessJump(int dtTimeStep) {
         int headIndex = GetHeadZombieIdx();
-        if (m_pendingTap && headIndex != -1) {
-            // Always true inside the outer check, so the BreakJump branch never runs.
+        if (headIndex != -1) {
             if (m_pendingTap) {
                 m_pendingTap = m_zombies[headIndex].DoJump();
             } else if (m_zombies[headIndex].isJumping) {
