@@ -30,9 +30,9 @@ public class AnimationFxManager : Singleton_Template<AnimationFxManager> {
         animator.transform.position = postion;
         animator.transform.localScale = Vector3.one;
         animator.Play(animName);
-        // The delay is read from the state info right after Play, which can still describe the
-        // previous state until the animator updates, so the hide time may not match animName's
-        // clip.
+        // Play takes effect at the animator's next update; updating it now by no time makes the
+        // state info below describe animName's clip, so the effect hides when that clip ends.
+        animator.Update(0);
         LeanTween.delayedCall(animator.GetCurrentAnimatorStateInfo(0).length, (System.Action)delegate {
                                                                                   animator.gameObject.SetActive(false);
                                                                               });

@@ -121,8 +121,9 @@ namespace UnityEngine
     }
 
     // Keeps parameters and the current state (the prefab's m_State is the entry state, taken again whenever the
-    // Animator is enabled). The frame loop advances it by scaled time x speed: transitions, then the clip's time,
-    // firing its events, looping or ending as its controller (m_Controller) declares. Without a clip a state lasts 1 s.
+    // Animator is enabled). The frame loop (or Update(dt)) advances it by scaled time x speed: transitions, then the
+    // clip's time, firing its events, looping or ending as its controller (m_Controller) declares. Without a clip a
+    // state lasts 1 s.
     public class Animator : Behaviour
     {
         internal static readonly List<Animator> s_enabled = new List<Animator>();
@@ -152,6 +153,7 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => m_Params[StringToHash(name)] = value;
         public bool GetBool(int id) => m_Params.TryGetValue(id, out var v) && v is bool b && b;
         public void Play(string stateName) => Enter(stateName.Substring(stateName.LastIndexOf('.') + 1));
+        public void Update(float deltaTime) => Advance(deltaTime * m_Speed);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) => new AnimatorStateInfo { length = Clip(state)?.length ?? 1 };
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex) =>
             string.IsNullOrEmpty(state) ? new AnimatorClipInfo[0] : new[] { new AnimatorClipInfo { clip = new AnimationClip { m_name = state } } };
