@@ -742,7 +742,9 @@ public class Gameplay : MonoBehaviour {
 		bonusCheckMission = BonusType.None;
 		m_stuckFactor = 0f;
 		// The pending stuck offset is applied to the objects before it is zeroed, so they don't
-		// jump when the holder snaps back to center.
+		// jump when the holder snaps back to center; the run is no longer ended, or the chop
+		// would do nothing.
+		m_bEnded = false;
 		QuerryAndChop(m_stuckWeight);
 
 		if(m_tutorialStep == 2)
@@ -759,7 +761,6 @@ public class Gameplay : MonoBehaviour {
 
 
 		m_objectHolder.anchoredPosition = new UnityEngine.Vector2((float) m_centerX, m_shakeY);
-		m_bEnded = false;
 
 		m_ufoObject.Setup(birdReborn, 1, bInvisible);
 		m_ufoObject.SetMapPos(new Vector2(-3, 2.5f));
@@ -3299,7 +3300,7 @@ public class Gameplay : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Moves to the next background theme, or wraps to 0 at the end of the list.
+	/// Moves to the next owned background theme, or wraps to 0 when no later one is owned.
 	/// </summary>
 	public void ChangeTheme()
 	{
@@ -3309,7 +3310,8 @@ public class Gameplay : MonoBehaviour {
 		bool outOfOut = false;
 		if (newBackgroundThemeTIndex < ownThemes.Length) {
 			for (int i = newBackgroundThemeTIndex; i < ownThemes.Length; i++) {
-				if (ownThemes[newBackgroundThemeTIndex]) {
+				if (ownThemes[i]) {
+					newBackgroundThemeTIndex = i;
 					outOfOut = true;
 					break;
 				}
@@ -3371,7 +3373,8 @@ public class Gameplay : MonoBehaviour {
 			bool outOfOut = false;
 			if (newBackgroundThemeTIndex < ownThemes.Length) {
 				for (int i = newBackgroundThemeTIndex; i < ownThemes.Length; i++) {
-					if (ownThemes[newBackgroundThemeTIndex]) {
+					if (ownThemes[i]) {
+						newBackgroundThemeTIndex = i;
 						outOfOut = true;
 						break;
 					}
