@@ -88,7 +88,7 @@ public class BalloonObject : ZombieObject
     {
         m_beginJumpY = rectTransform.anchoredPosition.y / 120f;
         m_jumpTime = 0;
-        prevYPos = rectTransform.anchoredPosition.y;
+        prevYPos = rectTransform.anchoredPosition.y / 120f;
         return true;
     }
 
@@ -238,7 +238,7 @@ public class BalloonObject : ZombieObject
     public override void SolveInGround()
     {
         EndJump();
-        prevYPos = rectTransform.anchoredPosition.y;
+        prevYPos = rectTransform.anchoredPosition.y / 120f;
     }
     /// <summary>
     /// Mirrors the jump time around the apex at 0.5 so a hit while rising continues as a fall from

@@ -198,12 +198,12 @@ public class DiamondObject : BaseObject
                 gameObject.SetActive(false);
                 // The popup appears only after the coin has reached the player, and is positioned
                 // from the coin's final spot.
-                ShowPlusOneBubleText();
+                ShowPlusOneBubleText(false);
             };
         };
     }
 
-    void ShowPlusOneBubleText()
+    void ShowPlusOneBubleText(bool boosted = true)
     {
         // Pooled popup, reparented to the coin's parent so it keeps moving after the coin is
         // deactivated.
@@ -215,7 +215,7 @@ public class DiamondObject : BaseObject
         bubbleTransform.rectTransform.anchoredPosition = flyPos;
         buble.transform.localScale = new Vector3(1f, 1f, 1f);
         int coin_multiplied = 1;
-        if (Singleton<BoostControl>.Instance.currentBoost != null)
+        if (boosted && Singleton<BoostControl>.Instance.currentBoost != null)
         {
             coin_multiplied = Singleton<BoostControl>.Instance.currentBoost.boost;
         }
@@ -224,7 +224,8 @@ public class DiamondObject : BaseObject
             coin_multiplied = 1;
         }
         // Shows the current boost multiplier, recomputed here, so a boost ending between
-        // collection and display changes the number shown.
+        // collection and display changes the number shown; a coin the magnet absorbed, which is
+        // never multiplied, shows 1.
         bubbleTransform.textMesh.text = "+" + coin_multiplied;
         SFXManager.instance.PlaySound(TypeSound.GainCoin);
         Vector2 textFlyPos = flyPos;

@@ -395,7 +395,7 @@ public class HumanObject : BaseObject
         SFXManager.instance.PlaySound( "EH_" + m_humanID );
 
         System.Type type = typeof(NinjaObject);
-        bool ok = type.IsInstanceOfType(attacker);
+        bool ok = attacker != null && type.IsInstanceOfType(attacker.GetComponent<BaseObject>());
         // A ninja attacker records a Ninja kill as well as the plain kill below, so this path can
         // count twice.
         if (ok)

@@ -39,10 +39,10 @@ public class NinjaObject : ZombieObject
             sgNinja = GetComponent<UnityEngine.Rendering.SortingGroup>();
         }
 
-        // radarObject is dereferenced here before the null check below, so that check does not
-        // cover this line.
         bodyCol.enabled = true;
-        radarObject.enabled = true;
+        if (radarObject != null) {
+            radarObject.enabled = true;
+        }
 
         name = "Ninja_" + m_unitId.ToString();
 
@@ -412,7 +412,9 @@ public class NinjaObject : ZombieObject
         }
 
         bodyCol.enabled = false;
-        radarObject.enabled = false;
+        if (radarObject != null) {
+            radarObject.enabled = false;
+        }
         hasBeenKilled = true;
         killedReason = reason;
 

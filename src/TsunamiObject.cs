@@ -78,7 +78,7 @@ public class TsunamiObject : BasePlayerObject
 
     public void DoScaleUp()
     {
-        PlayAnim("Idle", true);
+        PlayAnim("Up", false, OnScaleUpDone);
     }
 
     void OnScaleUpDone(TrackEntry track)
