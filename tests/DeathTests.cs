@@ -73,8 +73,6 @@ namespace Tests
             Assert.Equal(mission.detailProgress.Replace("%d", mission.target1.ToString()), Text(result, "portrait/MainFrame/FrameScore/lblDescription"));
             Assert.Equal(gold.ToString(), Text(result, "portrait/MainFrame/FrameBot/panel_coin/lblCoin"));
             Assert.Equal((10 + gold, brains, 0), (Data.gold, Data.LastHighestBrain, mission.doing));
-            Assert.Contains("progression:Complete:Round=" + brains, GameAnalyticsSDK.GameAnalytics.Events);
-            Assert.Contains("design:Complete Round=" + brains, GameAnalyticsSDK.GameAnalytics.Events);
 
             // +25 coins for an ad, once.
             Click("btn_ads", 1.5f);

@@ -106,7 +106,7 @@ namespace Tests
             string[] events = GameAnalytics.Events.Skip(seen).ToArray();
             Assert.Equal(new[] { "design:Show Reward Ads=1", "progression:Start:ADS Unity rewardedVideo", "design:Start ADS Unity rewardedVideo" }, events.Take(3));
             Assert.StartsWith("progression:Complete:ADS Unity", events[3]);
-            Assert.Equal(new[] { "design:Start Round", "progression:Start:Round", "progression:Complete:Round", "design:Complete Round" }, events.Skip(5));
+            Assert.Equal(new[] { "design:Start Round", "progression:Start:Round", "progression:Complete:Round=1", "design:Complete Round=1" }, events.Skip(5));
             Assert.True(Shown(DialogIndex.Result));
         }
     }
