@@ -16,10 +16,11 @@ namespace Tests
 
         // A run from the menu (tutorial done, the form's upgrades bought up to level, a starter buff picked), half a second
         // in on the flat first ground.
-        static void Run(BonusType type = BonusType.None, int level = -1, int buff = -1)
+        static void Run(BonusType type = BonusType.None, int level = -1, int buff = -1, Action mission = null)
         {
             GameStart.Boot(d =>
             {
+                mission?.Invoke();
                 d.HasDoneTutorial = true;
                 for (int j = 0; j <= level; j++)
                     d.boughtSkillUpgrades[(int)type * 4 + j] = true;
@@ -35,9 +36,9 @@ namespace Tests
         }
 
         // The form taken, and its transform pause over.
-        static void Form(BonusType type, int level = -1, int buff = -1)
+        static void Form(BonusType type, int level = -1, int buff = -1, Action mission = null)
         {
-            Run(type, level, buff);
+            Run(type, level, buff, mission);
             Game.OnGainBonus(type);
             EngineHost.RunSeconds(2.5f);
         }
@@ -162,6 +163,32 @@ namespace Tests
             Clean();
         }
 
+        // A rider that a moving car hits in a jump dies through its death clip though it meets a human on the way.
+        [Fact]
+        public void ARiderHitByAMovingCarDiesThoughItMeetsAHumanInItsDeathClip()
+        {
+            Form(BonusType.RiderZ);
+            BasePlayerObject head = Game.GetHeadZombie();
+            MovingCar car = MovingCar(4);
+            bool tapped = false;
+            for (int i = 0; i < 240 && car.GetComponent<Collider2D>().enabled; i++)
+            {
+                if (!tapped && car.mapPos.x - head.mapPos.x < 3)
+                {
+                    tapped = true;
+                    EngineHost.PointerDown();
+                    EngineHost.PointerUp();
+                }
+                EngineHost.Step();
+            }
+            HumanObject human = Game.SpawnGameObject<HumanObject>();
+            human.Setup(0, head.mapPos + new Vector2(0.6f, 0.3f));
+            EngineHost.RunSeconds(0.6f);
+            Assert.False(human.boxCollider2D.enabled);
+            Assert.False(head.gameObject.activeSelf);
+            Clean();
+        }
+
         // The ghost's flame freezes a bomb ahead from level 1 (below, the bomb kills the ghost, and with the last one
         // gone the run ends); the dragon's flame, from level 1, sets off a bomb ahead and sets humans on fire, who then
         // count as the dragon's.
@@ -214,6 +241,53 @@ namespace Tests
             Assert.Equal(new[] { 1, 0, 1, 0 }, new[] { Session.flipVehicleTime[g], Session.flipCarTime[g], Session.flipBusTime[g], Session.flipTankTime[g] });
             Assert.Equal(destroyed + 2, LocalStatisticsTracker.Instance.trackingData.ingameData.numberOfVehicleDestroy);
             Assert.True(int.Parse(Coins) > 0);
+            Clean();
+        }
+
+        // A human the tornado kills is carried along with it until its death clip ends.
+        [Fact]
+        public void ATornadoCarriesTheHumanItKills()
+        {
+            Form(BonusType.Tsunami);
+            BasePlayerObject tornado = Game.GetHeadZombie();
+            HumanObject human = Game.SpawnGameObject<HumanObject>();
+            human.Setup(0, Ahead(3));
+            for (int i = 0; i < 120 && human.boxCollider2D.enabled; i++)
+                EngineHost.Step();
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(tornado.rectTransform.anchoredPosition, human.rectTransform.anchoredPosition);
+            Clean();
+        }
+
+        // The ghost's jump held for 0.3 s rises once, 0.5 + 1.1 x 0.3 high, and comes down.
+        [Fact]
+        public void AHeldJumpStretchesTheGhostsJumpOnce()
+        {
+            Form(BonusType.Dragon);
+            BasePlayerObject ghost = Game.GetHeadZombie();
+            float ground = ghost.mapPos.y, peak = ground;
+            EngineHost.PointerDown();
+            EngineHost.RunSeconds(0.3f);
+            EngineHost.PointerUp();
+            for (int i = 0; i < 90; i++, peak = Mathf.Max(peak, ghost.mapPos.y))
+                EngineHost.Step();
+            Assert.InRange(peak - ground, 0.75f, 0.9f);
+            Assert.False(ghost.isJumping);
+            Clean();
+        }
+
+        // A ghost horde (below level 3) that runs into a dust bin flips it, and it counts once for the vehicle mission.
+        [Fact]
+        public void AGhostHordeFlipsAVehicleItRunsIntoCountingItOnce()
+        {
+            Form(BonusType.Dragon, mission: () => SaveMission(16, "WRECKER", "Destroy %d vehicles", "%d vehicles to go", 10, 20, 30));
+            Game.SpawnGameObject<HumanObject>().Setup(0, Ahead(2));
+            EngineHost.RunSeconds(1.5f);
+            Assert.Equal(2, Game.CountZombie());
+            VehicleObject dustBin = Vehicle(0, 3);
+            EngineHost.RunSeconds(1.5f);
+            Assert.True(dustBin.IsFlipping);
+            Assert.Equal(1, MissionTargetManager.Instance.CurrentMissionTarget.doing);
             Clean();
         }
 
