@@ -78,7 +78,7 @@ public class TsunamiObject : BasePlayerObject
 
     public void DoScaleUp()
     {
-        PlayAnim("Up", false, OnScaleUpDone);
+        PlayAnim("Idle", true);
     }
 
     void OnScaleUpDone(TrackEntry track)
