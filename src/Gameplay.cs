@@ -743,8 +743,10 @@ public class Gameplay : MonoBehaviour {
 		m_stuckFactor = 0f;
 		// The pending stuck offset is applied to the objects before it is zeroed, so they don't
 		// jump when the holder snaps back to center; the run is no longer ended, or the chop
-		// would do nothing.
+		// would do nothing. m_mapWeight moves with the chop, as in the tick, so the next segment
+		// joins the moved ground without a gap.
 		m_bEnded = false;
+		m_mapWeight += m_stuckWeight;
 		QuerryAndChop(m_stuckWeight);
 
 		if(m_tutorialStep == 2)

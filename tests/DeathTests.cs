@@ -1,5 +1,6 @@
 // Issue 10: the horde's death and the second chance, the result screen, the pause menu; each from a seeded run
 // started on the main menu's Run button (the zone of RunTests: humans at once, coins after 7 s).
+using System.Linq;
 using DoozyUI;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -13,9 +14,9 @@ namespace Tests
         static string Hud(string path) => Text(ViewManager.Instance.FindView(ViewIndex.InGame), path);
         static string Clock => GameObject.Find("Labels/lblTime").GetComponent<TMPro.TMP_Text>().text;
 
-        static void Run(float seconds)
+        static void Run(float seconds, int seed = 5)
         {
-            Random.InitState(5);
+            Random.InitState(seed);
             Click("btnRun", seconds);
         }
 
@@ -57,6 +58,25 @@ namespace Tests
             Assert.False(chance.isVisible);
             Assert.True(Dialog(DialogIndex.Result).isVisible);
             NoException();
+        }
+
+        [Fact]
+        public void ReviveAfterABlockedDeathLeavesNoGapInTheGround()
+        {
+            // Left alone, the horde of seed 6 is blocked and pushed off the screen; the revive rolls that offset into the map.
+            Menu();
+            Run(0.5f, 6);
+            for (int i = 0; i < 300 && !Shown(DialogIndex.Second_Chance); i++)
+                EngineHost.RunSeconds(0.1f);
+            Assert.True(Gameplay.Instance.stuckWeight > 1f);
+            Click("btn_get", 1.5f);
+            for (int i = 0; i < 8; i++)
+            {
+                EngineHost.RunSeconds(1f);
+                SegmentObject[] ground = Object.FindObjectsOfType<SegmentObject>().OrderBy(s => s.mapPos.x).ToArray();
+                for (int j = 1; j < ground.Length; j++)
+                    Assert.True(ground[j].mapPos.x <= ground[j - 1].mapPos.x + ground[j - 1].mapSize.x + 0.01f, "a gap before " + ground[j].mapPos.x);
+            }
         }
 
         [Fact]
