@@ -176,8 +176,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
             {
                 var array = record.Split(new string[] { "~^" }, StringSplitOptions.None);
                 int curUserRank = int.Parse(array[0]);
-                double scoreDouble = double.Parse(array[1]);
-                string curUserScore = scoreDouble.ToString();
+                string curUserScore = double.Parse(array[1]).ToString();
 
                 var listUserDatas = array[3].Split(new[] { "@$" }, StringSplitOptions.None);
 
@@ -317,8 +316,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (uwr.isNetworkError || uwr.isHttpError)
         {
-            var str = "Error: " + uwr.error;
-            cb(false,str);
+            cb(false,"Error: " + uwr.error);
         }
         else 
         {
@@ -339,8 +337,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (uwr.isNetworkError || uwr.isHttpError)
         {
-            var str = "Error: " + uwr.error;
-            cb(false, str);
+            cb(false, "Error: " + uwr.error);
         }
         else
         {
@@ -378,8 +375,7 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (uwr.isNetworkError || uwr.isHttpError)
         {
-            var str = "Error: " + uwr.error;
-            cb(false, str);
+            cb(false, "Error: " + uwr.error);
         }
         else
         {
@@ -404,7 +400,6 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (uwr.isNetworkError || uwr.isHttpError)
         {
-            var str = "Error: " + uwr.error;
             cb?.Invoke(false);
         }
         else
@@ -430,7 +425,6 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (uwr.isNetworkError || uwr.isHttpError)
         {
-            var str = "Error: " + uwr.error;
             cb?.Invoke(false);
         }
         else

@@ -58,8 +58,7 @@ public class LeaderBoardItemViewHolder : BaseItemViewsHolder
         var dataModel = p.Data[ItemIndex];
         m_dataModel = dataModel;
 
-        var name = dataModel.playerName;
-        playerName.text = name;
+        playerName.text = dataModel.playerName;
 
         // Scores arrive as strings; int.Parse throws on empty or non-numeric text and on values
         // beyond int range. 1234567 shows as 1,234,567.
@@ -125,7 +124,6 @@ public class LeaderBoardItemViewHolder : BaseItemViewsHolder
         // Captured so the download callback writes to the image this row held when the request
         // started.
         RawImage saveAvatar = avatar;
-        string saveFBID = fbID;
         LeaderBoardSlot saveModel = m_dataModel;
         if (fbAvatar.ContainsKey(fbID))
         {

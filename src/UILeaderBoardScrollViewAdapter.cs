@@ -195,8 +195,7 @@ public class UILeaderBoardScrollViewAdapter : SRIA<LeaderBoardParams, LeaderBoar
         }
         Debug.LogError("Rank: " + lbData.PlayerRank);
 
-        var playerName = LocalStatisticsTracker.Instance.trackingData.playerData.userName;
-        playerNameText.text = playerName;
+        playerNameText.text = LocalStatisticsTracker.Instance.trackingData.playerData.userName;
         if (lbData.Avatar != null)
         {
             rawImage.texture = lbData.Avatar;

@@ -255,9 +255,7 @@ namespace TalroDor.social
         public static string Getname()
         {
 
-            string name = Social.localUser.userName;
-
-            return name;
+            return Social.localUser.userName;
         }
         public static void ShowLeaderboardUI()
         {
