@@ -100,8 +100,8 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
             if (isSuccess)
             {
-                var array = record.Split(new string[] { "~^" }, StringSplitOptions.None);
-                int curUserRank = int.Parse(array[0]);
+                var fields = record.Split(new string[] { "~^" }, StringSplitOptions.None);
+                int curUserRank = int.Parse(fields[0]);
 
                 cb(curUserRank > 0);
                 isLocalAuthenticated = true;
@@ -130,11 +130,11 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
             if (isSucees) 
             {
-                var array = record.Split(new string[] { "~^" }, StringSplitOptions.None);
+                var fields = record.Split(new string[] { "~^" }, StringSplitOptions.None);
 
-                int listUserCount = int.Parse(array[2]);
+                int listUserCount = int.Parse(fields[2]);
 
-                var listUserDatas = array[3].Split(new string[] { "@$" }, StringSplitOptions.None);
+                var listUserDatas = fields[3].Split(new string[] { "@$" }, StringSplitOptions.None);
                 List<LeaderBoardUserData> userDatas = new List<LeaderBoardUserData>();
 
                 int userRank = 1;
@@ -174,11 +174,11 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
         StartCoroutine(GetUserLeaderBoardData(((string)leaderBoardId), userID,(isSucees,record)=> {
             if (isSucees)
             {
-                var array = record.Split(new string[] { "~^" }, StringSplitOptions.None);
-                int curUserRank = int.Parse(array[0]);
-                string curUserScore = double.Parse(array[1]).ToString();
+                var fields = record.Split(new string[] { "~^" }, StringSplitOptions.None);
+                int curUserRank = int.Parse(fields[0]);
+                string curUserScore = double.Parse(fields[1]).ToString();
 
-                var listUserDatas = array[3].Split(new[] { "@$" }, StringSplitOptions.None);
+                var listUserDatas = fields[3].Split(new[] { "@$" }, StringSplitOptions.None);
 
                 var data = listUserDatas[0].Split(new[] { "!&" }, StringSplitOptions.None);
 
@@ -271,11 +271,11 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
         if (isSuccess)
         {
-            var array = record.Split(new string[] { "~^" }, StringSplitOptions.None);
-            int curUserRank = int.Parse(array[0]);
-            string curUserScore = array[1];
+            var fields = record.Split(new string[] { "~^" }, StringSplitOptions.None);
+            int curUserRank = int.Parse(fields[0]);
+            string curUserScore = fields[1];
 
-            var listUserDatas = array[3].Split(new string[] { "@$" }, StringSplitOptions.None);
+            var listUserDatas = fields[3].Split(new string[] { "@$" }, StringSplitOptions.None);
 
             var data = listUserDatas[0].Split(new string[] { "!&" }, StringSplitOptions.None);
 
@@ -435,10 +435,10 @@ public class AltalixLeaderBoardServices : Singleton_Template<AltalixLeaderBoardS
 
     }
 
-    private string Base64URL(string url)
+    private string Base64URL(string parameters)
     {
-        var urlBytes = System.Text.Encoding.UTF8.GetBytes(url);
-        var query = "!&;" + System.Convert.ToBase64String(urlBytes);
+        var parameterBytes = System.Text.Encoding.UTF8.GetBytes(parameters);
+        var query = "!&;" + System.Convert.ToBase64String(parameterBytes);
 
         return query;
     }
