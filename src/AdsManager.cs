@@ -395,7 +395,7 @@ public class AdsManager : Singleton_Template<AdsManager>
 		m_currentUnityZone = "";
 	}
 
-	public void IronSource_onRewardAds(IronSourcePlacement obj)
+	public void IronSource_onRewardAds(IronSourcePlacement placement)
 	{
 		ExecuteOnMainThread.Enqueue (() => {
 			Debug.Log ("LEO - SHOW REWARD AD SUCCESS IRONSRC");

@@ -40,15 +40,15 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 		{
 			// Reachability only says that a network link exists. A real request confirms access,
 			// and any error counts as offline.
-			WWW url = new WWW(checkInternetUrl);
-			yield return url;
+			WWW www = new WWW(checkInternetUrl);
+			yield return www;
 			// check for errors
-			if (!string.IsNullOrEmpty(url.error)) {
+			if (!string.IsNullOrEmpty(www.error)) {
 				m_HasInternet = false;
 			} else {
 				m_HasInternet = true;
 			}
-			url.Dispose();
+			www.Dispose();
 			m_HasCheckNetworkDone = true;
 		}
 		else

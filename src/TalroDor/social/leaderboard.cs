@@ -14,8 +14,8 @@ namespace TalroDor.social
     {
         public LEADERBOARDIDS leaderboardIds;
 
-        public void SetLEADERBORDIDS(LEADERBOARDIDS t) {
-            this.leaderboardIds = t;
+        public void SetLEADERBORDIDS(LEADERBOARDIDS leaderboardIds) {
+            this.leaderboardIds = leaderboardIds;
         }
         IEnumerator Start()
         {
