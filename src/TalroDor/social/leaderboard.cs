@@ -14,8 +14,8 @@ namespace TalroDor.social
     {
         public LEADERBOARDIDS leaderboardIds;
 
-        public void SetLEADERBORDIDS(LEADERBOARDIDS t) {
-            this.leaderboardIds = t;
+        public void SetLEADERBORDIDS(LEADERBOARDIDS leaderboardIds) {
+            this.leaderboardIds = leaderboardIds;
         }
         IEnumerator Start()
         {
@@ -255,9 +255,7 @@ namespace TalroDor.social
         public static string Getname()
         {
 
-            string name = Social.localUser.userName;
-
-            return name;
+            return Social.localUser.userName;
         }
         public static void ShowLeaderboardUI()
         {
