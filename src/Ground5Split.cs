@@ -9,7 +9,7 @@ public class Ground5Split : MonoBehaviour
 	/// Each row is one way to split the ground into up to five pieces, and each value is a piece
 	/// width that matches the last character of a child's name. A zero means no piece in that slot.
 	/// </summary>
-	private int[,] arrRally = new int[,]
+	private int[,] splitWidths = new int[,]
 	{
 		{
 			5,
@@ -76,23 +76,23 @@ public class Ground5Split : MonoBehaviour
 	public void ShowSplitGround()
 	{
 		ResetObj();
-		int num = 0;
+		int splitRow = 0;
 		curGrounds.Clear();
-		num = SplitRandomGround();
+		splitRow = SplitRandomGround();
 
 		for (int i = 0; i < 5; i++)
 		{
-			if (arrRally[num, i] != 0)
+			if (splitWidths[splitRow, i] != 0)
 			{
 				for (int j = 0; j < objGround.Count; j++)
 				{
 					int length = objGround[j].name.Length;
-					string a = objGround[j].name.Substring(length - 1);
-					string b = arrRally[num, i].ToString();
+					string childWidth = objGround[j].name.Substring(length - 1);
+					string pieceWidth = splitWidths[splitRow, i].ToString();
 
 					// The activeSelf check stops one child from being used twice when a row
 					// repeats a width, as row 3 does with its two 1s.
-					if (a == b && !objGround[j].gameObject.activeSelf)
+					if (childWidth == pieceWidth && !objGround[j].gameObject.activeSelf)
 					{
 						objGround[j].gameObject.SetActive(true);
 						curGrounds.Add(objGround[j]);
@@ -105,7 +105,6 @@ public class Ground5Split : MonoBehaviour
 		// curGrounds[0] is only set if some child's name ends in the row's first width. Otherwise
 		// this index throws.
 		int length2 = curGrounds[0].name.Length;
-		string s = curGrounds[0].name.Substring(length2 - 1);
 		Vector2 v2 = Vector2.zero;
 		// The first piece goes to this object's world position, and its local y is then forced to
 		// 0.
@@ -117,12 +116,11 @@ public class Ground5Split : MonoBehaviour
 		for (int k = 1; k < curGrounds.Count; k++)
 		{
 			length2 = curGrounds[k - 1].name.Length;
-			string a2 = s = curGrounds[k - 1].name.Substring(length2 - 1);
-			string b2 = a2;
+			string prevWidth = curGrounds[k - 1].name.Substring(length2 - 1);
 
 			// Each piece is offset from the one before it by 120 times that piece's width. For row
 			// 4 (2,1,2) the x offsets are 0, +240 and +120, so the pieces start at 0, 240 and 360.
-			switch (b2)
+			switch (prevWidth)
 			{
 				case "5":
 					v2 = curGrounds[k - 1].transform.localPosition;
@@ -173,21 +171,21 @@ public class Ground5Split : MonoBehaviour
 	private int SplitRandomGround()
 	{
 		int result = 0;
-		int num = GLRandom.Range(1, 100);
+		int roll = GLRandom.Range(1, 100);
 
-		if (num < 40)
+		if (roll < 40)
 		{
 			result = 0;
 		}
-		else if (num < 55)
+		else if (roll < 55)
 		{
 			result = 1;
 		}
-		else if (num < 70)
+		else if (roll < 70)
 		{
 			result = 2;
 		}
-		else if (num < 85)
+		else if (roll < 85)
 		{
 			result = 3;
 		}
