@@ -10,18 +10,18 @@ using Simple_Utility_Template;
 /// </summary>
 public class HumanObject : BaseObject
 {
-	CapsuleCollider2D m_circleCollider2D;
+	CapsuleCollider2D m_capsuleCollider2D;
 
-    public CapsuleCollider2D boxCollider2D {
+    public CapsuleCollider2D capsuleCollider2D {
         get {
             // The component is looked up on first use and cached; a missing collider is looked up
             // again on every access.
-            if( m_circleCollider2D == null )
+            if( m_capsuleCollider2D == null )
             {
-                m_circleCollider2D = gameObject.GetComponent<CapsuleCollider2D>();
+                m_capsuleCollider2D = gameObject.GetComponent<CapsuleCollider2D>();
             }
 
-            return m_circleCollider2D;
+            return m_capsuleCollider2D;
         }
     }
 
@@ -123,18 +123,18 @@ public class HumanObject : BaseObject
 		
 		while (true) 
 		{
-			Vector3 sizeCamera = Camera.main.ScreenToWorldPoint( new Vector3( Screen.width, Screen.height, 0) );
-			Vector3 cam = Camera.main.ScreenToWorldPoint( new Vector3( Screen.width / 2, Screen.height / 2, 0) );
+			Vector3 cameraCorner = Camera.main.ScreenToWorldPoint( new Vector3( Screen.width, Screen.height, 0) );
+			Vector3 cameraCenter = Camera.main.ScreenToWorldPoint( new Vector3( Screen.width / 2, Screen.height / 2, 0) );
 
 			// The difference between the screen centre and the screen corner gives half the
 			// visible width as a negative x.
-			Vector3 tempCam =  cam - sizeCamera;
+			Vector3 centerToCorner =  cameraCenter - cameraCorner;
 
 			bool justSeen = false;
 
-			if(transform.position.x <= (cam.x - tempCam.x))
+			if(transform.position.x <= (cameraCenter.x - centerToCorner.x))
 			{
-				if(transform.position.x >= -(cam.x - tempCam.x) && isSeen == false)
+				if(transform.position.x >= -(cameraCenter.x - centerToCorner.x) && isSeen == false)
 				{
 					isSeen = true;
 					SFXManager.instance.PlaySound("HH_" + m_humanID);
@@ -181,8 +181,7 @@ public class HumanObject : BaseObject
 
 			// Range(1, 100) with a check of less than 80 shows the help sign for roughly four
 			// spawns in five.
-			int a = Gamelogic.Extensions.GLRandom.Range (1, 100);
-			if (a < 80) {
+			if (Gamelogic.Extensions.GLRandom.Range (1, 100) < 80) {
 				m_helpPanel.SetActive (true);
 				m_helpText.SetActive (true);
 			} else {
@@ -193,7 +192,7 @@ public class HumanObject : BaseObject
 
         // Vehicle humans have no collider of their own, so they can only die through the
         // car-accident kills.
-        boxCollider2D.enabled = !isVehicleHuman;
+        capsuleCollider2D.enabled = !isVehicleHuman;
 
 		if (isVehicleHuman == false) {
 			if (dataBinding != null) {
@@ -268,7 +267,7 @@ public class HumanObject : BaseObject
 		m_bAlive = false;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 		m_helpPanel.SetActive (false);
 		m_helpText.SetActive (false);
         m_collideEffect.SetActive( true );
@@ -296,7 +295,7 @@ public class HumanObject : BaseObject
         m_bAlive = false;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 		m_helpPanel.SetActive (false);
 		m_helpText.SetActive (false);
         m_collideEffect.SetActive( true );
@@ -333,7 +332,7 @@ public class HumanObject : BaseObject
         m_bAlive = false;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 		m_helpPanel.SetActive (false);
 		m_helpText.SetActive (false);
 
@@ -380,7 +379,7 @@ public class HumanObject : BaseObject
         m_bHasCarAccident = true;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 
         playerAttacking = attacker;
 
@@ -394,11 +393,10 @@ public class HumanObject : BaseObject
 
         SFXManager.instance.PlaySound( "EH_" + m_humanID );
 
-        System.Type type = typeof(NinjaObject);
-        bool ok = attacker != null && type.IsInstanceOfType(attacker.GetComponent<BaseObject>());
+        bool byNinja = attacker != null && typeof(NinjaObject).IsInstanceOfType(attacker.GetComponent<BaseObject>());
         // A ninja attacker records a Ninja kill as well as the plain kill below, so this path can
         // count twice.
-        if (ok)
+        if (byNinja)
         {
             LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN, null, BonusType.Ninja);
         }
@@ -422,7 +420,7 @@ public class HumanObject : BaseObject
         m_bHasCarAccident = true;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 
         m_helpPanel.SetActive(false);
         m_helpText.SetActive(false);
@@ -454,7 +452,7 @@ public class HumanObject : BaseObject
         m_bHasCarAccident = true;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 		m_helpPanel.SetActive (false);
 		m_helpText.SetActive (false);
 
@@ -487,7 +485,7 @@ public class HumanObject : BaseObject
 		m_isKillByTornado = true;
         m_bHasCarAccident = true;
 
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
 		m_helpPanel.SetActive (false);
 		m_helpText.SetActive (false);
 
@@ -520,7 +518,7 @@ public class HumanObject : BaseObject
         m_bHasCarAccident = true;
         m_starToFly = false;
         m_deathFactor = 0.0f;
-        boxCollider2D.enabled = false;
+        capsuleCollider2D.enabled = false;
         m_helpPanel.SetActive(false);
         m_helpText.SetActive(false);
 
@@ -590,9 +588,7 @@ public class HumanObject : BaseObject
 
             float curDistance = m_deathFactor * distance;
 
-            Vector2 mapPos = m_deathAnchorPos + Vector2.left * curDistance;
-
-            rectTransform.anchoredPosition = mapPos;
+            rectTransform.anchoredPosition = m_deathAnchorPos + Vector2.left * curDistance;
 
             return;
         }

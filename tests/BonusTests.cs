@@ -184,7 +184,7 @@ namespace Tests
             HumanObject human = Game.SpawnGameObject<HumanObject>();
             human.Setup(0, head.mapPos + new Vector2(0.6f, 0.3f));
             EngineHost.RunSeconds(0.6f);
-            Assert.False(human.boxCollider2D.enabled);
+            Assert.False(human.capsuleCollider2D.enabled);
             Assert.False(head.gameObject.activeSelf);
             Clean();
         }
@@ -252,7 +252,7 @@ namespace Tests
             BasePlayerObject tornado = Game.GetHeadZombie();
             HumanObject human = Game.SpawnGameObject<HumanObject>();
             human.Setup(0, Ahead(3));
-            for (int i = 0; i < 120 && human.boxCollider2D.enabled; i++)
+            for (int i = 0; i < 120 && human.capsuleCollider2D.enabled; i++)
                 EngineHost.Step();
             EngineHost.RunSeconds(0.5f);
             Assert.Equal(tornado.rectTransform.anchoredPosition, human.rectTransform.anchoredPosition);
