@@ -184,8 +184,6 @@ public class DiamondObject : BaseObject
         }
 
         //fly to player
-        Vector2 curPos = rectTransform.anchoredPosition;
-        Vector2 flyPos = playerPos.anchoredPosition;
         Vector3 playerWorldPos = playerPos.transform.position;
         // Uses the world position so the tween works whatever the parents of the player and the
         // coin are.
@@ -208,11 +206,11 @@ public class DiamondObject : BaseObject
         // Pooled popup, reparented to the coin's parent so it keeps moving after the coin is
         // deactivated.
         GameObject buble = CFX_SpawnSystem.GetNextObject(bubleText, true);
-        CoinTextEffect bubbleTransform = buble.GetComponent<CoinTextEffect>();
+        CoinTextEffect bubbleEffect = buble.GetComponent<CoinTextEffect>();
         Vector2 flyPos = rectTransform.anchoredPosition;
         flyPos.y -= 100;
         buble.transform.SetParent(transform.parent);
-        bubbleTransform.rectTransform.anchoredPosition = flyPos;
+        bubbleEffect.rectTransform.anchoredPosition = flyPos;
         buble.transform.localScale = new Vector3(1f, 1f, 1f);
         int coin_multiplied = 1;
         if (boosted && Singleton<BoostControl>.Instance.currentBoost != null)
@@ -226,7 +224,7 @@ public class DiamondObject : BaseObject
         // Shows the current boost multiplier, recomputed here, so a boost ending between
         // collection and display changes the number shown; a coin the magnet absorbed, which is
         // never multiplied, shows 1.
-        bubbleTransform.textMesh.text = "+" + coin_multiplied;
+        bubbleEffect.textMesh.text = "+" + coin_multiplied;
         SFXManager.instance.PlaySound(TypeSound.GainCoin);
         Vector2 textFlyPos = flyPos;
         textFlyPos.x -= 240;
@@ -234,18 +232,18 @@ public class DiamondObject : BaseObject
 
         // Two-stage flight: 240 left and 20 up, then a further 120 left and 50 down while
         // shrinking to 0.1 before returning to the pool.
-        bubbleTransform.rectTransform.DOAnchorPos(textFlyPos, 0.5f, true).onComplete = () =>
+        bubbleEffect.rectTransform.DOAnchorPos(textFlyPos, 0.5f, true).onComplete = () =>
         {
             Vector2 finalPos = textFlyPos;
             finalPos.x -= 120f;
             finalPos.y -= 50;
-            bubbleTransform.rectTransform.DOAnchorPos(finalPos, 0.5f, true).onComplete = () =>
+            bubbleEffect.rectTransform.DOAnchorPos(finalPos, 0.5f, true).onComplete = () =>
             {
                 buble.gameObject.SetActive(false);
             };
-            bubbleTransform.rectTransform.DOScale(0.1f, 0.3f);
+            bubbleEffect.rectTransform.DOScale(0.1f, 0.3f);
         };
-        bubbleTransform.rectTransform.DOScale(1.0f, 0.5f);
+        bubbleEffect.rectTransform.DOScale(1.0f, 0.5f);
     }
 
     void ShowPerfectBubbleText()
