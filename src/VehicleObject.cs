@@ -139,8 +139,8 @@ public class VehicleObject : BaseObject
             burnCar.SetActive(false);
         }
         // carId indexes the seat map directly and must be within VEHICLE_PEOPLE_SIT_MAP.
-        List<Vector2> mapArr = GameDefines.VEHICLE_PEOPLE_SIT_MAP[car_ID];
-        int count = mapArr.Count;
+        List<Vector2> seatPositions = GameDefines.VEHICLE_PEOPLE_SIT_MAP[car_ID];
+        int count = seatPositions.Count;
         // Passengers still parented here from a previous use are moved up two levels and hidden
         // before new ones are spawned; those already reparented are left alone.
         foreach (var item in m_humanList)
@@ -156,8 +156,8 @@ public class VehicleObject : BaseObject
         {
             HumanObject human = Gameplay.Instance.SpawnGameObject<HumanObject>();
             human.transform.SetParent(transform,false);
-            human.transform.localPosition = mapArr[i];
-            human.Setup(-1, mapArr[i], true);
+            human.transform.localPosition = seatPositions[i];
+            human.Setup(-1, seatPositions[i], true);
             m_humanList.Add(human);
         }
         m_zombieHitList.Clear();
@@ -225,7 +225,7 @@ public class VehicleObject : BaseObject
                 }
                 // Zombies that hit this vehicle have their car collision reset, and the list is
                 // emptied once the vehicle flips.
-                ResetAligxMonster();
+                ResetHitMonsters();
             }
             else
             {
@@ -611,7 +611,7 @@ public class VehicleObject : BaseObject
         });
     }
 
-    public void ResetAligxMonster(){
+    public void ResetHitMonsters(){
         for (int i = 0; i < m_zombieHitList.Count; i++)
         {
             m_zombieHitList[i].ResetCollisionCar();

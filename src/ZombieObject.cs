@@ -232,7 +232,7 @@ public class ZombieObject : BasePlayerObject
                     collisionCar = null;
                     car.SignalHasAnythingOnRoof();
                     ResetCollisionCar();
-					car.ResetAligxMonster();
+					car.ResetHitMonsters();
                 }
 				// Only a side hit that OnHit accepts counts as a flip; vehicle types other than
 				// these four are not counted.
