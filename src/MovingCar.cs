@@ -257,11 +257,11 @@ public class MovingCar : BaseObject {
         {
             // Small vehicles award a random amount in the 8..11 range and all others 12..15,
             // depending on GLRandom.Range's bound handling.
-            goldAmount = Gamelogic.Extensions.GLRandom.Range((int)8, (int)11);            
+            goldAmount = Gamelogic.Extensions.GLRandom.Range(8, 11);            
         }
         else
         {
-            goldAmount = Gamelogic.Extensions.GLRandom.Range((int)12, (int)15);
+            goldAmount = Gamelogic.Extensions.GLRandom.Range(12, 15);
         }
         
         if (car_ID < 3)

@@ -41,9 +41,7 @@ public static class RandomClass
 	/// </summary>
 	public static int GetARandomNumber(int min, int max)
 	{
-		int value = min + (int)((uint)GetARandomNumber() % (uint)(max - min));
-
-		return value;
+		return min + (int)((uint)GetARandomNumber() % (uint)(max - min));
 	}
 
 }
