@@ -42,25 +42,25 @@ public class DamageHintMgr : MonoBehaviour
 			}
 		}
 
-		DamageInfo tmpDamageInfo = null;
+		DamageInfo damageInfo = null;
 		if(freeIdx != -1) {
 			// use gameobject in pool
-			tmpDamageInfo = m_damageInfos[freeIdx];
-			tmpDamageInfo.gameObject.SetActive(true);
+			damageInfo = m_damageInfos[freeIdx];
+			damageInfo.gameObject.SetActive(true);
 		} else {
 			// pool not enought free, so instansiate new gameobject
 			freeIdx = m_damageInfos.Count;
-			tmpDamageInfo = Instantiate(m_damageInfoPrefab);
-			tmpDamageInfo.transform.SetParent(transform);
-			tmpDamageInfo.transform.localScale = new Vector3(1f, 1f, 1f);
-			m_damageInfos.Add(tmpDamageInfo);
+			damageInfo = Instantiate(m_damageInfoPrefab);
+			damageInfo.transform.SetParent(transform);
+			damageInfo.transform.localScale = new Vector3(1f, 1f, 1f);
+			m_damageInfos.Add(damageInfo);
 		}
 
-		tmpDamageInfo.rectTransform.anchoredPosition = pos;
+		damageInfo.rectTransform.anchoredPosition = pos;
 		// Float direction alternates with pool index, so neighbouring labels lean opposite ways.
-		tmpDamageInfo.SetInfo(damage, damageType, pos, 0.6f, freeIdx % 2 == 0 ? 1 : -1);
+		damageInfo.SetInfo(damage, damageType, pos, 0.6f, freeIdx % 2 == 0 ? 1 : -1);
 		// Drawn last so the newest label sits on top.
-		tmpDamageInfo.transform.SetAsLastSibling();
+		damageInfo.transform.SetAsLastSibling();
 	}
 
 	public void ClearAll() {

@@ -83,9 +83,9 @@ public class ScrollingBGTile : MonoBehaviour
 			esplapedTime = 0;
         }
 
-		float verticalDistance = esplapedTime * speed;
+		float scrollDistance = esplapedTime * speed;
 
-		Vector2 newAnchorPos = startPos + Vector2.left * verticalDistance;
+		Vector2 newAnchorPos = startPos + Vector2.left * scrollDistance;
 		
 		firstTile.anchoredPosition = newAnchorPos;
 
