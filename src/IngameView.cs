@@ -108,17 +108,17 @@ public class IngameView : MonoBehaviour
     private void CheatBonus()
     {
         indexCheat = indexCheat + 1;
-        if (indexCheat == 7)
+        if (indexCheat == (int)BonusType.UFO)
         {
             indexCheat = indexCheat + 1;
         }
 
-        if (indexCheat == 9)
+        if (indexCheat == (int)BonusType.Mecha)
         {
             indexCheat = indexCheat + 1;
         }
 
-        if (indexCheat >= 11)
+        if (indexCheat >= (int)BonusType.Count)
         {
             indexCheat = 0;
         }
@@ -148,8 +148,7 @@ public class IngameView : MonoBehaviour
 
         Vector2 size = btn.sizeDelta;
 
-        bool isContain = localPos.x >= 0 && localPos.x <= size.x && localPos.y >= 0 && localPos.y <= size.y;
-        return isContain;
+        return localPos.x >= 0 && localPos.x <= size.x && localPos.y >= 0 && localPos.y <= size.y;
     }
 
     /// <summary>
