@@ -342,8 +342,8 @@ public class Gameplay : MonoBehaviour {
 
 	public void LoadAllTheme()
 	{
-		var objd = Resources.Load("Theme/Theme0",typeof(GameObject)) as GameObject;
-		GameObject themeObj =  Instantiate(objd, parentTheme.transform);
+		var themePrefab = Resources.Load("Theme/Theme0",typeof(GameObject)) as GameObject;
+		GameObject themeObj =  Instantiate(themePrefab, parentTheme.transform);
 		themeObj.GetComponent<RectTransform>().anchoredPosition = Vector3.zero;
 	}
 
@@ -1158,17 +1158,17 @@ public class Gameplay : MonoBehaviour {
 				diamondGroupIndx = GLRandom.Range(0, Diamond_Group.Count);
 			}
 
-			GameObject obj = CFX_SpawnSystem.GetNextObject(Diamond_Group[diamondGroupIndx], true);
+			GameObject diamondGroup = CFX_SpawnSystem.GetNextObject(Diamond_Group[diamondGroupIndx], true);
 
-			int totalChild = obj.transform.childCount;
+			int totalChild = diamondGroup.transform.childCount;
 
 			float dt = 0.5f;
 			for (int i = 0; i < totalChild; i++) {
-				Vector3 vec = obj.transform.GetChild(i).localPosition / 120f;
+				Vector3 vec = diamondGroup.transform.GetChild(i).localPosition / 120f;
 				vec.y += dt;
 				memberPointList.Add(vec);
 			}
-			obj.SetActive(false);
+			diamondGroup.SetActive(false);
 		}
 
 		for(int i = 0; i < memberPointList.Count; i++)
@@ -1343,7 +1343,7 @@ public class Gameplay : MonoBehaviour {
 		int minBombWidth = (int) GetNextMoveXSpeed();
 		LevelConfig rLevelConfig = null;
 
-		var untageParam = DataConfigMrg.Instance.zoneParams[ m_activeMaps[m_zoneIdx] ];
+		var zoneParam = DataConfigMrg.Instance.zoneParams[ m_activeMaps[m_zoneIdx] ];
 		int tunnelIdx = m_tunnelIdx;
 		if(m_activeMaps.Count > 1)
 		{
@@ -1366,13 +1366,13 @@ public class Gameplay : MonoBehaviour {
 				{
 					int zonesCount = tunnelConfig.Count;
 					int tunnelConfigMaxValue = Int32.MinValue;
-					int item = 0;
+					int tunnelKey = 0;
 					for (int i = 0; i < zonesCount; i++)
 					{
-						Int32.TryParse( tunnelConfig.ElementAt(i).Key, out item);
-						if(item > tunnelConfigMaxValue)
+						Int32.TryParse( tunnelConfig.ElementAt(i).Key, out tunnelKey);
+						if(tunnelKey > tunnelConfigMaxValue)
 						{
-							tunnelConfigMaxValue = item;
+							tunnelConfigMaxValue = tunnelKey;
 						}
 					}
 					tunnelIdxStr = tunnelConfigMaxValue.ToString();
@@ -1386,7 +1386,7 @@ public class Gameplay : MonoBehaviour {
 			LoggerUtils.LogError("Loading Error");
 		}
 
-		string path = string.Format("{0}{1}_{2}_"+typeMap, GameDefines.LEVEL_WORKING_DIR, untageParam.GetIdName(), tunnelIdxStr);
+		string path = string.Format("{0}{1}_{2}_"+typeMap, GameDefines.LEVEL_WORKING_DIR, zoneParam.GetIdName(), tunnelIdxStr);
 		nameMap.gameObject.SetActive(false);
 
 		// Read map from resource
@@ -1394,7 +1394,7 @@ public class Gameplay : MonoBehaviour {
 		if(rLevelConfig == null)
 		{
 			LoggerUtils.LogError("FILE NOT FOUND: " + path + " Do RANDOM");
-			heightMapInfo = ZoneSpawnHelper.RandomZoneMap(untageParam, 0, minBombWidth);
+			heightMapInfo = ZoneSpawnHelper.RandomZoneMap(zoneParam, 0, minBombWidth);
 		} else
 		{
 			LoggerUtils.LogFormat("LoadRawLevelConfig {0}", path);
@@ -1488,7 +1488,7 @@ public class Gameplay : MonoBehaviour {
 
 		int heightMapLength = heightMapInfo.Count;
 		for(int i = 0; i < heightMapLength;) {
-			int currWidth = heightMapInfo[i];
+			int currHeight = heightMapInfo[i];
 
 			int nextObjectIndex = i + 1;
 			for (
@@ -1500,7 +1500,7 @@ public class Gameplay : MonoBehaviour {
 
 			int realWidth = nextObjectIndex - i;
 
-			if(currWidth >= 0)
+			if(currHeight >= 0)
 			{
 				// CREATE THE GROUND
 				PlacementObjectInfo placementObject = new PlacementObjectInfo();
@@ -1508,10 +1508,10 @@ public class Gameplay : MonoBehaviour {
 				placementObject.SizeX = realWidth;
 				// Ground height in map units: level 0 gives 1, level 2 gives 3.4 (1.2 per level
 				// plus a base of 1).
-				placementObject.SizeY = currWidth * 1.2f - (-1f);
+				placementObject.SizeY = currHeight * 1.2f - (-1f);
 				placementObject.Count = 1;
 				placementObject.MapX = i;
-				placementObject.MapY = currWidth;
+				placementObject.MapY = currHeight;
 				m_workingLevelConfig.PlacementObjects.Add(placementObject);
 			} else
 			{
@@ -1547,7 +1547,7 @@ public class Gameplay : MonoBehaviour {
 					nextObjectIndex = i + minBombWidth + sHoleSize;
 				}
 
-				if(currWidth == -1)
+				if(currHeight == -1)
 				{
 					// Only the first column of a run of -1 creates a Hole record; the width comes
 					// from the run length.
@@ -1624,9 +1624,9 @@ public class Gameplay : MonoBehaviour {
 			{
 				LoggerUtils.Log("expanding groundTransition");
 				var mapSize = m_groundTransition.mapSize;
-				int anEx = (int) (GetCurrenMoveXSpeed() * 2);
-				mapSize.x += anEx;
-				m_mapMaxView += anEx;
+				int extraWidth = (int) (GetCurrenMoveXSpeed() * 2);
+				mapSize.x += extraWidth;
+				m_mapMaxView += extraWidth;
 				m_groundTransition.SetSize(mapSize);
 				m_groundTransition.Setup();
 				return;
@@ -1779,11 +1779,11 @@ public class Gameplay : MonoBehaviour {
 				}
 			} else if(objType == ObjectType.Vehicle)
 			{
-				int vehicleType = keyValue;
+				int skinId = keyValue;
 				// Vehicle prefab names are one-based, so skin id 0 loads "VehicleObject_1".
-				var vObject = SpawnVehicleObject(vehicleType + 1);
+				var vObject = SpawnVehicleObject(skinId + 1);
 				vObject.SetMapPos(objPos);
-				vObject.Setup(vehicleType);
+				vObject.Setup(skinId);
 
 				if(m_tutorialStep == 1)
 				{
@@ -1810,15 +1810,15 @@ public class Gameplay : MonoBehaviour {
 
 					// Each bomb is placed either on the ground (offset 0) or raised by 1.12 as an
 					// air bomb, chosen with equal odds.
-					float division = GLRandom.Range(0, 2) == 0 ? 1f : 0f;
-					if(division == 1)
+					float bombLift = GLRandom.Range(0, 2) == 0 ? 1f : 0f;
+					if(bombLift == 1)
 					{
 						nObject.EnableGroundBomb(false);
-						nObject.SetMapPos(objPos + new Vector2(subPos, division + 0.12f));
+						nObject.SetMapPos(objPos + new Vector2(subPos, bombLift + 0.12f));
 					} else
 					{
 						nObject.EnableGroundBomb(true);
-						nObject.SetMapPos(objPos + new Vector2(subPos, division));
+						nObject.SetMapPos(objPos + new Vector2(subPos, bombLift));
 					}
 
 					nObject.Setup();
@@ -3196,13 +3196,13 @@ public class Gameplay : MonoBehaviour {
 
 		foreach(var item in m_activeObjects)
 		{
-			Rigidbody2D r = item.GetComponent<Rigidbody2D>();
-			if(r != null)
+			Rigidbody2D body = item.GetComponent<Rigidbody2D>();
+			if(body != null)
 			{
 				if(isPause) {
-					r.bodyType = RigidbodyType2D.Static;
+					body.bodyType = RigidbodyType2D.Static;
 				} else {
-					r.bodyType = RigidbodyType2D.Dynamic;
+					body.bodyType = RigidbodyType2D.Dynamic;
 				}
 			}
 		}
@@ -3220,8 +3220,8 @@ public class Gameplay : MonoBehaviour {
 
 
 		LeanTween.delayedCall(0.5f, () => {
-		    var transform = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.Transform);
-		    Singleton<DialogManager>.Instance.HideDialog(transform);
+		    var transformDialog = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.Transform);
+		    Singleton<DialogManager>.Instance.HideDialog(transformDialog);
             Singleton<MissionTargetManager>.Instance.IsOnBonus = true;
             Singleton<MissionTargetManager>.Instance.TriggerMission(MissionTrigger.RUN_S_BONUS, bonusCheckMission);
         });
@@ -3309,18 +3309,18 @@ public class Gameplay : MonoBehaviour {
 		LoggerUtils.Log("Change Theme");
 		var ownThemes = LocalPlayerProfile.Instance.gameData.ownThemes;
 		int newBackgroundThemeTIndex = currentThemeBackgroundIndex + 1;
-		bool outOfOut = false;
+		bool foundOwned = false;
 		if (newBackgroundThemeTIndex < ownThemes.Length) {
 			for (int i = newBackgroundThemeTIndex; i < ownThemes.Length; i++) {
 				if (ownThemes[i]) {
 					newBackgroundThemeTIndex = i;
-					outOfOut = true;
+					foundOwned = true;
 					break;
 				}
 			}
 		}
 
-		if(!outOfOut) {
+		if(!foundOwned) {
 			newBackgroundThemeTIndex = 0;
 		}
 		currentThemeBackgroundIndex = newBackgroundThemeTIndex;
@@ -3372,18 +3372,18 @@ public class Gameplay : MonoBehaviour {
 
 			var ownThemes = LocalPlayerProfile.Instance.gameData.ownThemes;
 			int newBackgroundThemeTIndex = currentThemeBackgroundIndex + 1;
-			bool outOfOut = false;
+			bool foundOwned = false;
 			if (newBackgroundThemeTIndex < ownThemes.Length) {
 				for (int i = newBackgroundThemeTIndex; i < ownThemes.Length; i++) {
 					if (ownThemes[i]) {
 						newBackgroundThemeTIndex = i;
-						outOfOut = true;
+						foundOwned = true;
 						break;
 					}
 				}
 			}
 
-			if(!outOfOut) {
+			if(!foundOwned) {
 				newBackgroundThemeTIndex = 0;
 			}
 			currentThemeGroundTileIndex = newBackgroundThemeTIndex;
@@ -3590,11 +3590,11 @@ public class Gameplay : MonoBehaviour {
 		}
 	}
 
-	public void OnPauseGame(bool b)
+	public void OnPauseGame(bool bPause)
 	{
-		m_bPausing = b;
+		m_bPausing = bPause;
 
-		if(b) {
+		if(bPause) {
 			MusicManager.instance.OffSFXBonus();
 		}
 		UpdateTimeScale();
