@@ -180,7 +180,7 @@ public class Gameplay : MonoBehaviour {
 
 	// Map Setup
 	public bool m_bTutorialMode = true;
-	private int[] m_bonusLevels = new int[11];
+	private int[] m_bonusLevels = new int[(int) BonusType.Count];
 
 	private List<int> m_activeMaps = new List<int>();
 
@@ -314,7 +314,7 @@ public class Gameplay : MonoBehaviour {
 
 		LoadAllTheme();
 		themes = GameObject.FindGameObjectsWithTag("Theme");
-		m_allControllers = new BaseController[11];
+		m_allControllers = new BaseController[(int) BonusType.Count];
 		m_allControllers[(int) BonusType.None] = GameObject.Find("ZombieController").GetComponent<ZombieController>();
 		m_allControllers[(int) BonusType.GiantZ] = GameObject.Find("GiantZController").GetComponent<GiantZController>();
 		m_allControllers[(int) BonusType.Ninja] = GameObject.Find("NinjaController").GetComponent<NinjaController>();
@@ -1379,8 +1379,7 @@ public class Gameplay : MonoBehaviour {
 				}
 
 				List<string> typeTunnel = tunnelConfig[tunnelIdxStr].ToList();
-				int indx = GLRandom.Range(0, typeTunnel.Count);
-				typeMap = typeTunnel[indx];
+				typeMap = typeTunnel[GLRandom.Range(0, typeTunnel.Count)];
 			}
 		} catch {
 			LoggerUtils.LogError("Loading Error");
@@ -1847,8 +1846,7 @@ public class Gameplay : MonoBehaviour {
 			} else if(objType == ObjectType.Diamond)
 			{
 				objPos.x += 0.5f;
-				int diamonGroupIndx = -1;
-				CreateGoldGroup(3, objPos, diamonGroupIndx);
+				CreateGoldGroup(3, objPos, -1);
 			} else if(objType == ObjectType.Bonus)
 			{
 				objPos.x += 0.5f;
@@ -2073,7 +2071,7 @@ public class Gameplay : MonoBehaviour {
 					m_flagTutorialDieInHole = true;
 					m_tutorialDieHole = dropingHole.gameObject;
 				}
-				int capital = m_gameStatisticData.SignalZomInHole(dropingHole.spawnId);
+				m_gameStatisticData.SignalZomInHole(dropingHole.spawnId);
 
 			}
 		}
@@ -3011,9 +3009,7 @@ public class Gameplay : MonoBehaviour {
 			return false;
 		}
 
-		int val = GLRandom.Range(0, 101);
-
-		return val <= diffVal;
+		return GLRandom.Range(0, 101) <= diffVal;
 	}
 
 	/// <summary>
@@ -3065,9 +3061,7 @@ public class Gameplay : MonoBehaviour {
 			return false;
 		}
 
-		int val = GLRandom.Range(0, 101);
-
-		return val <= diffVal;
+		return GLRandom.Range(0, 101) <= diffVal;
 	}
 
 	public int GetExtraPerfectCoin()
