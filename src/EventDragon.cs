@@ -35,7 +35,7 @@ public class EventDragon : MonoBehaviour
             HumanObject human = collision.gameObject.GetComponent<HumanObject>();
             human.Kill(null);
             // Records one eaten human under the GiantZ bonus type.
-            LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN, (int)0, BonusType.GiantZ);
+            LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN, 0, BonusType.GiantZ);
 
             if (giantZObject.dataBinding.GetCurrentNameAnimationClip() != "Dragon_Collide_Human")
             {
