@@ -252,7 +252,6 @@ public class BalloonObject : ZombieObject
     }
     bool IsHtttedDown()
     {
-        Vector2 center = transform.position;
         // A short ray of 0.1 game units downward counts as touching ground or an obstacle.
         RaycastHit2D ray2d = Physics2D.Raycast(transform.position, Vector3.down, Gameplay.Instance.GameUnitScaled * 0.1f, LayerMask.GetMask("Ground", "Obstacle"));
         if (ray2d.collider != null)

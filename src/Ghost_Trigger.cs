@@ -15,8 +15,6 @@ public class Ghost_Trigger : MonoBehaviour {
 
     private void OnParticleCollision(GameObject other) {
         int level = Gameplay.Instance.GetBonusLevel(BonusType.Dragon);
-        string str = string.Empty;
-        bool isTrue = false;
         // Humans are checked on their own, so the tag chain below still runs and a human-tagged
         // object could also match it.
         if (other.tag == "Human") {
@@ -30,20 +28,14 @@ public class Ghost_Trigger : MonoBehaviour {
         // disabled from 3.
         if (Gameplay.Instance.GetBonusLevel(BonusType.Dragon) >= 3
             && other.CompareTag("Car")) {
-            isTrue = true;
-            str = "vehicle";
             var vehicle = other.gameObject.GetComponent<VehicleObject>();
             vehicle.FlipByGhostBlow(transform.parent.GetComponentInParent<RectTransform>());
         } else if (other.CompareTag("Bomb") && level >= 1) {
-            isTrue = true;
-            str = "bomb";
             other.GetComponent<BombObject>().FreezeByGhost();
             // A frozen bomb counts as a destroyed bomb for the dragon bonus statistics.
             Simple_Utility_Template.Singleton_Template<LocalStatisticsTracker>.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_DESTROY_BOMB, 0, BonusType.Dragon);
 
         } else if (other.CompareTag("Moving") && level >= 3) {
-            isTrue = true;
-            str = "moving";
             other.gameObject.SetActive(false);
         } 
     }

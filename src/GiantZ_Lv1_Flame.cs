@@ -10,8 +10,6 @@ public class GiantZ_Lv1_Flame : MonoBehaviour {
     }
 
     private void OnParticleCollision(GameObject other) {
-        string str = string.Empty;
-        bool isTrue = false;
         // Rerolled on every particle hit, before the tag is checked.
         dameCount = Random.Range(1, 6);
         if (other.CompareTag("Human")) {
@@ -20,19 +18,13 @@ public class GiantZ_Lv1_Flame : MonoBehaviour {
             // burn, bombs explode.
             human.OnFire();
         } else if (other.CompareTag("Car")) {
-            isTrue = true;
-            str = "vehicle";
             var vehicle = other.gameObject.GetComponent<VehicleObject>();
             vehicle.BurnOnFlame();
         } else if (other.CompareTag("Bomb")) {
-            isTrue = true;
-            str = "bonb";
             other.GetComponent<BombObject>().Explosion();
             Simple_Utility_Template.Singleton_Template<LocalStatisticsTracker>.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_DESTROY_BOMB, 0, BonusType.GiantZ);
 
         } else if (other.CompareTag("Moving")) {
-            isTrue = true;
-            str = "moving";
             var moving = other.gameObject.GetComponent<MovingCar>();
             moving.BurnOnFlame();
         }
