@@ -10,10 +10,10 @@ public class AnimationFxManager : Singleton_Template<AnimationFxManager> {
     private void Start() {
     }
 
-    private void PlayFx(SkeletonAnimation skeletonFx, string animName, Vector3 postion) {
+    private void PlayFx(SkeletonAnimation skeletonFx, string animName, Vector3 position) {
         skeletonFx.skeleton.SetToSetupPose();
         skeletonFx.skeleton.SetToSetupPose();
-        skeletonFx.transform.position = postion;
+        skeletonFx.transform.position = position;
         // Reparenting under Gameplay before resetting the scale keeps pooled effects at unit scale
         // whatever parent they had last.
         skeletonFx.transform.SetParent(Gameplay.Instance.transform);
@@ -25,9 +25,9 @@ public class AnimationFxManager : Singleton_Template<AnimationFxManager> {
                                                                                   };
     }
 
-    private void PlayFx(Animator animator, string animName, Vector3 postion) {
+    private void PlayFx(Animator animator, string animName, Vector3 position) {
         animator.transform.SetParent(Gameplay.Instance.transform);
-        animator.transform.position = postion;
+        animator.transform.position = position;
         animator.transform.localScale = Vector3.one;
         animator.Play(animName);
         // Play takes effect at the animator's next update; updating it now by no time makes the
@@ -42,10 +42,10 @@ public class AnimationFxManager : Singleton_Template<AnimationFxManager> {
     /// Draws a pooled Spine effect and plays animName once at the given world position; the object
     /// hides itself when the animation completes.
     /// </summary>
-    public void CreateNewSkeletonFx(string animName, Vector3 postion) {
-        GameObject obj = CFX_SpawnSystem.GetNextObject(skeletonFxPrototype, true);
-        SkeletonAnimation skeletonAnimation = obj.GetComponent<SkeletonAnimation>();
-        PlayFx(skeletonAnimation, animName, postion);
+    public void CreateNewSkeletonFx(string animName, Vector3 position) {
+        GameObject fxObject = CFX_SpawnSystem.GetNextObject(skeletonFxPrototype, true);
+        SkeletonAnimation skeletonAnimation = fxObject.GetComponent<SkeletonAnimation>();
+        PlayFx(skeletonAnimation, animName, position);
     }
 
     /// <summary>
@@ -53,8 +53,8 @@ public class AnimationFxManager : Singleton_Template<AnimationFxManager> {
     /// state length.
     /// </summary>
     public void CreateNewAnimationFx(string anim, Vector3 position) {
-        GameObject obj = CFX_SpawnSystem.GetNextObject(animationFxPrototype, true);
-        Animator animator = obj.GetComponent<Animator>();
+        GameObject fxObject = CFX_SpawnSystem.GetNextObject(animationFxPrototype, true);
+        Animator animator = fxObject.GetComponent<Animator>();
         PlayFx(animator, anim, position);
     }
 }

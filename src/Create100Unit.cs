@@ -12,8 +12,8 @@ public class Create100Unit : MonoBehaviour
 		// position (1,1,1) under this object.
 		for (int i = 0; i < 100; i++)
 		{
-			GameObject obj = Instantiate(monster1, Vector3.one, Quaternion.identity);
-			obj.transform.SetParent(transform, false);
+			GameObject unit = Instantiate(monster1, Vector3.one, Quaternion.identity);
+			unit.transform.SetParent(transform, false);
 
 		}
 
