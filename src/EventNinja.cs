@@ -34,14 +34,14 @@ public class EventNinja : MonoBehaviour
         if (collision.CompareTag("Car"))
         {
             // so sanh vi tri, neu trong left side thi se cat con mmo (neu co bonus), khong thi ko lam gi
-            var hasSamePos = false;
+            var isInLeftSide = false;
 
-            var ba = collision.gameObject.GetComponent<BaseObject>();
-            if (ba != null)
-                hasSamePos = ninjaObject.IsInLeftSide(ba);
-            // Both conditions are needed: the same position alone, or the bonus alone, leaves the
+            var baseObject = collision.gameObject.GetComponent<BaseObject>();
+            if (baseObject != null)
+                isInLeftSide = ninjaObject.IsInLeftSide(baseObject);
+            // Both conditions are needed: the left side alone, or the bonus alone, leaves the
             // car untouched.
-            if (hasSamePos && Gameplay.Instance.GetBonusLevel(BonusType.Ninja) >= 2)
+            if (isInLeftSide && Gameplay.Instance.GetBonusLevel(BonusType.Ninja) >= 2)
             {
                 // Assumes every collider with BaseObject on the left side also carries
                 // VehicleObject; otherwise car is null here.

@@ -52,9 +52,9 @@ public class NinjaObject : ZombieObject
             if (Gameplay.Instance.GetBonusLevel(BonusType.Ninja) >= 1) {
                 // Range(1, 100) always yields a value below 100, so the radar is shown whenever
                 // the Ninja bonus level is at least 1.
-                int test = Gamelogic.Extensions.GLRandom.Range(1, 100);
+                int roll = Gamelogic.Extensions.GLRandom.Range(1, 100);
 
-                if (test < 100) {
+                if (roll < 100) {
                     radarObject.gameObject.SetActive(true);
                 }
             }
@@ -87,11 +87,11 @@ public class NinjaObject : ZombieObject
         bool insideTopCollider = false;
         
 
-        BaseObject bo = coll.gameObject.GetComponent<BaseObject>();
-        if (null != bo) {
-            insideLeftCollider = IsInLeftSide(bo);
+        BaseObject baseObject = coll.gameObject.GetComponent<BaseObject>();
+        if (null != baseObject) {
+            insideLeftCollider = IsInLeftSide(baseObject);
 
-            insideTopCollider = IsInTopSide(bo);
+            insideTopCollider = IsInTopSide(baseObject);
         }
         
 
@@ -102,35 +102,35 @@ public class NinjaObject : ZombieObject
                 rigidbody2D.velocity = Vector2.zero;
             }
         } else if (coll.gameObject.tag == "Human") {
-            HumanObject hb = coll.gameObject.GetComponent<HumanObject>();
-            hb.KillByNinja();
+            HumanObject human = coll.gameObject.GetComponent<HumanObject>();
+            human.KillByNinja();
             LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_EAT_HUMAN, null, BonusType.Ninja);
         } else if (coll.gameObject.tag == "Car") {
             if (coll.contacts.Length > 0) {
-                VehicleObject vb = coll.gameObject.GetComponent<VehicleObject>();
+                VehicleObject vehicle = coll.gameObject.GetComponent<VehicleObject>();
 
                 if (insideTopCollider == true) {
-                    vb.SignalHasAnythingOnRoof();
+                    vehicle.SignalHasAnythingOnRoof();
                 }
 
                 if (insideLeftCollider == true) {
                     // Level 2 and above does not flip static vehicles on side contact.
                     if (Gameplay.Instance.GetBonusLevel(BonusType.Ninja) < 2) {
-                        if(vb.OnHit(m_unitId))
+                        if(vehicle.OnHit(m_unitId))
                         {
-                            if (vb.vehicleType == VehicleType.DUST_BIN)
+                            if (vehicle.vehicleType == VehicleType.DUST_BIN)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.Ninja);
                             }
-                            else if (vb.vehicleType == VehicleType.CAR)
+                            else if (vehicle.vehicleType == VehicleType.CAR)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_CAR, null, BonusType.Ninja);
                             }
-                            else if (vb.vehicleType == VehicleType.BUS)
+                            else if (vehicle.vehicleType == VehicleType.BUS)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_BUS, null, BonusType.Ninja);
                             }
-                            else if (vb.vehicleType == VehicleType.TANK)
+                            else if (vehicle.vehicleType == VehicleType.TANK)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_TANK, null, BonusType.Ninja);
                             }
@@ -144,10 +144,10 @@ public class NinjaObject : ZombieObject
             if (coll.contacts.Length > 0) {
                 LoggerUtils.LogError("collide moving: " + gameObject.name);
 
-                MovingCar mc = coll.gameObject.GetComponent<MovingCar>();
+                MovingCar movingCar = coll.gameObject.GetComponent<MovingCar>();
 
                 if (insideTopCollider == true) {
-                    mc.SignalHasAnythingOnRoof();
+                    movingCar.SignalHasAnythingOnRoof();
                 }
 
                 if (insideLeftCollider == true) {
@@ -161,42 +161,42 @@ public class NinjaObject : ZombieObject
                                 dataBindingNinja.CollideCar = true;
                             }
                             
-                            mc.CutToPiecesByNinja();
+                            movingCar.CutToPiecesByNinja();
                             SFXManager.instance.PlaySound(TypeSound.Slash_Car_4);
                         } else {
-                            mc.HitByPlayer();
+                            movingCar.HitByPlayer();
 
                             SFXManager.instance.PlaySound(TypeSound.Death_Zombie_Bonus_Ninja);
                             SFXManager.instance.PlaySound(TypeSound.Exp_Car_4);
                             
-                            if (mc.Car_ID < 3)
+                            if (movingCar.Car_ID < 3)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_VEHICLE, null, BonusType.Ninja);
                             }
-                            else if (mc.Car_ID < 5)
+                            else if (movingCar.Car_ID < 5)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_CAR, null, BonusType.Ninja);
                             }
-                            else if (mc.Car_ID < 7)
+                            else if (movingCar.Car_ID < 7)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_BUS, null, BonusType.Ninja);
                             }
-                            else if(mc.Car_ID < 9)
+                            else if(movingCar.Car_ID < 9)
                             {
                                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_FLIP_TANK, null, BonusType.Ninja);
                             }
 
-                            DieWithReason(mc.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
+                            DieWithReason(movingCar.isHelicopter ? DeathReason.Helicopter : DeathReason.MovingVehicle);
                         }
                     } else {
                         coll.gameObject.SetActive(false);
-                        mc.BuffTurnGold(coll.transform.position);
+                        movingCar.BuffTurnGold(coll.transform.position);
                     }
                 }
             }
         } else if (coll.gameObject.tag == "Bomb") {
             bool hasEscape = false;
-            BombObject mc = coll.gameObject.GetComponent<BombObject>();
+            BombObject bomb = coll.gameObject.GetComponent<BombObject>();
 
             if (Gameplay.Instance.RandomCoinBomb() == false) {
                 if (Gameplay.Instance.GetBonusLevel(BonusType.Ninja) >= 1) {
@@ -206,7 +206,7 @@ public class NinjaObject : ZombieObject
 
 
                     SFXManager.instance.PlaySound(TypeSound.Slash_Car_4);
-                    mc.CutByNinja();
+                    bomb.CutByNinja();
 
                     hasEscape = true;
 
@@ -218,7 +218,7 @@ public class NinjaObject : ZombieObject
                 }
             } else {
                 hasEscape = true;
-                mc.BuffTurnGold(coll.transform.position);
+                bomb.BuffTurnGold(coll.transform.position);
             }
 
             // Only a bomb that was neither cut nor turned to gold explodes.
@@ -227,7 +227,7 @@ public class NinjaObject : ZombieObject
             }
         }
 
-        if (isJumping == true && bo != null)
+        if (isJumping == true && baseObject != null)
         {
             bool isDefaultMode = false;
 
@@ -251,7 +251,7 @@ public class NinjaObject : ZombieObject
             }
 
              if (isDefaultMode == false) {
-                SolveLiftJump(bo);
+                SolveLiftJump(baseObject);
                 EndJump();
             }
             

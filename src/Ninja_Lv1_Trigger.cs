@@ -22,14 +22,14 @@ public class Ninja_Lv1_Trigger : MonoBehaviour {
     private void FireShuriken(RectTransform targetBomb) {
         SFXManager.instance.PlaySound(TypeSound.Ninja_Throw_Shuriken);
         GameObject flyingShuriken = CFX_SpawnSystem.GetNextObject(shurikenPrototype, true);
-        RectTransform flyingReact = flyingShuriken.GetComponent<RectTransform>();
-        flyingReact.transform.position = transform.position;
+        RectTransform flyingRect = flyingShuriken.GetComponent<RectTransform>();
+        flyingRect.transform.position = transform.position;
         // Reparenting after setting the world position keeps that position, since Transform.parent
         // keeps world placement.
-        flyingReact.transform.parent = transform.parent;
+        flyingRect.transform.parent = transform.parent;
         // The shuriken flies to where the bomb is at launch and does not track it; the hit itself
         // comes from Shuriken_Trigger on contact.
-        flyingReact.transform.DOMove(targetBomb.transform.position, 1.0f, true).onComplete = delegate {
+        flyingRect.transform.DOMove(targetBomb.transform.position, 1.0f, true).onComplete = delegate {
             flyingShuriken.gameObject.SetActive(false);
             targetBomb = null;
             flyingShuriken = null;
@@ -43,10 +43,10 @@ public class Ninja_Lv1_Trigger : MonoBehaviour {
     public void FireShurikenInUpgradeView() {
         isFire = true;
         GameObject flyingShuriken = CFX_SpawnSystem.GetNextObject(shurikenPrototype, true);
-        RectTransform flyingReact = flyingShuriken.GetComponent<RectTransform>();
-        flyingReact.transform.position = transform.position;
-        flyingReact.transform.parent = transform.parent;
-        flyingReact.transform.DOMove(transform.position + new Vector3(500, 0, 0), 1.5f, true).onComplete = delegate {
+        RectTransform flyingRect = flyingShuriken.GetComponent<RectTransform>();
+        flyingRect.transform.position = transform.position;
+        flyingRect.transform.parent = transform.parent;
+        flyingRect.transform.DOMove(transform.position + new Vector3(500, 0, 0), 1.5f, true).onComplete = delegate {
             isFire = false;
             flyingShuriken.gameObject.SetActive(false);
         };
