@@ -97,20 +97,20 @@ public class BalloonObject : ZombieObject
         if (!coll.collider.enabled)
             return;
 
-        bool isSideCollider = false;
-        bool suitCheckUp = false;
+        bool isLeftSide = false;
+        bool isTopSide = false;
         BaseObject target = coll.gameObject.GetComponent<BaseObject>();
         if (target != null)
         {
-            isSideCollider = IsInLeftSide(target);
-            suitCheckUp = IsInTopSide(target);
+            isLeftSide = IsInLeftSide(target);
+            isTopSide = IsInTopSide(target);
         }
 
         if (coll.gameObject.tag == "Ground")
         {
             // Only a sideways hit while jumping stops the balloon against the ground; landing from
             // above is left to SolveInGround.
-            if (m_bJumping && isSideCollider)
+            if (m_bJumping && isLeftSide)
             {
                 rigidbody2D.velocity = Vector2.zero;
             }
@@ -126,7 +126,7 @@ public class BalloonObject : ZombieObject
             if (coll.contacts.Length > 0)
             {
                 VehicleObject vehicle = coll.gameObject.GetComponent<VehicleObject>();
-                if (suitCheckUp)
+                if (isTopSide)
                 {
                     vehicle.SignalHasAnythingOnRoof();
                 }
@@ -134,7 +134,7 @@ public class BalloonObject : ZombieObject
 
                 // Only side hits flip the vehicle; the statistic is counted only when OnHit
                 // reports success.
-                if (isSideCollider)
+                if (isLeftSide)
                     if (vehicle.OnHit(this.m_unitId))
                     {
                         if( vehicle.vehicleType == VehicleType.DUST_BIN)
@@ -163,7 +163,7 @@ public class BalloonObject : ZombieObject
             {
                 MovingCar car = coll.gameObject.GetComponent<MovingCar>();
 
-                if (isSideCollider)
+                if (isLeftSide)
                 {
                     // The coin roll decides between a normal crash and turning the car into gold;
                     // the crash kills the balloon only after its spawn is done.
@@ -250,7 +250,7 @@ public class BalloonObject : ZombieObject
         if (m_jumpTime < dt) // collide in jump
             m_jumpTime = 2 * dt - m_jumpTime;
     }
-    bool IsHtttedDown()
+    bool IsHitDown()
     {
         // A short ray of 0.1 game units downward counts as touching ground or an obstacle.
         RaycastHit2D ray2d = Physics2D.Raycast(transform.position, Vector3.down, Gameplay.Instance.GameUnitScaled * 0.1f, LayerMask.GetMask("Ground", "Obstacle"));
@@ -261,12 +261,12 @@ public class BalloonObject : ZombieObject
     public override void OnGameStep(float dtTime)
     {
         m_jumpTime += dtTime;
-        float dy = m_jumpTime;
+        float elapsed = m_jumpTime;
         float t = 0.5f;
         float jump = 2 * t;
         // Inverted parabola: height is beginY at time 0 and 1.0, and beginY - 1 at 0.5. With
         // beginY 2 the balloon dips to 1 and rises back.
-        float height = m_beginJumpY - jump * (1 - (dy / t - 1) * (dy / t - 1));
+        float height = m_beginJumpY - jump * (1 - (elapsed / t - 1) * (elapsed / t - 1));
 
         // Direction changes are tracked so each switch plays its sound only once.
         if (prevYPos > height)
@@ -308,7 +308,7 @@ public class BalloonObject : ZombieObject
         var v2 = rigidbody2D.velocity;
         // Velocity is set to cover the remaining height gap in one frame.
         v2.y = (height - m_mapPos.y) / dtTime * Gameplay.Instance.GameUnitScaled;
-        if (IsHtttedDown())
+        if (IsHitDown())
         {
             if (v2.y < 0)
             {
@@ -348,12 +348,12 @@ public class BalloonObject : ZombieObject
     public override void KillOutBound()
     {
         float screenWidth = Camera.main.orthographicSize;
-        float halfMonsterWidth = screenWidth * 0.5f;
+        float halfScreenWidth = screenWidth * 0.5f;
         Vector3 monsterPosision = Camera.main.transform.InverseTransformPoint(transform.position);
         Vector3 monsterSize = rectTransform.sizeDelta;
         // Treats half the orthographic size as the screen width in this check; the balloon dies
         // once its right edge passes left of the screen.
-        bool die = monsterPosision.x + monsterSize.x + halfMonsterWidth < -screenWidth * 0.5f;
+        bool die = monsterPosision.x + monsterSize.x + halfScreenWidth < -screenWidth * 0.5f;
         // Also dies when more than 4 map units behind the stuck offset, or below -4.5 (fell in a
         // hole).
         if (-Gameplay.Instance.stuckWeight + mapPos.x < -4 || die)

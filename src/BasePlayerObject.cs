@@ -113,10 +113,10 @@ public class BasePlayerObject : BaseObject
     public bool IsInLeftSide(BaseObject target)
     {
         var playerPosition = rectTransform.anchoredPosition;
-        RectTransform targetOTP = target.rectTransform;
-        Vector2 targetPosition = targetOTP.anchoredPosition + targetOTP.rect.center;
+        RectTransform targetRect = target.rectTransform;
+        Vector2 targetPosition = targetRect.anchoredPosition + targetRect.rect.center;
 
-        if (playerPosition.x < (targetPosition.x - targetOTP.sizeDelta.x / 2))
+        if (playerPosition.x < (targetPosition.x - targetRect.sizeDelta.x / 2))
             return true;
         return false;
     }
@@ -124,13 +124,13 @@ public class BasePlayerObject : BaseObject
     public bool IsInTopSide(BaseObject target)
     {
         var playerPosition = rectTransform.anchoredPosition;
-        RectTransform targetOTP = target.rectTransform;
-        Vector2 targetPosition = targetOTP.anchoredPosition + targetOTP.rect.center;
+        RectTransform targetRect = target.rectTransform;
+        Vector2 targetPosition = targetRect.anchoredPosition + targetRect.rect.center;
 
         // A 12 pixel tolerance lets objects slightly below the top edge still count as on top.
         float gap = 12;
 
-        if (playerPosition.y > (targetPosition.y + targetOTP.sizeDelta.y * 0.5f - gap))
+        if (playerPosition.y > (targetPosition.y + targetRect.sizeDelta.y * 0.5f - gap))
         {
 
             return true;
@@ -278,7 +278,7 @@ public class BasePlayerObject : BaseObject
         if (m_bJumping && dtTime > 0.01f)
         {
             m_jumpTime += dtTime;
-            float dy = m_jumpTime;
+            float elapsed = m_jumpTime;
             // Duration grows with hold time: with release 0 and speed 1, t=2.2, jump=4.4 and the
             // peak is beginY+1.1 at 1.1s. A higher move speed shortens the arc but keeps its
             // height.
@@ -287,7 +287,7 @@ public class BasePlayerObject : BaseObject
 
             t /= Gameplay.Instance.GetCurrenMoveXSpeed();
 
-            float height = m_beginJumpY + jump * (0.25f - (dy / t - 0.5f) * (dy / t - 0.5f));
+            float height = m_beginJumpY + jump * (0.25f - (elapsed / t - 0.5f) * (elapsed / t - 0.5f));
 
             Vector2 currentSpeed = rigidbody2D.velocity;
             currentSpeed.y = (height - m_mapPos.y) / dtTime * Gameplay.Instance.GameUnitScaled;

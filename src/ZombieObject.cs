@@ -296,10 +296,10 @@ public class ZombieObject : BasePlayerObject
 			if (!Gameplay.Instance.RandomCoinBomb())
 			{
                 if (dataBinding!=null) {
-                    string name = dataBinding.GetCurrentNameAnimationClip();
+                    string clipName = dataBinding.GetCurrentNameAnimationClip();
                     // Clips whose name ends in "ear" leave both the zombie and the bomb untouched.
-                    string lastName = name.Substring(name.Length - 3);
-                    if (lastName!="ear")
+                    string clipEnd = clipName.Substring(clipName.Length - 3);
+                    if (clipEnd!="ear")
                     {
                         DieWithReason(DeathReason.Bomb);
                         bomb.Explosion();
@@ -359,14 +359,14 @@ public class ZombieObject : BasePlayerObject
         {
             m_jumpTime += dtTime;
 
-            float minJ = m_jumpTime;
-            float maxJ = 0.6f + m_releaseJumpTime;
-            float h = 6 * maxJ;
+            float elapsed = m_jumpTime;
+            float duration = 0.6f + m_releaseJumpTime;
+            float h = 6 * duration;
 
             // Target height is begin + h*(0.25 - (t/T - 0.5)^2): zero at t=0 and t=T, peak h/4 at
             // T/2. Short jump: T = 0.61, h = 3.66, peak 0.915 units at 0.305 s. Past T the target
             // keeps dropping until a collision ends the jump.
-            float yv = (m_beginJumpY + h * (0.25f - ((minJ / maxJ) - 0.5f) * ((minJ / maxJ) - 0.5f))) - m_mapPos.y;
+            float yv = (m_beginJumpY + h * (0.25f - ((elapsed / duration) - 0.5f) * ((elapsed / duration) - 0.5f))) - m_mapPos.y;
 
             // The gap to the target becomes a velocity that closes it in one step, in scaled world
             // units.
@@ -407,10 +407,10 @@ public class ZombieObject : BasePlayerObject
 
 		Vector3 transformToViewportPos = Camera.main.transform.InverseTransformPoint(transform.position);
 		
-		Vector3 sizeCV = rectTransform.sizeDelta;
+		Vector3 size = rectTransform.sizeDelta;
 
         // For debug zoombie run off bounds
-		if (transformToViewportPos.x + sizeCV.x  + pad < - bandWidth*0.5f)
+		if (transformToViewportPos.x + size.x  + pad < - bandWidth*0.5f)
         {
             // IDs 6 and up use one less, so IDs 5 and 6 share sound "DZ_5".
             if (m_zoombieID < 6)
@@ -463,7 +463,7 @@ public class ZombieObject : BasePlayerObject
 			// 120 anchored pixels make one map unit, so at dt 0.02 the step is 19.2 pixels.
 			float speed = Gameplay.Instance.m_dtGameTime * 8 * 120;
 
-			Vector2 oMapPos = rectTransform.anchoredPosition;
+			Vector2 anchoredPos = rectTransform.anchoredPosition;
 
 			// Collision half width is 85% of half the rect width, clamped to 12..54: width 100
 			// gives 42.5, width 200 gives 54.
@@ -474,11 +474,11 @@ public class ZombieObject : BasePlayerObject
 			Vector2 pCenter = collRect.anchoredPosition + collRect.rect.center;
 			float pTop = pCenter.y + collRect.sizeDelta.y * 0.5f;
 
-			if (IsObjectBelowGround(oMapPos, halfCollArea, collRect))
+			if (IsObjectBelowGround(anchoredPos, halfCollArea, collRect))
 			{
-				oMapPos.y = Mathf.MoveTowards(oMapPos.y, pTop , speed);
+				anchoredPos.y = Mathf.MoveTowards(anchoredPos.y, pTop , speed);
 
-                SetMapPos(oMapPos / 120f);
+                SetMapPos(anchoredPos / 120f);
 				hasfix = true;
 			}
 
@@ -489,11 +489,11 @@ public class ZombieObject : BasePlayerObject
 			else if (Gameplay.Instance.isInRebornBuff
 				|| !isSpawnDone)
 			{
-				if (oMapPos.y < 0f)
+				if (anchoredPos.y < 0f)
 				{
-					oMapPos.y = Mathf.MoveTowards(oMapPos.y, 0 , speed);
+					anchoredPos.y = Mathf.MoveTowards(anchoredPos.y, 0 , speed);
 
-                    SetMapPos(oMapPos / 120f);
+                    SetMapPos(anchoredPos / 120f);
 				}
 			}
 		}
