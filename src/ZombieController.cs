@@ -265,9 +265,9 @@ public class ZombieController : BaseController
 		//tang hieu ung am thanh bắt đầu và kết thúc
 		int headIndex = GetHeadZombieIdx();
 		int lastIndex = GetLastZombieIdx();
-		int multiIszAudio = SFXManager.instance.maxMultiSoundJump - 2;
-		int phanChia = Gameplay.Instance.CountZombie() / multiIszAudio;
-		int demIsz = 0;
+		int middleSoundSlots = SFXManager.instance.maxMultiSoundJump - 2;
+		int soundInterval = Gameplay.Instance.CountZombie() / middleSoundSlots;
+		int jumpCount = 0;
 		if (headIndex != -1)
 		{
 			if (m_pendingTap)
@@ -314,13 +314,13 @@ public class ZombieController : BaseController
 					}
 					else
 					{
-						// Past the head, only every phanChia-th jumping member plays a sound; the
+						// Past the head, only every soundInterval-th jumping member plays a sound; the
 						// last member always plays, so overlapping sounds stay near the mixer
 						// limit.
-						bool allowSoundZom = phanChia <= 0 || demIsz % phanChia == 0;
+						bool allowSoundZom = soundInterval <= 0 || jumpCount % soundInterval == 0;
 						this.m_zombies[i].isAllowPlaySound = allowSoundZom;
 						this.m_zombies[i].DoJump();
-						demIsz++;
+						jumpCount++;
 					}
 				}
 				else if (this.m_zombies[i].isJumping)
@@ -337,13 +337,13 @@ public class ZombieController : BaseController
 	/// </summary>
 	private void DetectStartAndLastZombieInList()
 	{
-		int lasterIndex = 0;
-		int firtIndex = 0;
+		int lastIndex = 0;
+		int firstIndex = 0;
 		for (int i = this.m_zombies.Length - 1; i >= 0; i--)
 		{
 			if (this.m_zombies[i] != null)
 			{
-				lasterIndex = i;
+				lastIndex = i;
 				break;
 			}
 		}
@@ -351,7 +351,7 @@ public class ZombieController : BaseController
 		{
 			if (this.m_zombies[i] != null)
 			{
-				firtIndex = i;
+				firstIndex = i;
 				break;
 			}
 		}
@@ -359,21 +359,21 @@ public class ZombieController : BaseController
 		{
 			if (this.m_zombies[i] != null)
 			{
-				if (i == lasterIndex)
+				if (i == lastIndex)
 				{
 					m_zombies[i].isLaster = true;
 				}
 
-				if (i != lasterIndex)
+				if (i != lastIndex)
 				{
 					m_zombies[i].isLaster = false;
 				}
 
-				if (i == firtIndex)
+				if (i == firstIndex)
 				{
 					m_zombies[i].IsLeaderInList = true;
 				}
-				else if (i != firtIndex)
+				else if (i != firstIndex)
 				{
 					m_zombies[i].IsLeaderInList = false;
 				}
@@ -383,23 +383,23 @@ public class ZombieController : BaseController
 		//update trang thai
 		if (Gameplay.Instance.CountZombie() > SFXManager.instance.maxMultiSoundJump)
 		{
-			List<ZombieObject> zombies = DectectExtantZombie();
-			int multiIszAudio = SFXManager.instance.maxMultiSoundJump - 2;
-			int phanChia = Gameplay.Instance.CountZombie() / multiIszAudio;
+			List<ZombieObject> zombies = DetectMiddleZombies();
+			int middleSoundSlots = SFXManager.instance.maxMultiSoundJump - 2;
+			int soundInterval = Gameplay.Instance.CountZombie() / middleSoundSlots;
 			for (int i = 0; i < zombies.Count; i++)
 			{
-				if (zombies[i] != null && i % phanChia == 0)
+				if (zombies[i] != null && i % soundInterval == 0)
 				{
 					zombies[i].isAllowPlaySound = true;
 				}
-				else if (zombies[i] != null && i % phanChia != 0)
+				else if (zombies[i] != null && i % soundInterval != 0)
 				{
 					zombies[i].isAllowPlaySound = false;
 				}
 			}
 		}
 	}
-	private List<ZombieObject> DectectExtantZombie()
+	private List<ZombieObject> DetectMiddleZombies()
 	{
 		zombieObjects.Clear();
 		for (int i = 0; i < this.m_zombies.Length; i++)
@@ -536,12 +536,12 @@ public class ZombieController : BaseController
 				FixZombieInGround(i);
 			}	
 
-			float mapPosX = Gameplay.Instance.MaxChop;
+			float maxChop = Gameplay.Instance.MaxChop;
 			float chopPosMapX = m_zombies[idx].rectTransform.anchoredPosition.x / 120;
 
 			// limit chop
-			if(Mathf.Abs(chopPosMapX) >= mapPosX) {
-				chopPosMapX = Mathf.Sign(chopPosMapX) * mapPosX;
+			if(Mathf.Abs(chopPosMapX) >= maxChop) {
+				chopPosMapX = Mathf.Sign(chopPosMapX) * maxChop;
 			}
 
 			return chopPosMapX;
