@@ -19,10 +19,10 @@ public class DragonController : ZombieController {
 
         // Fills the 100 slots so the spawn order goes down columns 0, 2, 4, 6, 8, then 1, 3, 5, 7,
         // 9; for example, the entry for y=1, x=1 is 2*10+1 = 21.
-        int[] arr_x = new int[] { 0, 2, 4, 6, 8, 1, 3, 5, 7, 9 };
+        int[] alignX = new int[] { 0, 2, 4, 6, 8, 1, 3, 5, 7, 9 };
         for (int y = 0; y < 10; ++y) {
             for (int x = 0; x < 10; ++x) {
-                m_zombieAlignX[y * 10 + x] = arr_x[x] * 10 + y;
+                m_zombieAlignX[y * 10 + x] = alignX[x] * 10 + y;
             }
         }
     }
@@ -122,7 +122,7 @@ public class DragonController : ZombieController {
                 m_prevYStatus[j] = m_prevYStatus[j - 1];
             }
             m_prevYStatus[0] = m_zombies[headIndex].rectTransform.anchoredPosition.y;
-            ZombieObject head2 = null;
+            ZombieObject prevMember = null;
             for (int i = 0; i < m_zombies.Length; ++i) {
                 if (m_zombies[i] == null) {
                     continue;
@@ -141,7 +141,7 @@ public class DragonController : ZombieController {
                 }
                 // Only the first occupied slot moves under physics; every later one is pinned to
                 // its target.
-                if (head2 == null) {
+                if (prevMember == null) {
                     Vector2 moveVelocity = m_zombies[i].rigidbody2D.velocity;
                     if (moveVelocity.x < -0.001f) {
                         m_zombies[i].SolveStuck();
@@ -164,16 +164,16 @@ public class DragonController : ZombieController {
                     fixPos.x = tarX;
                     // Delay in frames grows with slot index and shrinks with speed, so that
                     // followers retrace the head's path; slot 10 at speed 2 reads entry 5.
-                    int gettermIndex = (int)(i / Gameplay.Instance.GetCurrenMoveXSpeed());
+                    int historyIndex = (int)(i / Gameplay.Instance.GetCurrenMoveXSpeed());
                     // This index must stay below 200, so a small move speed or a large index would
                     // go past the buffer.
-                    fixPos.y = m_prevYStatus[gettermIndex];
+                    fixPos.y = m_prevYStatus[historyIndex];
                     Vector2 velocity = new Vector2(0, 0);
                     m_zombies[i].rigidbody2D.velocity = velocity;
                     m_zombies[i].rectTransform.anchoredPosition = fixPos;
                     m_zombies[i].SetMapPos(fixPos / 120f);
                 }
-                head2 = m_zombies[i];
+                prevMember = m_zombies[i];
 
                 FixZombieInGround(i);
             }

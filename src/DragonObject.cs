@@ -13,14 +13,14 @@ public class DragonObject : ZombieObject
 
     CircleCollider2D circleDragonCol;
     CircleCollider2D circleBodyDraCol;
-    BoxCollider2D capsuleRadarCol;
+    BoxCollider2D radarCol;
     MovingCar movingCar;
 
     public BoxCollider2D RadarCol
     {
         get
         {
-            return capsuleRadarCol;
+            return radarCol;
         }
     }
     DataBindingGhost dataBindingGhost;
@@ -32,7 +32,7 @@ public class DragonObject : ZombieObject
         dataBindingGhost = GetComponent<DataBindingGhost>();
         circleDragonCol = GetComponent<CircleCollider2D>();
         circleBodyDraCol = GetComponentInChildren<CircleCollider2D>();
-        capsuleRadarCol = GetComponentInChildren<BoxCollider2D>();
+        radarCol = GetComponentInChildren<BoxCollider2D>();
     }
 
     /// <summary>
@@ -54,9 +54,9 @@ public class DragonObject : ZombieObject
         {
             circleBodyDraCol = GetComponentInChildren<CircleCollider2D>();
         }
-        if (capsuleRadarCol == null)
+        if (radarCol == null)
         {
-            capsuleRadarCol = GetComponentInChildren<BoxCollider2D>();
+            radarCol = GetComponentInChildren<BoxCollider2D>();
         }
 
         circleDragonCol.enabled = true;
@@ -65,11 +65,11 @@ public class DragonObject : ZombieObject
         // fire once per group.
         if (alignIdx == 0)
         {
-            capsuleRadarCol.enabled = true;
+            radarCol.enabled = true;
         }
         else
         {
-            capsuleRadarCol.enabled = false;
+            radarCol.enabled = false;
         }
         name = "Dragon_" + m_unitId;
         this.GetComponent<Rigidbody2D>().gravityScale = 0.0f;
@@ -369,7 +369,7 @@ public class DragonObject : ZombieObject
         {
             dataBindingGhost.CollideCarLv3 = true;
             GameObject objTrigger = CFX_SpawnSystem.GetNextObject(ghostFlame_Trigger, true);
-            objTrigger.transform.SetParent(capsuleRadarCol.transform);
+            objTrigger.transform.SetParent(radarCol.transform);
             objTrigger.transform.localPosition = Vector3.zero;
             // The 50 scale offsets the small scale of the radar collider it is parented under.
             objTrigger.transform.localScale = new Vector3(50f, 50f, 50f);
@@ -387,7 +387,7 @@ public class DragonObject : ZombieObject
     {
         dataBindingGhost.CollideHuman = true;
         GameObject objTrigger = CFX_SpawnSystem.GetNextObject(ghostFlame_Trigger, true);
-        objTrigger.transform.SetParent(capsuleRadarCol.transform);
+        objTrigger.transform.SetParent(radarCol.transform);
         objTrigger.transform.localPosition = Vector3.zero;
         objTrigger.transform.localScale = new Vector3(50f, 50f, 50f);
     }
