@@ -43,24 +43,24 @@ public class BalloonController : ZombieController
         {
             return null;
         }
-        // slot is sized by m_zombieAlignX but filled by m_zombies indices, so both arrays must be
+        // usedIds is sized by m_zombieAlignX but filled by m_zombies indices, so both arrays must be
         // the same length.
-        bool[] slot = new bool[m_zombieAlignX.Length];
+        bool[] usedIds = new bool[m_zombieAlignX.Length];
         for (int j = 0; j < m_zombies.Length; ++j)
         {
-            slot[j] = false;
+            usedIds[j] = false;
         }
         for (int j = 0; j < m_zombies.Length; ++j)
         {
             if (m_zombies[j] != null)
             {
-                slot[m_zombies[j].unitId] = true;
+                usedIds[m_zombies[j].unitId] = true;
             }
         }
         int unitId = -1;
-        for (int i = 0; i < slot.Length; ++i)
+        for (int i = 0; i < usedIds.Length; ++i)
         {
-            if (!slot[i])
+            if (!usedIds[i])
             {
                 unitId = i;
                 break;

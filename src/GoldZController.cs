@@ -32,18 +32,18 @@ public class GoldZController : ZombieController {
         }
         // Needs m_zombies and m_zombieAlignX to be the same length, since indices from one are
         // written into the other.
-        bool[] slot = new bool[m_zombieAlignX.Length];
+        bool[] usedIds = new bool[m_zombieAlignX.Length];
         for (int j = 0; j < m_zombies.Length; ++j) {
-            slot[j] = false;
+            usedIds[j] = false;
         }
         for (int j = 0; j < m_zombies.Length; ++j) {
             if (m_zombies[j] != null) {
-                slot[m_zombies[j].unitId] = true;
+                usedIds[m_zombies[j].unitId] = true;
             }
         }
         int unitId = -1;
-        for (int i = 0; i < slot.Length; ++i) {
-            if (!slot[i]) {
+        for (int i = 0; i < usedIds.Length; ++i) {
+            if (!usedIds[i]) {
                 unitId = i;
                 break;
             }

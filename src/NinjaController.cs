@@ -29,18 +29,18 @@ public class NinjaController : ZombieController {
         if (insertIndex == -1) {
             return null;
         }
-        bool[] slot = new bool[m_zombieAlignX.Length];
+        bool[] usedIds = new bool[m_zombieAlignX.Length];
         for (int j = 0; j < m_zombies.Length; ++j) {
-            slot[j] = false;
+            usedIds[j] = false;
         }
         for (int j = 0; j < m_zombies.Length; ++j) {
             if (m_zombies[j] != null) {
-                slot[m_zombies[j].unitId] = true;
+                usedIds[m_zombies[j].unitId] = true;
             }
         }
         int unitId = -1;
-        for (int i = 0; i < slot.Length; ++i) {
-            if (!slot[i]) {
+        for (int i = 0; i < usedIds.Length; ++i) {
+            if (!usedIds[i]) {
                 unitId = i;
                 break;
             }
