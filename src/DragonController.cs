@@ -153,8 +153,7 @@ public class DragonController : ZombieController {
                         if (isNearGround) {
                             m_zombies[i].rigidbody2D.velocity = new Vector2(0, -Gameplay.Instance.GameUnitScaled);
                         } else {
-                            float MovX = Gameplay.Instance.GameUnitScaled * Gameplay.Instance.GetCurrenMoveXSpeed();
-                            moveVelocity.x = MovX;
+                            moveVelocity.x = Gameplay.Instance.GameUnitScaled * Gameplay.Instance.GetCurrenMoveXSpeed();
                             m_zombies[i].rigidbody2D.velocity = moveVelocity;
                         }
                     }
@@ -168,8 +167,7 @@ public class DragonController : ZombieController {
                     // This index must stay below 200, so a small move speed or a large index would
                     // go past the buffer.
                     fixPos.y = m_prevYStatus[historyIndex];
-                    Vector2 velocity = new Vector2(0, 0);
-                    m_zombies[i].rigidbody2D.velocity = velocity;
+                    m_zombies[i].rigidbody2D.velocity = new Vector2(0, 0);
                     m_zombies[i].rectTransform.anchoredPosition = fixPos;
                     m_zombies[i].SetMapPos(fixPos / 120f);
                 }

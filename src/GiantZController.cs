@@ -83,8 +83,7 @@ public class GiantZController : BaseController {
             if (isNearGround) {
                 m_giantZObject.rigidbody2D.velocity = new Vector2(0, -Gameplay.Instance.GameUnitScaled);
             } else {
-                float MovX = Gameplay.Instance.GameUnitScaled * Gameplay.Instance.GetCurrenMoveXSpeed();
-                moveVelocity.x = MovX;
+                moveVelocity.x = Gameplay.Instance.GameUnitScaled * Gameplay.Instance.GetCurrenMoveXSpeed();
                 m_giantZObject.rigidbody2D.velocity = moveVelocity;
             }
         }
