@@ -49,7 +49,6 @@ public class AutoAlignTextIconGroup : MonoBehaviour
         // The text box is resized to its rendered bounds, so the group width follows the real
         // string width rather than the authored rect.
         textRectTransform.sizeDelta = text.bounds.extents * 2;
-        var textWidth = textRectTransform.sizeDelta.x;
         text.enableWordWrapping = false;
 
         GameObject alignGroup = null;

@@ -146,8 +146,7 @@ public class BackBtnManager : Singleton<BackBtnManager>
         if (statusUiInGame)
         {
             var ui = DialogManager.Instance.FindDialog(DialogIndex.IGM);
-            var isVisible = ui.isVisible;
-            if (!isVisible)
+            if (!ui.isVisible)
             {
                 if (!isEndGame)
                 {
@@ -205,7 +204,6 @@ public class BackBtnManager : Singleton<BackBtnManager>
             shopPanelInfo.Hide(false);
     }
 
-    private static System.Action adc;
     private void ShowPopUpQuit()
     {
         DialogManager.Instance.ShowDialog(DialogIndex.PopUp);

@@ -37,8 +37,7 @@ public class ChangeViewGameplay : ResolutionManager
     public override void OnSetUp()
     {
         // Needs a Canvas and a CanvasScaler on this object. This runs from the base Awake.
-        Canvas can = GetComponent<Canvas>();
-        canvasScaler = can.GetComponent<CanvasScaler>();
+        canvasScaler = GetComponent<Canvas>().GetComponent<CanvasScaler>();
     }
     
     public override void OnHanleChangeViewGP()

@@ -38,8 +38,7 @@ public class UIBonusEffectPanelController : MonoBehaviour
     {
         // Every child Image is hidden first, so only the one for the current bonus stays visible;
         // this includes nested images.
-        Image[] images = GetComponentsInChildren<Image>();
-        foreach (Image item in images)
+        foreach (Image item in GetComponentsInChildren<Image>())
         {
             item.gameObject.SetActive(false);
         }
