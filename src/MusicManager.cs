@@ -41,8 +41,7 @@ public class MusicManager : MonoBehaviour
         instance = this;
         // Applies the saved BGM setting at start-up. OnSound and OffSound also write the flag back
         // and save, so every launch saves the profile again.
-        bool isSound = LocalPlayerProfile.Instance.gameData.BGMStatus;
-        if (!isSound)
+        if (!LocalPlayerProfile.Instance.gameData.BGMStatus)
         {
             OffSound();
         }

@@ -57,14 +57,14 @@ public class SFXManager : MonoBehaviour
 			sounds = new List<SoundSingle>();
 		}
 
-		GameObject soundTemp = new GameObject();
-		SoundSingle soundCom = soundTemp.AddComponent<SoundSingle>();
-		soundCom.audioSource = sfxAudio;
+		GameObject soundObject = new GameObject();
+		SoundSingle sound = soundObject.AddComponent<SoundSingle>();
+		sound.audioSource = sfxAudio;
 
-		soundTemp.name = "Sound_" + sounds.Count;
-		soundTemp.transform.SetParent(transform);
-		soundTemp.transform.localPosition = transform.position;
-		sounds.Add(soundCom);
+		soundObject.name = "Sound_" + sounds.Count;
+		soundObject.transform.SetParent(transform);
+		soundObject.transform.localPosition = transform.position;
+		sounds.Add(sound);
 	}
 
 	public void ClearAllSound()
@@ -86,8 +86,7 @@ public class SFXManager : MonoBehaviour
 	{
 		try
 		{
-			SoundSingle sound = FindSound(soundIndex);
-			sound.PlaySound();
+			FindSound(soundIndex).PlaySound();
 		}
 		catch
 		{
@@ -99,8 +98,7 @@ public class SFXManager : MonoBehaviour
 	{
 		try
 		{
-			SoundSingle sound = FindSound(soundID);
-			sound.PlaySound();
+			FindSound(soundID).PlaySound();
 		}
 		catch
 		{

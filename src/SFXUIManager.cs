@@ -10,8 +10,7 @@ public class SFXUIManager : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        bool isSound = LocalPlayerProfile.Instance.gameData.SoundStatus;
-        if (!isSound)
+        if (!LocalPlayerProfile.Instance.gameData.SoundStatus)
         {
             audioSource.mute = true;
             SFXManager.instance.OffSound();
