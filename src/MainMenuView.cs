@@ -167,8 +167,7 @@ public class MainMenuView : Singleton<MainMenuView>
     {
         UIManager.PlaySound("sfxClose");
         DialogManager.Instance.ShowDialog(DialogIndex.Mission_Info);
-        MissionInfoDialog m = DialogManager.Instance.FindDialog(DialogIndex.Mission_Info).GetComponent<MissionInfoDialog>();
-        m.Init();
+        DialogManager.Instance.FindDialog(DialogIndex.Mission_Info).GetComponent<MissionInfoDialog>().Init();
     }
     private void ShowSetting()
     {
@@ -204,8 +203,7 @@ public class MainMenuView : Singleton<MainMenuView>
     private void Play()
     {
        Gameplay.Instance.CheckStatusMissionProgress();
-       bool isBuff =  Gameplay.Instance.CheckBuffAndEnterGame();
-        if (isBuff)
+        if (Gameplay.Instance.CheckBuffAndEnterGame())
         {
             uiBuff.EnterGameWithBuff();
         }
@@ -222,16 +220,16 @@ public class MainMenuView : Singleton<MainMenuView>
     private void ShowShopUpgrade()
     {
         UIManager.PlaySound("buttonClick");
-        UIShop u = GetUIShop();
-        u.SwitchViewShop(IndexViewShop.upgrades);
-        u.ResetScrollRect();
+        UIShop shop = GetUIShop();
+        shop.SwitchViewShop(IndexViewShop.upgrades);
+        shop.ResetScrollRect();
     }
 
     private void ShowShopHat()
     {
-        UIShop u = GetUIShop();
-        u.SwitchViewShop(IndexViewShop.hats);
-        u.ResetScrollRect();
+        UIShop shop = GetUIShop();
+        shop.SwitchViewShop(IndexViewShop.hats);
+        shop.ResetScrollRect();
     }
 
     /// <summary>
@@ -240,8 +238,7 @@ public class MainMenuView : Singleton<MainMenuView>
     private UIShop GetUIShop()
     {
         DialogManager.Instance.ShowDialog(DialogIndex.Shop);
-        UIElement uiShop = DialogManager.Instance.FindDialog(DialogIndex.Shop);
-        return uiShop.GetComponent<UIShop>();
+        return DialogManager.Instance.FindDialog(DialogIndex.Shop).GetComponent<UIShop>();
     }
 
 
@@ -272,17 +269,17 @@ public class MainMenuView : Singleton<MainMenuView>
     /// </summary>
     public void UpdateChest()
     {
-        MissionInfo m = MissionTargetManager.Instance.CurrentMissionTarget;
-        int target = m.currentTarget;
+        MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+        int target = mission.currentTarget;
         if (target == 2)
         {
             chestIcon.sprite = oldChest;
         }
-        else if (target == 3 && !m.isFinish)
+        else if (target == 3 && !mission.isFinish)
         {
             chestIcon.sprite = oldChest;
         }
-        else if (target == 3 && m.isFinish)
+        else if (target == 3 && mission.isFinish)
         {
             chestIcon.sprite = goldChest;
         }
@@ -296,19 +293,19 @@ public class MainMenuView : Singleton<MainMenuView>
     /// </summary>
     private void UpdateStarFrame()
     {
-        MissionInfo m = MissionTargetManager.Instance.CurrentMissionTarget;
-        int target = m.currentTarget;
+        MissionInfo mission = MissionTargetManager.Instance.CurrentMissionTarget;
+        int target = mission.currentTarget;
         if (target == 2)
         {
             chestIcon.sprite = oldChest;
             SetStar(true, false, false);
         }
-        else if (target == 3 && !m.isFinish)
+        else if (target == 3 && !mission.isFinish)
         {
             chestIcon.sprite = oldChest;
             SetStar(true, true, false);
         }
-        else if (target == 3 && m.isFinish)
+        else if (target == 3 && mission.isFinish)
         {
             chestIcon.sprite = goldChest;
             SetStar(true, true, true);
@@ -422,32 +419,32 @@ public class MainMenuView : Singleton<MainMenuView>
         });
     }
     //>>>>>>>>>>>>>>> optio zombie in scene
-    int init = 1;
+    int zombieInitCount = 1;
     /// <summary>
     /// Steps the start count through 1, 10, 20 and on up to 100; one step past 100 wraps back to 1.
     /// A value of 0 also resets to 1.
     /// </summary>
     public void InitZombieCountWhenStart()
     {
-        if (init == 0)
+        if (zombieInitCount == 0)
         {
-            init = 1;
+            zombieInitCount = 1;
         }
-        else if (init == 1)
+        else if (zombieInitCount == 1)
         {
-            init = 10;
+            zombieInitCount = 10;
         }
         else
         {
-            init = init + 10;
+            zombieInitCount = zombieInitCount + 10;
         }
-        if (init > 100)
+        if (zombieInitCount > 100)
         {
-            init = 1;
+            zombieInitCount = 1;
         }
-        Gameplay.Instance.zombieInitCount = init;
+        Gameplay.Instance.zombieInitCount = zombieInitCount;
         // Needs a legacy Text component in the button's children; a TextMeshPro label would not be
         // found.
-        initZombie.GetComponentInChildren<Text>().text = "Init: " + init + " zombie when start";
+        initZombie.GetComponentInChildren<Text>().text = "Init: " + zombieInitCount + " zombie when start";
     }
 }
