@@ -8,7 +8,7 @@ public class DialogManager : Singleton<DialogManager> {
     [HideInInspector]
     public Button[] uIButtons;
 
-    private Dictionary<DialogIndex, UIElement> dic = new Dictionary<DialogIndex, UIElement>();
+    private Dictionary<DialogIndex, UIElement> dialogsByIndex = new Dictionary<DialogIndex, UIElement>();
 
     List<UIElement> dialogs = new List<UIElement>();
 
@@ -27,7 +27,7 @@ public class DialogManager : Singleton<DialogManager> {
             UIElement uIElement = dialogInstance.GetComponent<UIElement>();
             // Dialogs are keyed by their UIElement name, not by the config entry, so a duplicate
             // name throws on Add.
-            dic.Add((DialogIndex)System.Enum.Parse(typeof(DialogIndex), uIElement.elementName), uIElement);
+            dialogsByIndex.Add((DialogIndex)System.Enum.Parse(typeof(DialogIndex), uIElement.elementName), uIElement);
 
             uIElement.Hide(true);
         }
@@ -44,7 +44,7 @@ public class DialogManager : Singleton<DialogManager> {
     /// removes only one entry.
     /// </summary>
     public void ShowDialog(DialogIndex dialogIndex, System.Action callback = null, bool isShowInstance = false) {
-        UIElement element = dic[dialogIndex];
+        UIElement element = dialogsByIndex[dialogIndex];
         if (!element.gameObject.activeSelf)
             element.gameObject.SetActive(true);
 
@@ -90,6 +90,6 @@ public class DialogManager : Singleton<DialogManager> {
 
     public UIElement FindDialog(DialogIndex dialogIndex) {
         // Throws KeyNotFoundException until Init has registered the index.
-        return dic[dialogIndex];
+        return dialogsByIndex[dialogIndex];
     }
 }

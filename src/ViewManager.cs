@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// </summary>
 public class ViewManager : Singleton<ViewManager>
 {
-    private Dictionary<ViewIndex, UIElement> dic = new Dictionary<ViewIndex, UIElement>();
+    private Dictionary<ViewIndex, UIElement> viewsByIndex = new Dictionary<ViewIndex, UIElement>();
     public UIElement currentView;
 
     [HideInInspector]
@@ -18,20 +18,20 @@ public class ViewManager : Singleton<ViewManager>
 
     /// <summary>
     /// Each prefab must sit at Resources/Views/&lt;ViewIndex&gt; and its UIElement elementName must
-    /// parse as a ViewIndex. A duplicate name throws in dic.Add.
+    /// parse as a ViewIndex. A duplicate name throws in viewsByIndex.Add.
     /// </summary>
     public void Init(Action callback)
     {
         foreach (ViewIndex viewIndex in ViewConfig.viewIndices)
         {
-            GameObject pref = Instantiate(Resources.Load("Views/" + viewIndex, typeof(GameObject))) as GameObject;
-            pref.transform.SetParent(transform, false);
-            pref.name = viewIndex.ToString();
-            RectTransform prefRect = pref.GetComponent<RectTransform>();
-            prefRect.offsetMax = Vector2.zero;
-            prefRect.offsetMin = Vector2.zero;
-            UIElement element = pref.GetComponent<UIElement>();
-            dic.Add((ViewIndex)Enum.Parse(typeof(ViewIndex), element.elementName), element);
+            GameObject viewInstance = Instantiate(Resources.Load("Views/" + viewIndex, typeof(GameObject))) as GameObject;
+            viewInstance.transform.SetParent(transform, false);
+            viewInstance.name = viewIndex.ToString();
+            RectTransform rectTransform = viewInstance.GetComponent<RectTransform>();
+            rectTransform.offsetMax = Vector2.zero;
+            rectTransform.offsetMin = Vector2.zero;
+            UIElement element = viewInstance.GetComponent<UIElement>();
+            viewsByIndex.Add((ViewIndex)Enum.Parse(typeof(ViewIndex), element.elementName), element);
             element.Hide(false);
         }
 
@@ -51,7 +51,7 @@ public class ViewManager : Singleton<ViewManager>
     {
         if (currentView != null)
         {
-            if (currentView != dic[viewIndex])
+            if (currentView != viewsByIndex[viewIndex])
             {
                 if (showInstantly)
                 {
@@ -81,18 +81,17 @@ public class ViewManager : Singleton<ViewManager>
         // Back is blocked until the in animation ends and the view is added to history, so the
         // back key never acts on a half-shown view.
         BackBtnManager.Instance.canBackBtn = false;
-        currentView = dic[viewIndex];
+        currentView = viewsByIndex[viewIndex];
         currentView.gameObject.SetActive(true);
         currentView.Show(showInstantly);
         if (viewIndex == ViewIndex.MainMenu)
         {
-            MainMenuView mainmenu = FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>();
-            mainmenu.uiBuff.InitBUff();
+            FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>().uiBuff.InitBUff();
         }
         currentView.OnInAnimationsFinish.RemoveAllListeners();
         currentView.OnInAnimationsFinish.AddListener(() =>
         {
-            BackBtnManager.Instance.AddLstBack(dic[viewIndex]);
+            BackBtnManager.Instance.AddLstBack(viewsByIndex[viewIndex]);
             BackBtnManager.Instance.canBackBtn = true;
             callback?.Invoke();
         });
@@ -104,7 +103,7 @@ public class ViewManager : Singleton<ViewManager>
     /// </summary>
     public void HideViewPushBackKey(ViewIndex viewIndex, Action callback = null)
     {
-        var view = dic[viewIndex];
+        var view = viewsByIndex[viewIndex];
         if (currentView == view)
         {
             currentView = BackBtnManager.Instance.GetLastView(view);
@@ -129,6 +128,6 @@ public class ViewManager : Singleton<ViewManager>
 
     public UIElement FindView(ViewIndex viewIndex)
     {
-        return dic[viewIndex];
+        return viewsByIndex[viewIndex];
     }
 }
