@@ -69,8 +69,7 @@ public class UIResult : MonoBehaviour
     public void InitScore()
     {
         int curScore = 0, curGold = 0;
-        string s = currentMissionFailed.detailProgress;
-        detail_Portrail.text = s.Replace("%d", currentMissionFailed.target1.ToString());
+        detail_Portrail.text = currentMissionFailed.detailProgress.Replace("%d", currentMissionFailed.target1.ToString());
         // Score counts up over 0.5 s, then gold counts up over another 0.5 s. The update callbacks
         // truncate the tweened float to an int.
         LeanTween.value(curScore, currentMissionFailed.doing, 0.5f).setOnUpdate(UpdateScore).setOnComplete(() =>
@@ -123,11 +122,11 @@ public class UIResult : MonoBehaviour
         AdsManager.Instance.ShowRewardedAds((bool reward) => {
             if (!reward)
                 return;
-            FortuneReward f = new FortuneReward();
-            f.reward = coin;
-            f.typeFortune = TypeFortuneReward.Gold;
+            FortuneReward goldReward = new FortuneReward();
+            goldReward.reward = coin;
+            goldReward.typeFortune = TypeFortuneReward.Gold;
             DialogManager.Instance.ShowDialog(DialogIndex.Reward);
-            UITokenReward.Instance.InitReward(f);
+            UITokenReward.Instance.InitReward(goldReward);
             btnAds_Portrail.gameObject.SetActive(false);
         });
 
@@ -135,8 +134,7 @@ public class UIResult : MonoBehaviour
     private void MoveToShop()
     {
         // GetUIShop already shows the shop dialog before the view is switched to hats.
-        UIShop uiShop = GetUIShop();
-        uiShop.SwitchViewShop(IndexViewShop.hats);
+        GetUIShop().SwitchViewShop(IndexViewShop.hats);
         DialogManager.Instance.ShowDialog(DialogIndex.Shop);
     }
     private void PlayAgain()
@@ -147,9 +145,8 @@ public class UIResult : MonoBehaviour
         ShowRateUI();
         PlaySoundBG();
         DialogManager.Instance.HideDialog(GetComponent<UIElement>());
-        UIElement mainMenu = ViewManager.Instance.FindView(ViewIndex.MainMenu);
         // Switches only when the main menu is not already visible.
-        if (!mainMenu.isVisible)
+        if (!ViewManager.Instance.FindView(ViewIndex.MainMenu).isVisible)
         {
             ViewManager.Instance.SwitchView(ViewIndex.MainMenu);
         }
@@ -162,9 +159,7 @@ public class UIResult : MonoBehaviour
     private UIShop GetUIShop()
     {
         DialogManager.Instance.ShowDialog(DialogIndex.Shop);
-        UIElement uiElement = DialogManager.Instance.FindDialog(DialogIndex.Shop);
-        UIShop uiShop = uiElement.GetComponent<UIShop>();
-        return uiShop;
+        return DialogManager.Instance.FindDialog(DialogIndex.Shop).GetComponent<UIShop>();
     }
     /// <summary>
     /// Every lookup depends on child names in the prefab. A renamed child makes Find return null

@@ -10,8 +10,8 @@ using UnityEngine.UI;
 public class UISecondChance : MonoBehaviour
 {
     int zombieAmountReborn;
-    float eslapedTime = 0;
-    bool hasVisibily;
+    float elapsedTime = 0;
+    bool isCountingDown;
     Image imgCountDownCircle;
     [SerializeField]
     float waitingTime;
@@ -31,22 +31,22 @@ public class UISecondChance : MonoBehaviour
     private void Update()
     {
         // The timer only advances between BeginCountDown and Continue or Skip.
-        if (!hasVisibily) {
+        if (!isCountingDown) {
             return;
         }
-        eslapedTime += Time.deltaTime;
+        elapsedTime += Time.deltaTime;
         // Fill is the remaining fraction of waitingTime: with 5 s and 2 s elapsed, (3*100/5)*0.01
         // = 0.6. waitingTime must be above zero.
-        var currentFillAMount = ((waitingTime - eslapedTime) * 100 / waitingTime);
+        var currentFillAmount = ((waitingTime - elapsedTime) * 100 / waitingTime);
 
-        currentFillAMount *= 0.01f;
-        if (currentFillAMount >= 0f)
+        currentFillAmount *= 0.01f;
+        if (currentFillAmount >= 0f)
         {
-            imgCountDownCircle.fillAmount = currentFillAMount;
+            imgCountDownCircle.fillAmount = currentFillAmount;
         }
         else
         {
-            // Skip clears hasVisibily, so the timeout path runs only once.
+            // Skip clears isCountingDown, so the timeout path runs only once.
             btnContinue.interactable = false;
             imgCountDownCircle.fillAmount = 0;
             Skip();
@@ -64,9 +64,8 @@ public class UISecondChance : MonoBehaviour
             if (reward && Gameplay.Instance.OnReborn(ZombieAmountReborn, true))
             {
                 MusicManager.instance.StopSound(MusicManager.instance.timerMusic);
-                UIElement uiElement = DialogManager.Instance.FindDialog(DialogIndex.Second_Chance);
-                DialogManager.Instance.HideDialog(uiElement);
-                hasVisibily = false;
+                DialogManager.Instance.HideDialog(DialogManager.Instance.FindDialog(DialogIndex.Second_Chance));
+                isCountingDown = false;
                 BackBtnManager.Instance.isEndGame = false;
                 LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.INGAME_REBORN);
             }
@@ -79,9 +78,8 @@ public class UISecondChance : MonoBehaviour
 
         MusicManager.instance.StopSound(MusicManager.instance.timerMusic);
         UIManager.PlaySound(TypeSoundUI.buttonClick.ToString());
-        UIElement uiElement = DialogManager.Instance.FindDialog(DialogIndex.Second_Chance);
-        DialogManager.Instance.HideDialog(uiElement);
-        hasVisibily = false;
+        DialogManager.Instance.HideDialog(DialogManager.Instance.FindDialog(DialogIndex.Second_Chance));
+        isCountingDown = false;
         MusicManager.instance.RunSoundResult();
         // A level above 1 means at least one target was reached. For example, currentTarget 3
         // shows "YOU REACHED 2 TARGET" before the win fade.
@@ -109,8 +107,8 @@ public class UISecondChance : MonoBehaviour
     public void BeginCountDown() {
         imgCountDownCircle.fillAmount = 1;
         btnContinue.interactable = true;
-        eslapedTime = 0;
-        hasVisibily = true;
+        elapsedTime = 0;
+        isCountingDown = true;
     }
 
     public void StopTimerSound() {
