@@ -16,18 +16,18 @@ public class IGMDialog : MonoBehaviour {
     public TMPro.TextMeshProUGUI detailMission;
     public Image iconMission;
     void Awake() {
-        Transform willSavedIGM = transform.Find("Frame").Find("BotBar");
+        Transform botBar = transform.Find("Frame").Find("BotBar");
 
-        btnMenu = willSavedIGM.Find("btn_menu").GetComponent<Button>();
-        btnResume = willSavedIGM.Find("btn_resume").GetComponent<Button>();
+        btnMenu = botBar.Find("btn_menu").GetComponent<Button>();
+        btnResume = botBar.Find("btn_resume").GetComponent<Button>();
 
         toggles = transform.Find("Frame").Find("MidBar").GetComponentsInChildren<UIBtnVolumn>();
 
         btnMenu.onClick.AddListener(HandleBtnMenu);
         btnResume.onClick.AddListener(HandleBtnResume);
 
-        Transform topBar = transform.Find("TopBar").Find("FrameProgressBar");
-        progressMission = topBar.Find("Progress").GetComponent<Image>();
+        Transform frameProgressBar = transform.Find("TopBar").Find("FrameProgressBar");
+        progressMission = frameProgressBar.Find("Progress").GetComponent<Image>();
         detailMission = progressMission.transform.Find("Detail").GetComponent<TMPro.TextMeshProUGUI>();
     }
 
@@ -51,36 +51,36 @@ public class IGMDialog : MonoBehaviour {
     }
 
     void ShowMissionProgress() {
-        MissionInfo misionTarget = MissionTargetManager.Instance.CurrentMissionTarget;
+        MissionInfo missionTarget = MissionTargetManager.Instance.CurrentMissionTarget;
 
-        string detail = misionTarget.detailProgress;
+        string detail = missionTarget.detailProgress;
         // The bar always fills against target3, the final target. For example, doing 5 with
         // target3 20 gives 0.25 at every stage, while the text shows progress against the current
         // stage's target.
-        int score = misionTarget.target3;
+        int finalTarget = missionTarget.target3;
 
-        target1.text = misionTarget.target1.ToString();
-        target2.text = misionTarget.target2.ToString();
-        target3.text = misionTarget.target3.ToString();
+        target1.text = missionTarget.target1.ToString();
+        target2.text = missionTarget.target2.ToString();
+        target3.text = missionTarget.target3.ToString();
 
-        switch (misionTarget.currentTarget) {
+        switch (missionTarget.currentTarget) {
             case 1:
                
                 // "%d" in detailProgress is replaced with "doing/target", for example "5/10".
-                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target1);
+                detailMission.text = detail.Replace("%d", missionTarget.doing + "/" + missionTarget.target1);
                 
-                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                progressMission.fillAmount = (float)missionTarget.doing / (float)finalTarget;
                 break;
             case 2:
 
-                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target2);
+                detailMission.text = detail.Replace("%d", missionTarget.doing + "/" + missionTarget.target2);
 
-                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                progressMission.fillAmount = (float)missionTarget.doing / (float)finalTarget;
                 break;
             case 3:
-                detailMission.text = detail.Replace("%d", misionTarget.doing + "/" + misionTarget.target3);
+                detailMission.text = detail.Replace("%d", missionTarget.doing + "/" + missionTarget.target3);
 
-                progressMission.fillAmount = (float)misionTarget.doing / (float)score;
+                progressMission.fillAmount = (float)missionTarget.doing / (float)finalTarget;
                 break;
         }
     }

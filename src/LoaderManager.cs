@@ -92,8 +92,8 @@ public class LoaderManager : Singleton<LoaderManager>
         {
             // Sprite names need at least two characters, or Substring gets a negative start and
             // throws.
-            int trimLenght = dataHat[i].name.Length - 2;
-            string key = dataHat[i].name.Substring(trimLenght);
+            int suffixStart = dataHat[i].name.Length - 2;
+            string key = dataHat[i].name.Substring(suffixStart);
             if (key == "nt")
             {
                 hatFronts.Add(dataHat[i]);

@@ -43,10 +43,10 @@ public class UILoading : MonoBehaviour
         portrail_LoadingText = portraitTrans.Find("textLoading").GetComponent<TextMeshProUGUI>();
         portrail_LoadingProgressBar = portraitTrans.Find("bar").GetComponent<Image>();
 
-        Transform landscalpeTrans = transform.Find("landscape");
-        landscape_ProgressText = landscalpeTrans.Find("lblPercent").GetComponent<TextMeshProUGUI>();
-        landscape_LoadingText = landscalpeTrans.Find("textLoading").GetComponent<TextMeshProUGUI>();
-        landscape_LoadingProgressBar = landscalpeTrans.Find("bar").GetComponent<Image>();
+        Transform landscapeTrans = transform.Find("landscape");
+        landscape_ProgressText = landscapeTrans.Find("lblPercent").GetComponent<TextMeshProUGUI>();
+        landscape_LoadingText = landscapeTrans.Find("textLoading").GetComponent<TextMeshProUGUI>();
+        landscape_LoadingProgressBar = landscapeTrans.Find("bar").GetComponent<Image>();
     }
     private void Awake()
     {
@@ -66,7 +66,7 @@ public class UILoading : MonoBehaviour
 
         // Reference time for the 20-second ad timeout.
         m_timeCheckLoading = DateTime.UtcNow;
-        StartCoroutine(f_Private_CheckWifi());
+        StartCoroutine(CheckInternet());
         StartCoroutine(LoadingCoroutine());
     }
     private void LeaderBoard_initDoneCallback()
@@ -134,8 +134,7 @@ public class UILoading : MonoBehaviour
             ////set timeoutAds
             if (!isAdInitDone)
             {
-                var subtractDate = DateTime.UtcNow.Subtract(m_timeCheckLoading);
-                if (subtractDate.TotalSeconds > 20)
+                if (DateTime.UtcNow.Subtract(m_timeCheckLoading).TotalSeconds > 20)
                 {
                     isAdInitDone = true;
                 }
@@ -200,15 +199,15 @@ public class UILoading : MonoBehaviour
     /// Reachability alone does not prove access, so a real request is made; any error means no
     /// internet. m_HasCheckNetworkDone is set on both paths so the ad wait can end.
     /// </summary>
-    IEnumerator f_Private_CheckWifi()
+    IEnumerator CheckInternet()
     {
         m_HasInternet = false;
         if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork ||
             Application.internetReachability == NetworkReachability.ReachableViaCarrierDataNetwork)
         {
-            WWW url = new WWW(checkInternetUrl);
-            yield return url;
-            if (!string.IsNullOrEmpty(url.error))
+            WWW request = new WWW(checkInternetUrl);
+            yield return request;
+            if (!string.IsNullOrEmpty(request.error))
             {
                 m_HasInternet = false;
             }
@@ -216,7 +215,7 @@ public class UILoading : MonoBehaviour
             {
                 m_HasInternet = true;
             }
-            url.Dispose();
+            request.Dispose();
             m_HasCheckNetworkDone = true;
         }
         else
