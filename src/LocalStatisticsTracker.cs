@@ -105,8 +105,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             // Assumes amoutRecieveGift holds at least 7 entries, matching the constructor's size.
             for (int i = 0; i < 7; i++)
             {
-                var item = "...Reward " + i + ": " + amoutRecieveGift[i] + "\n";
-                info += item;
+                info += "...Reward " + i + ": " + amoutRecieveGift[i] + "\n";
             }
             return info;
         }
@@ -122,11 +121,10 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public bool hasBoughtNoAds;
         public string InfoString()
         {
-            string info = "*****IAPTrack ***** \n" +
+            return "*****IAPTrack ***** \n" +
                     "=>Small Coin Bought Time: " + buySmallCoinTime + "\n" +
                     "=> Large Coint Bought Time: " + buyLargeCoinTime + "\n" +
                     "=> Has Bought No Ads Pack: " + (hasBoughtNoAds ? "True" : "False") + "\n";
-            return info;
         }
 
 
@@ -139,11 +137,10 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int finishRewardAdsTime;
         public string InfoString()
         {
-            string info = "*****AdsTrack ***** \n" +
+            return "*****AdsTrack ***** \n" +
                     "=>Watch Intersial Time: " + watchIntersialAdsTime + "\n" +
                     "=>Watch Reward Time: " + watchRewardAdsTime + "\n" +
                     "=>Finish Reward Time: " + finishRewardAdsTime + "\n";
-            return info;
         }
 
     }
@@ -159,12 +156,11 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int maxScore;
         public string InfoString()
         {
-            string info = "*****PlayerData ***** \n" +
+            return "*****PlayerData ***** \n" +
                     "=>Number of play time: " + numberOfPlayTime + "\n" +
                     "=> LastPlayTime: " + lastPlayTime.ToShortDateString() + "\n" +
                     "=>User ID: " + userID + "\n" +
                     "=>User Rank: " + userRank.ToString() + "\n";
-            return info;
         }
     }
 
@@ -179,15 +175,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int numberOfBoughtTheme; 
         public string InfoString()
         {
-            string info = "*****ShopData ***** \n" +
+            return "*****ShopData ***** \n" +
                     "=>Amount Consume Gold: " + amountConsumeGold + "\n" +
                     "=>Amount Consume Token: " + amountConsumeToken + "\n" +
                     "=>Bought Update Number: " + numberOfBoughtUpgarade + "\n" +
                     "=>Bought Hat Number: " + numberOfBoughtHat + "\n" +
                     "=>Equipped Hat Number: " + numberOfEquippedHat + "\n" +
                     "=>Bought Theme Number: " + numberOfBoughtTheme + "\n";
-
-            return info;
         }
     }
 
@@ -219,8 +213,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             for (int i = 0; i < numberApperBonusTime.Count; i++)
             {
                 var bonusType = (BonusType)i;
-                var info_appear = bonusType.ToString() + " Appear: " + numberApperBonusTime[i] + "\n";
-                appearInfo += info_appear;
+                appearInfo += bonusType.ToString() + " Appear: " + numberApperBonusTime[i] + "\n";
             }
 
             info += appearInfo;
@@ -430,8 +423,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public int TotalFlipVehiclesInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
         }
 
 
@@ -440,8 +432,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public int TotalFlipCarsInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalCarGetInDay();
         }
         public int TotalCoinsGetInDay()
         {
@@ -779,15 +770,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
 
         public int TotalFlipVehiclesInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
         }
 
 
         public int TotalFlipCarsInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalCarGetInDay();
         }
         public int TotalCoinsGetInDay()
         {
@@ -1261,8 +1250,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 {
                     // paramValue must be a boxed DateTime. A null or any other type makes this
                     // unboxing cast throw.
-                    DateTime lastPlayTime = (DateTime)paramValue;
-                    trackingData.playerData.lastPlayTime = lastPlayTime;
+                    trackingData.playerData.lastPlayTime = (DateTime)paramValue;
                     break;
                 }
             case COLLECT_ACTION.RUN_6S:
@@ -1271,16 +1259,16 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                     // before the entry is added.
                     sessionData.zombieRunOverTime.Add((ZombieObject)paramValue);
                     int count = sessionData.zombieRunOverTime.Count;
-                    int t = count;
+                    int remaining = count;
 
                     // Pruning runs only once more than four entries are queued. It walks every
-                    // entry once, with t counting down from the count at entry. The index i
+                    // entry once, with remaining counting down from the count at entry. The index i
                     // advances only when an entry is kept, because Remove shifts the later entries
                     // down into slot i. Example: with 5 entries where entries 1 and 3 are
                     // inactive, the loop makes 5 passes and leaves 3 entries.
                     if (count > 4)
                     {
-                        for (int i = 0; t > 0;)
+                        for (int i = 0; remaining > 0;)
                         {
                             var zombie = sessionData.zombieRunOverTime[i];
 
@@ -1292,7 +1280,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                             {
                                 i++;
                             }
-                            t--;
+                            remaining--;
 
                         }
 
