@@ -243,7 +243,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             luckySpinData = new LuckySpinTrack();
             // Sized to the 11 BonusType slots so that the bonus-appearance increment can index it
             // directly.
-            ingameData.numberApperBonusTime = new List<int>(new int[11]);
+            ingameData.numberApperBonusTime = new List<int>(new int[(int)BonusType.Count]);
             iapData.hasBoughtNoAds = false;
             dialyMissionData = new DIALY_MISSON_DATA();
         }
@@ -279,13 +279,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// Each per-actor list has 11 slots indexed by (int)BonusType. A BonusType value of 11 or
         /// more throws on access.
         /// </summary>
-        public List<int> eatHumanTime = new List<int>(new int[11]);
-        public List<int> flipVehicleTime = new List<int>(new int[11]);
-        public List<int> flipCarTime = new List<int>(new int[11]);
-        public List<int> flipBusTime = new List<int>(new int[11]);
-        public List<int> flipTankTime = new List<int>(new int[11]);
-        public List<int> collectCoinTime = new List<int>(new int[11]);
-        public List<int> destroyBom = new List<int>(new int[11]);
+        public List<int> eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipTankTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
         public int buyHatTime;
         public int buyHatUsingCoinTime;
@@ -314,14 +314,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             // (1..366), so the first check always resets and saves.
             if (currentDayOfYear != collectOnDateOfYear)
             {
-                eatHumanTime = new List<int>(new int[11]);
-                flipVehicleTime = new List<int>(new int[11]);
-                flipCarTime = new List<int>(new int[11]);
-                flipBusTime = new List<int>(new int[11]);
-                flipTankTime = new List<int>(new int[11]);
+                eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+                flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+                flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+                flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+                flipTankTime = new List<int>(new int[(int)BonusType.Count]);
                 collectBonusTime = 0;
-                collectCoinTime = new List<int>(new int[11]);
-                destroyBom = new List<int>(new int[11]);
+                collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+                destroyBom = new List<int>(new int[(int)BonusType.Count]);
                 collectOnDateOfYear = currentDayOfYear;
 
                 buyHatTime = 0;
@@ -343,14 +343,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public void ResetDaily()
         {
             
-            eatHumanTime = new List<int>(new int[11]);
-            flipVehicleTime = new List<int>(new int[11]);
-            flipCarTime = new List<int>(new int[11]);
-            flipBusTime = new List<int>(new int[11]);
-            flipTankTime = new List<int>(new int[11]);
+            eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+            flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+            flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+            flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+            flipTankTime = new List<int>(new int[(int)BonusType.Count]);
             collectBonusTime = 0;
-            collectCoinTime = new List<int>(new int[11]);
-            destroyBom = new List<int>(new int[11]);
+            collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+            destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
             buyHatTime = 0;
             buyHatUsingCoinTime = 0;
@@ -366,7 +366,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalHumanGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += eatHumanTime[i];
             }
@@ -376,7 +376,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalDustBinGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipVehicleTime[i];
             }
@@ -386,7 +386,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCarGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipCarTime[i];
             }
@@ -397,7 +397,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBusGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipBusTime[i];
             }
@@ -409,7 +409,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalTankGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipTankTime[i];
             }
@@ -437,7 +437,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCoinsGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += collectCoinTime[i];
             }
@@ -448,7 +448,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBombGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += destroyBom[i];
             }
@@ -669,7 +669,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 "=>Total bomb get in day: " + totalBombGetInDay + "\n";
 
             info += "----------------- Actor data-------------------\n";
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 var bonusInfo = "***** " + ((BonusType)i).ToString() + " *********\n" +
                     "=>Total human get in day: " + eatHumanTime[i] + "\n" +
@@ -695,13 +695,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
     public class SESSION_DATA
     {
         public int collectBonusTime;
-        public List<int> eatHumanTime = new List<int>(new int[11]);
-        public List<int> flipVehicleTime = new List<int>(new int[11]);
-        public List<int> flipCarTime = new List<int>(new int[11]);
-        public List<int> flipBusTime = new List<int>(new int[11]);
-        public List<int> flipTankTime = new List<int>(new int[11]);
-        public List<int> collectCoinTime = new List<int>(new int[11]);
-        public List<int> destroyBom = new List<int>(new int[11]);
+        public List<int> eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipTankTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> destroyBom = new List<int>(new int[(int)BonusType.Count]);
         /// <summary>
         /// Queue of run-over targets used by the RUN_6S handling in TriggerAction. It is cleared by
         /// ResetSession.
@@ -717,7 +717,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalHumanGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += eatHumanTime[i];
             }
@@ -727,7 +727,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalDustBinGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipVehicleTime[i];
             }
@@ -737,7 +737,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCarGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipCarTime[i];
             }
@@ -748,7 +748,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBusGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipBusTime[i];
             }
@@ -760,7 +760,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalTankGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipTankTime[i];
             }
@@ -781,7 +781,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCoinsGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += collectCoinTime[i];
             }
@@ -792,7 +792,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBombGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += destroyBom[i];
             }
@@ -822,7 +822,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 "=>Total bomb get in session: " + totalBombGetInDay + "\n";
 
             info += "----------------- Actor data-------------------\n";
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 var bonusInfo = "***** " + ((BonusType)i).ToString() + " *********\n" +
                     "=>Total human get in day: " + eatHumanTime[i] + "\n" +
@@ -1000,14 +1000,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public void ResetSession()
         {
-            eatHumanTime = new List<int>(new int[11]);
-            flipVehicleTime = new List<int>(new int[11]);
-            flipCarTime = new List<int>(new int[11]);
-            flipBusTime = new List<int>(new int[11]);
-            flipTankTime = new List<int>(new int[11]);
+            eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+            flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+            flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+            flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+            flipTankTime = new List<int>(new int[(int)BonusType.Count]);
             collectBonusTime = 0;
-            collectCoinTime = new List<int>(new int[11]);
-            destroyBom = new List<int>(new int[11]);
+            collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+            destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
             zombieRunOverTime.Clear();
         }
