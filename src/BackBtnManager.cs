@@ -103,14 +103,14 @@ public class BackBtnManager : Singleton<BackBtnManager>
         for (var i = 0; i < uiViewIndexes.Length; i++)
             if (uiViewIndexes[i].ToString() == lstBack[indexInLst].name && indexInLst - 1 >= 0)
             {
-                var tmpView = ViewManager.Instance.FindView(uiViewIndexes[i]);
+                var closedView = ViewManager.Instance.FindView(uiViewIndexes[i]);
                 // When the earlier entry's name is not a ViewIndex, Enum.Parse throws and the view
                 // is simply hidden instead.
                 try
                 {
                     ViewIndex newView = (ViewIndex)System.Enum.Parse(typeof(ViewIndex), lstBack[indexInLst - 1].elementName);
                     // The closed view leaves the stack only once the switch completes.
-                    ViewManager.Instance.SwitchView(newView, false, () => { RemoveLstBack(tmpView); });
+                    ViewManager.Instance.SwitchView(newView, false, () => { RemoveLstBack(closedView); });
                 }
                 catch
                 {
@@ -126,8 +126,7 @@ public class BackBtnManager : Singleton<BackBtnManager>
         for (var i = 0; i < uiDialogIndexes.Length; i++)
             if (uiDialogIndexes[i].ToString() == lstBack[indexInLst].name)
             {
-                var tmpDialog = DialogManager.Instance.FindDialog(uiDialogIndexes[i]);
-                DialogManager.Instance.HideDialog(tmpDialog);
+                DialogManager.Instance.HideDialog(DialogManager.Instance.FindDialog(uiDialogIndexes[i]));
 
                 // The Fortune dialog stops the background music, so closing it restarts the music.
                 if (uiDialogIndexes[i] == DialogIndex.Fortune)

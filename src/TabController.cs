@@ -6,7 +6,7 @@ public class TabController : MonoBehaviour
     [SerializeField] private TabController tabControllerExtant;
     public int firstActiveTabIndex = 0;
     public int curActiveTabIndex;
-    private TabGroup prevSelectTabs;
+    private TabGroup prevSelectedTab;
     // Start is called before the first frame update
     void Start()
     {
@@ -20,7 +20,7 @@ public class TabController : MonoBehaviour
         if (btnTabs.Length > 0 && firstActiveTabIndex < btnTabs.Length)
         {
             btnTabs[firstActiveTabIndex].TurnOn();
-            prevSelectTabs = btnTabs[firstActiveTabIndex];
+            prevSelectedTab = btnTabs[firstActiveTabIndex];
         }
     }
 
@@ -32,12 +32,12 @@ public class TabController : MonoBehaviour
 
     private void SwitchTab(TabGroup selectedTab)
     {
-        if (prevSelectTabs)
+        if (prevSelectedTab)
         {
-            prevSelectTabs.TurnOff();
+            prevSelectedTab.TurnOff();
         }
         selectedTab.TurnOn();
-        prevSelectTabs = selectedTab;
+        prevSelectedTab = selectedTab;
 
         for (int i = 0; i < btnTabs.Length; i++)
         {

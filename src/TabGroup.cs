@@ -46,9 +46,9 @@ public class TabGroup : MonoBehaviour
             title.SetActive(true);
         // Every object in tabGroup follows the tab's state, so a shared object would end up as set
         // by whichever tab ran last.
-        foreach(GameObject gameObject in tabGroup)
+        foreach(GameObject tabObject in tabGroup)
         {
-            gameObject.SetActive(true);
+            tabObject.SetActive(true);
         }
 
     }
@@ -62,9 +62,9 @@ public class TabGroup : MonoBehaviour
         }
         if(title != null)
             title.SetActive(false);
-        foreach (GameObject gameObject in tabGroup)
+        foreach (GameObject tabObject in tabGroup)
         {
-            gameObject.SetActive(false);
+            tabObject.SetActive(false);
         }
     }
 }

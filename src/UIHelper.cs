@@ -49,7 +49,7 @@ public class UIHelper : MonoBehaviour
         return instance;
     }
 
-    public void ResizeListEntries<T>(List<T> entries, T sample, Transform pr, int size) where T : MonoBehaviour
+    public void ResizeListEntries<T>(List<T> entries, T sample, Transform parent, int size) where T : MonoBehaviour
     {
 
         int entryDiff = size - entries.Count;
@@ -57,7 +57,7 @@ public class UIHelper : MonoBehaviour
         {
             for (int i = 0; i < entryDiff; i++)
             {
-                T entry = Instantiate(sample, pr);
+                T entry = Instantiate(sample, parent);
                 entries.Add(entry);
             }
         }
