@@ -105,8 +105,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             // Assumes amoutRecieveGift holds at least 7 entries, matching the constructor's size.
             for (int i = 0; i < 7; i++)
             {
-                var item = "...Reward " + i + ": " + amoutRecieveGift[i] + "\n";
-                info += item;
+                info += "...Reward " + i + ": " + amoutRecieveGift[i] + "\n";
             }
             return info;
         }
@@ -122,11 +121,10 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public bool hasBoughtNoAds;
         public string InfoString()
         {
-            string info = "*****IAPTrack ***** \n" +
+            return "*****IAPTrack ***** \n" +
                     "=>Small Coin Bought Time: " + buySmallCoinTime + "\n" +
                     "=> Large Coint Bought Time: " + buyLargeCoinTime + "\n" +
                     "=> Has Bought No Ads Pack: " + (hasBoughtNoAds ? "True" : "False") + "\n";
-            return info;
         }
 
 
@@ -139,11 +137,10 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int finishRewardAdsTime;
         public string InfoString()
         {
-            string info = "*****AdsTrack ***** \n" +
+            return "*****AdsTrack ***** \n" +
                     "=>Watch Intersial Time: " + watchIntersialAdsTime + "\n" +
                     "=>Watch Reward Time: " + watchRewardAdsTime + "\n" +
                     "=>Finish Reward Time: " + finishRewardAdsTime + "\n";
-            return info;
         }
 
     }
@@ -159,12 +156,11 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int maxScore;
         public string InfoString()
         {
-            string info = "*****PlayerData ***** \n" +
+            return "*****PlayerData ***** \n" +
                     "=>Number of play time: " + numberOfPlayTime + "\n" +
                     "=> LastPlayTime: " + lastPlayTime.ToShortDateString() + "\n" +
                     "=>User ID: " + userID + "\n" +
                     "=>User Rank: " + userRank.ToString() + "\n";
-            return info;
         }
     }
 
@@ -179,15 +175,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int numberOfBoughtTheme; 
         public string InfoString()
         {
-            string info = "*****ShopData ***** \n" +
+            return "*****ShopData ***** \n" +
                     "=>Amount Consume Gold: " + amountConsumeGold + "\n" +
                     "=>Amount Consume Token: " + amountConsumeToken + "\n" +
                     "=>Bought Update Number: " + numberOfBoughtUpgarade + "\n" +
                     "=>Bought Hat Number: " + numberOfBoughtHat + "\n" +
                     "=>Equipped Hat Number: " + numberOfEquippedHat + "\n" +
                     "=>Bought Theme Number: " + numberOfBoughtTheme + "\n";
-
-            return info;
         }
     }
 
@@ -219,8 +213,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             for (int i = 0; i < numberApperBonusTime.Count; i++)
             {
                 var bonusType = (BonusType)i;
-                var info_appear = bonusType.ToString() + " Appear: " + numberApperBonusTime[i] + "\n";
-                appearInfo += info_appear;
+                appearInfo += bonusType.ToString() + " Appear: " + numberApperBonusTime[i] + "\n";
             }
 
             info += appearInfo;
@@ -250,7 +243,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             luckySpinData = new LuckySpinTrack();
             // Sized to the 11 BonusType slots so that the bonus-appearance increment can index it
             // directly.
-            ingameData.numberApperBonusTime = new List<int>(new int[11]);
+            ingameData.numberApperBonusTime = new List<int>(new int[(int)BonusType.Count]);
             iapData.hasBoughtNoAds = false;
             dialyMissionData = new DIALY_MISSON_DATA();
         }
@@ -286,13 +279,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// Each per-actor list has 11 slots indexed by (int)BonusType. A BonusType value of 11 or
         /// more throws on access.
         /// </summary>
-        public List<int> eatHumanTime = new List<int>(new int[11]);
-        public List<int> flipVehicleTime = new List<int>(new int[11]);
-        public List<int> flipCarTime = new List<int>(new int[11]);
-        public List<int> flipBusTime = new List<int>(new int[11]);
-        public List<int> flipTankTime = new List<int>(new int[11]);
-        public List<int> collectCoinTime = new List<int>(new int[11]);
-        public List<int> destroyBom = new List<int>(new int[11]);
+        public List<int> eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipTankTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
         public int buyHatTime;
         public int buyHatUsingCoinTime;
@@ -321,14 +314,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
             // (1..366), so the first check always resets and saves.
             if (currentDayOfYear != collectOnDateOfYear)
             {
-                eatHumanTime = new List<int>(new int[11]);
-                flipVehicleTime = new List<int>(new int[11]);
-                flipCarTime = new List<int>(new int[11]);
-                flipBusTime = new List<int>(new int[11]);
-                flipTankTime = new List<int>(new int[11]);
+                eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+                flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+                flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+                flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+                flipTankTime = new List<int>(new int[(int)BonusType.Count]);
                 collectBonusTime = 0;
-                collectCoinTime = new List<int>(new int[11]);
-                destroyBom = new List<int>(new int[11]);
+                collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+                destroyBom = new List<int>(new int[(int)BonusType.Count]);
                 collectOnDateOfYear = currentDayOfYear;
 
                 buyHatTime = 0;
@@ -350,14 +343,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public void ResetDaily()
         {
             
-            eatHumanTime = new List<int>(new int[11]);
-            flipVehicleTime = new List<int>(new int[11]);
-            flipCarTime = new List<int>(new int[11]);
-            flipBusTime = new List<int>(new int[11]);
-            flipTankTime = new List<int>(new int[11]);
+            eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+            flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+            flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+            flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+            flipTankTime = new List<int>(new int[(int)BonusType.Count]);
             collectBonusTime = 0;
-            collectCoinTime = new List<int>(new int[11]);
-            destroyBom = new List<int>(new int[11]);
+            collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+            destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
             buyHatTime = 0;
             buyHatUsingCoinTime = 0;
@@ -373,7 +366,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalHumanGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += eatHumanTime[i];
             }
@@ -383,7 +376,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalDustBinGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipVehicleTime[i];
             }
@@ -393,7 +386,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCarGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipCarTime[i];
             }
@@ -404,7 +397,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBusGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipBusTime[i];
             }
@@ -416,7 +409,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalTankGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipTankTime[i];
             }
@@ -430,8 +423,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public int TotalFlipVehiclesInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
         }
 
 
@@ -440,13 +432,12 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public int TotalFlipCarsInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalCarGetInDay();
         }
         public int TotalCoinsGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += collectCoinTime[i];
             }
@@ -457,7 +448,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBombGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += destroyBom[i];
             }
@@ -678,7 +669,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 "=>Total bomb get in day: " + totalBombGetInDay + "\n";
 
             info += "----------------- Actor data-------------------\n";
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 var bonusInfo = "***** " + ((BonusType)i).ToString() + " *********\n" +
                     "=>Total human get in day: " + eatHumanTime[i] + "\n" +
@@ -704,13 +695,13 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
     public class SESSION_DATA
     {
         public int collectBonusTime;
-        public List<int> eatHumanTime = new List<int>(new int[11]);
-        public List<int> flipVehicleTime = new List<int>(new int[11]);
-        public List<int> flipCarTime = new List<int>(new int[11]);
-        public List<int> flipBusTime = new List<int>(new int[11]);
-        public List<int> flipTankTime = new List<int>(new int[11]);
-        public List<int> collectCoinTime = new List<int>(new int[11]);
-        public List<int> destroyBom = new List<int>(new int[11]);
+        public List<int> eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> flipTankTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+        public List<int> destroyBom = new List<int>(new int[(int)BonusType.Count]);
         /// <summary>
         /// Queue of run-over targets used by the RUN_6S handling in TriggerAction. It is cleared by
         /// ResetSession.
@@ -726,7 +717,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalHumanGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += eatHumanTime[i];
             }
@@ -736,7 +727,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalDustBinGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipVehicleTime[i];
             }
@@ -746,7 +737,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalCarGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipCarTime[i];
             }
@@ -757,7 +748,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBusGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipBusTime[i];
             }
@@ -769,7 +760,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalTankGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += flipTankTime[i];
             }
@@ -779,20 +770,18 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
 
         public int TotalFlipVehiclesInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalTankGetInDay() + TotalBusGetInDay() + TotalCarGetInDay();
         }
 
 
         public int TotalFlipCarsInDay()
         {
-            int total = TotalDustBinGetInDay() + TotalCarGetInDay();
-            return total;
+            return TotalDustBinGetInDay() + TotalCarGetInDay();
         }
         public int TotalCoinsGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += collectCoinTime[i];
             }
@@ -803,7 +792,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         public int TotalBombGetInDay()
         {
             int total = 0;
-            for (int t = 11, i = 0; i < t; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 total += destroyBom[i];
             }
@@ -833,7 +822,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 "=>Total bomb get in session: " + totalBombGetInDay + "\n";
 
             info += "----------------- Actor data-------------------\n";
-            for (int i = 0; i < 11; i++)
+            for (int i = 0; i < (int)BonusType.Count; i++)
             {
                 var bonusInfo = "***** " + ((BonusType)i).ToString() + " *********\n" +
                     "=>Total human get in day: " + eatHumanTime[i] + "\n" +
@@ -1011,14 +1000,14 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
         /// </summary>
         public void ResetSession()
         {
-            eatHumanTime = new List<int>(new int[11]);
-            flipVehicleTime = new List<int>(new int[11]);
-            flipCarTime = new List<int>(new int[11]);
-            flipBusTime = new List<int>(new int[11]);
-            flipTankTime = new List<int>(new int[11]);
+            eatHumanTime = new List<int>(new int[(int)BonusType.Count]);
+            flipVehicleTime = new List<int>(new int[(int)BonusType.Count]);
+            flipCarTime = new List<int>(new int[(int)BonusType.Count]);
+            flipBusTime = new List<int>(new int[(int)BonusType.Count]);
+            flipTankTime = new List<int>(new int[(int)BonusType.Count]);
             collectBonusTime = 0;
-            collectCoinTime = new List<int>(new int[11]);
-            destroyBom = new List<int>(new int[11]);
+            collectCoinTime = new List<int>(new int[(int)BonusType.Count]);
+            destroyBom = new List<int>(new int[(int)BonusType.Count]);
 
             zombieRunOverTime.Clear();
         }
@@ -1261,8 +1250,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                 {
                     // paramValue must be a boxed DateTime. A null or any other type makes this
                     // unboxing cast throw.
-                    DateTime lastPlayTime = (DateTime)paramValue;
-                    trackingData.playerData.lastPlayTime = lastPlayTime;
+                    trackingData.playerData.lastPlayTime = (DateTime)paramValue;
                     break;
                 }
             case COLLECT_ACTION.RUN_6S:
@@ -1271,16 +1259,16 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                     // before the entry is added.
                     sessionData.zombieRunOverTime.Add((ZombieObject)paramValue);
                     int count = sessionData.zombieRunOverTime.Count;
-                    int t = count;
+                    int remaining = count;
 
                     // Pruning runs only once more than four entries are queued. It walks every
-                    // entry once, with t counting down from the count at entry. The index i
+                    // entry once, with remaining counting down from the count at entry. The index i
                     // advances only when an entry is kept, because Remove shifts the later entries
                     // down into slot i. Example: with 5 entries where entries 1 and 3 are
                     // inactive, the loop makes 5 passes and leaves 3 entries.
                     if (count > 4)
                     {
-                        for (int i = 0; t > 0;)
+                        for (int i = 0; remaining > 0;)
                         {
                             var zombie = sessionData.zombieRunOverTime[i];
 
@@ -1292,7 +1280,7 @@ public class LocalStatisticsTracker : Singleton_Template<LocalStatisticsTracker>
                             {
                                 i++;
                             }
-                            t--;
+                            remaining--;
 
                         }
 
