@@ -210,33 +210,31 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		}
 		if (menuView == null)
 		{
-			UIElement view = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu);
-			menuView = view.GetComponent<MainMenuView>();
+			menuView = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>();
 		}
 		if (ingameView == null)
 		{
-			UIElement view2 = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = view2.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		if (CurrentMissionTarget != null)
 		{
 			menuView.missionTarget.typeName.text = CurrentMissionTarget.typeName;
-			string text = CurrentMissionTarget.detailDescript;
+			string description = CurrentMissionTarget.detailDescript;
 			// Only one "%d" target is substituted; a currentTarget outside 1..3 leaves the raw
 			// template.
 			switch (CurrentMissionTarget.currentTarget)
 			{
 			case 1:
-				text = text.Replace("%d", CurrentMissionTarget.target1.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target1.ToString());
 				break;
 			case 2:
-				text = text.Replace("%d", CurrentMissionTarget.target2.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target2.ToString());
 				break;
 			case 3:
-				text = text.Replace("%d", CurrentMissionTarget.target3.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target3.ToString());
 				break;
 			}
-			menuView.missionTarget.description.text = text;
+			menuView.missionTarget.description.text = description;
 			menuView.missionTarget.costRefresh.text = "12";
 			// Listeners are cleared first because this method runs on every mission change and
 			// would otherwise stack purchase handlers.
@@ -365,16 +363,14 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				if (data != null)
 				{
 					// data must be a boxed int here; any other type throws on unboxing.
-					int num3 = (int)data;
-					CurrentMissionTarget.doing += num3;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
 			case 9:
 				if (data != null && isColCoinBonus && CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
-					int num = (int)data;
-					CurrentMissionTarget.doing += num;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
@@ -382,8 +378,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				// Counts only while some bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission != 0)
 				{
-					int num2 = (int)data;
-					CurrentMissionTarget.doing += num2;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
@@ -391,8 +386,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				// Counts only when no bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission == BonusType.None)
 				{
-					int num4 = (int)data;
-					CurrentMissionTarget.doing += num4;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
@@ -401,8 +395,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				{
 					if (data != null)
 					{
-						DateTime dateTime = (DateTime)data;
-						TimeSpan timeSpan = DateTime.UtcNow.Subtract(dateTime);
+						TimeSpan timeSpan = DateTime.UtcNow.Subtract((DateTime)data);
 						// A timestamp older than 5 seconds ends the counting window.
 						if (timeSpan.TotalSeconds > 5.0)
 						{
@@ -472,8 +465,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				float currenMoveXSpeed = Gameplay.Instance.GetCurrenMoveXSpeed();
 				// Distance is estimated as seconds times the current speed, e.g. 10 s at 7.5 gives
 				// 75.
-				float num = (float)timeCount * currenMoveXSpeed;
-				DoMission((int)num);
+				float distance = (float)timeCount * currenMoveXSpeed;
+				DoMission((int)distance);
 			}
 			if (isStop)
 			{
@@ -510,8 +503,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				{
 					timeCount++;
 					float currenMoveXSpeed = Gameplay.Instance.GetCurrenMoveXSpeed();
-					float num = (float)timeCount * currenMoveXSpeed;
-					DoMission((int)num);
+					float distance = (float)timeCount * currenMoveXSpeed;
+					DoMission((int)distance);
 				}
 			}
 			else
@@ -560,13 +553,11 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	{
 		if (ingameView == null)
 		{
-			UIElement view = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = view.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		if (fadeWinDialog == null)
 		{
-			Component component = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.FadeWin);
-			fadeWinDialog = component.GetComponent<FadeWinDialog>();
+			fadeWinDialog = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.FadeWin).GetComponent<FadeWinDialog>();
 		}
 		int maxTarget = 0;
 		// Copied to locals so the tween callbacks use the text of the stage they started in.
@@ -600,8 +591,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			ingameView.detailPreview.text = detailProgress.Replace("%d", maxTarget.ToString());
 			// Bar fill fraction, e.g. 300 of 500 gives 0.6; a target of 0 divides to infinity or
 			// NaN.
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -643,8 +634,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				ingameView.currentDoing.text = CurrentMissionTarget.doing.ToString();
 				ingameView.detailMission.text = shorcutDetail.Replace("%d", (maxTarget - CurrentMissionTarget.doing).ToString());
 			}
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -686,8 +677,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				ingameView.currentDoing.text = CurrentMissionTarget.doing.ToString();
 				ingameView.detailMission.text = shorcutDetail.Replace("%d", (maxTarget - CurrentMissionTarget.doing).ToString());
 			}
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -745,18 +736,15 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	{
 		if (igmDialog == null)
 		{
-			Component component = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.IGM);
-			igmDialog = component.GetComponent<IGMDialog>();
+			igmDialog = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.IGM).GetComponent<IGMDialog>();
 		}
 		if (mainMenuView == null)
 		{
-			Component component2 = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu);
-			mainMenuView = component2.GetComponent<MainMenuView>();
+			mainMenuView = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>();
 		}
 		if (ingameView == null)
 		{
-			Component component3 = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = component3.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		string nameIcon = CurrentMissionTarget.nameIcon;
 		// Matched by sprite name, so every icon name must equal a sprite name in missionIcon; no
