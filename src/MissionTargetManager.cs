@@ -50,7 +50,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	/// Last value the animated counter reached; the next tween starts from here so the number
 	/// doesn't jump back to zero.
 	/// </summary>
-	private float val;
+	private float lastCounterValue;
 
 	public MissionInfo CurrentMissionTarget
 	{
@@ -188,7 +188,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		CurrentMissionTarget.currentTarget = 1;
 		CurrentMissionTarget.isFinish = false;
 		missionData.CreateMissionTarget(difficult);
-		val = 0f;
+		lastCounterValue = 0f;
 		timeCount = 0;
 		timeCountBonus = 0;
 		isRunLessMeter = false;
@@ -286,7 +286,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 
 	public void RebootMission()
 	{
-		val = 0f;
+		lastCounterValue = 0f;
 		timeCount = 0;
 		timeCountBonus = 0;
 		isRunLessMeter = false;
@@ -569,10 +569,10 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		case 1:
 		{
 			maxTarget = CurrentMissionTarget.target1;
-			// Distance types animate the counter from val; the other types set text at once.
+			// Distance types animate the counter from lastCounterValue; the other types set text at once.
 			if (type == 2 || type == 1)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					// The remaining amount is maxTarget minus the animated value, e.g. target 500
@@ -580,7 +580,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
@@ -620,13 +620,13 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			maxTarget = CurrentMissionTarget.target2;
 			if (type == 2 || type == 1)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
@@ -663,13 +663,13 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			maxTarget = CurrentMissionTarget.target3;
 			if (type == 2 || type == 1)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
