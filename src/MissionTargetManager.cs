@@ -323,16 +323,16 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			isStop = false;
 			switch (type)
 			{
-			case 3:
+			case (int)MissionTrigger.RUN_S:
 				// Only one counting coroutine may run; this also stops GetMonsterNoDieInS.
 				StopAllCoroutines();
 				StartCoroutine(RunCountTime());
 				break;
-			case 1:
+			case (int)MissionTrigger.RUN_METER:
 				StopAllCoroutines();
 				StartCoroutine(RunMeter());
 				break;
-			case 5:
+			case (int)MissionTrigger.RUN_S_BONUS:
 				// Counts only while the active bonus matches the one this mission asks for.
 				if (CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
@@ -340,26 +340,26 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					StartCoroutine(RunBonus());
 				}
 				break;
-			case 2:
+			case (int)MissionTrigger.RUN_LESS_METER:
 				StopAllCoroutines();
 				StartCoroutine(RunLessMeter());
 				break;
-			case 4:
+			case (int)MissionTrigger.RUN_S_LESS:
 				StopAllCoroutines();
 				StartCoroutine(RunLessTime());
 				break;
-			case 6:
+			case (int)MissionTrigger.GET_MONSTER:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 7:
+			case (int)MissionTrigger.GET_MONSTER_BONUS:
 				if (isGetMonsterBonus && CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
 					CurrentMissionTarget.doing++;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 8:
+			case (int)MissionTrigger.COLL_COIN:
 				if (data != null)
 				{
 					// data must be a boxed int here; any other type throws on unboxing.
@@ -367,14 +367,14 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 9:
+			case (int)MissionTrigger.COLL_COIN_BONUS:
 				if (data != null && isColCoinBonus && CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
 					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 10:
+			case (int)MissionTrigger.COLL_COIN_ANY_BONUS:
 				// Counts only while some bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission != 0)
 				{
@@ -382,7 +382,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 11:
+			case (int)MissionTrigger.COLL_COIN_PERFECT:
 				// Counts only when no bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission == BonusType.None)
 				{
@@ -390,7 +390,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 37:
+			case (int)MissionTrigger.GET_MONSTER_NODIE_S:
 				if (isCountGainMonster)
 				{
 					if (data != null)
@@ -411,23 +411,23 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					StopCoroutine("GetMonsterNoDieInS");
 				}
 				break;
-			case 12:
+			case (int)MissionTrigger.GET_BONUS_1G:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 13:
+			case (int)MissionTrigger.JUMP_OBSTACLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 14:
+			case (int)MissionTrigger.JUMP_HOLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 15:
+			case (int)MissionTrigger.DESTROY_BOMB_1G:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 16:
+			case (int)MissionTrigger.DESTROY_VEHICLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
@@ -570,7 +570,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		{
 			maxTarget = CurrentMissionTarget.target1;
 			// Distance types animate the counter from lastCounterValue; the other types set text at once.
-			if (type == 2 || type == 1)
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
 				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
@@ -618,7 +618,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		case 2:
 		{
 			maxTarget = CurrentMissionTarget.target2;
-			if (type == 2 || type == 1)
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
 				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
@@ -661,7 +661,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				CurrentMissionTarget.doing = CurrentMissionTarget.target3;
 			}
 			maxTarget = CurrentMissionTarget.target3;
-			if (type == 2 || type == 1)
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
 				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
