@@ -66,8 +66,7 @@ public class MissionLst
 
 		for (int i = 0; i < Singleton<MissionConfig>.Instance.missions.Count; i++)
 		{
-			Mission item = default(Mission);
-			item = Singleton<MissionConfig>.Instance.missions[i];
+			Mission item = Singleton<MissionConfig>.Instance.missions[i];
 			item.progress = -1;
 			item.maxProgress = 0;
 			mis.Add(item);
@@ -149,9 +148,9 @@ public class MissionDataManager : Singleton<MissionDataManager>
 
 	public void SetMission(Mission mission)
 	{
-		Mission mission2 = FindMission(mission.Id);
-		mission2.progress = mission.progress;
-		mission2.maxProgress = mission.maxProgress;
+		Mission storedMission = FindMission(mission.Id);
+		storedMission.progress = mission.progress;
+		storedMission.maxProgress = mission.maxProgress;
 	}
 
 	public Mission FindMission(int id)
@@ -210,11 +209,11 @@ public class MissionDataManager : Singleton<MissionDataManager>
 
 	public MissionInfo CreateMissionForNewbie()
 	{
-		List<MissionInfo> m_missionForNewbie = missionConfig.m_missionForNewbie;
+		List<MissionInfo> newbieMissions = missionConfig.m_missionForNewbie;
 		// This assumes at least one newbie mission exists. The returned object is the shared
 		// config entry and is not a copy.
-		int aRandomNumber = RandomClass.GetARandomNumber(0, m_missionForNewbie.Count);
-		MissionInfo missionInfo = m_missionForNewbie[aRandomNumber];
+		int index = RandomClass.GetARandomNumber(0, newbieMissions.Count);
+		MissionInfo missionInfo = newbieMissions[index];
 		missionInfo.detailProgress = missionInfo.description;
 		missionInfo.detailDescript = missionInfo.description;
 		return missionInfo;
@@ -227,60 +226,60 @@ public class MissionDataManager : Singleton<MissionDataManager>
 	/// </summary>
 	public MissionInfo CreateMissionTarget(DifficultMisison difficult)
 	{
-		int num = allTypeCount / 3;
-		int num2 = num * 2;
-		int num3 = allTypeCount;
-		int num4 = 0;
+		int firstBandEnd = allTypeCount / 3;
+		int secondBandEnd = firstBandEnd * 2;
+		int lastBandEnd = allTypeCount;
+		int missionType = 0;
 
 		if (prevType == -1)
 		{
-			num4 = UnityEngine.Random.Range(1, allTypeCount + 1);
+			missionType = UnityEngine.Random.Range(1, allTypeCount + 1);
 		}
-		else if (prevType <= num)
+		else if (prevType <= firstBandEnd)
 		{
-			num4 = UnityEngine.Random.Range(num + 1, num2 + 1);
+			missionType = UnityEngine.Random.Range(firstBandEnd + 1, secondBandEnd + 1);
 		}
-		else if (prevType > num && prevType <= num2)
+		else if (prevType > firstBandEnd && prevType <= secondBandEnd)
 		{
-			num4 = UnityEngine.Random.Range(num2 + 1, num3 + 1);
+			missionType = UnityEngine.Random.Range(secondBandEnd + 1, lastBandEnd + 1);
 		}
-		else if (prevType > num2 && prevType <= num3)
+		else if (prevType > secondBandEnd && prevType <= lastBandEnd)
 		{
-			num4 = UnityEngine.Random.Range(1, num + 1);
+			missionType = UnityEngine.Random.Range(1, firstBandEnd + 1);
 		}
 
-		List<MissionInfo> list = missionConfig.MissionsInfoOfType(num4, difficult);
-		List<MissionInfo> list2 = new List<MissionInfo>();
-		list2.Clear();
+		List<MissionInfo> typeMissions = missionConfig.MissionsInfoOfType(missionType, difficult);
+		List<MissionInfo> boughtBonusMissions = new List<MissionInfo>();
+		boughtBonusMissions.Clear();
 
-		if (list.Count > 0)
+		if (typeMissions.Count > 0)
 		{
-			for (int i = 0; i < list.Count; i++)
+			for (int i = 0; i < typeMissions.Count; i++)
 			{
 				// This reads boughtSkillUpgrades at the bonus index times 4, so the array must
 				// reach 4 times the largest bonus value.
-				bool flag = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)list[i].bonusType * 4];
+				bool bonusBought = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)typeMissions[i].bonusType * 4];
 
 				// Missions whose bonus the player has bought are preferred. If there are none, any
 				// mission of the type can be chosen.
-				if (list[i].bonusType != 0 && flag)
+				if (typeMissions[i].bonusType != 0 && bonusBought)
 				{
-					list2.Add(list[i]);
+					boughtBonusMissions.Add(typeMissions[i]);
 				}
 			}
 
 			int index = 0;
 
-			if (list2.Count > 0)
+			if (boughtBonusMissions.Count > 0)
 			{
-				index = UnityEngine.Random.Range(0, list2.Count);
+				index = UnityEngine.Random.Range(0, boughtBonusMissions.Count);
 			}
 			else
 			{
-				index = UnityEngine.Random.Range(0, list.Count);
+				index = UnityEngine.Random.Range(0, typeMissions.Count);
 			}
 
-			MissionInfo missionInfo = list2.Count > 0 ? list2[index] : list[index];
+			MissionInfo missionInfo = boughtBonusMissions.Count > 0 ? boughtBonusMissions[index] : typeMissions[index];
 			missionInfo.detailProgress = missionInfo.description;
 			missionInfo.detailDescript = missionInfo.description;
 			currentMissionInfo = missionInfo;
