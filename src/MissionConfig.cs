@@ -52,49 +52,49 @@ public class MissionConfig : Singleton<MissionConfig>
 	{
 		missions.Clear();
 
-		CSVSheet cSVSheet = new CSVSheet();
-		cSVSheet.LoadResource("config_quests");
+		CSVSheet sheet = new CSVSheet();
+		sheet.LoadResource("config_quests");
 
-		for (int i = 1; i < cSVSheet.NumberRow; i++)
+		for (int i = 1; i < sheet.NumberRow; i++)
 		{
-			string value = cSVSheet.GetValue(i, "Id");
+			string idText = sheet.GetValue(i, "Id");
 
-			if (!value.StartsWith("MISSION_"))
+			if (!idText.StartsWith("MISSION_"))
 			{
 				continue;
 			}
 
-			int result = -1;
-			// If TryParse fails it sets result to 0 rather than leaving it at -1, so an unparsable
+			int missionId = -1;
+			// If TryParse fails it sets missionId to 0 rather than leaving it at -1, so an unparsable
 			// suffix gives Id 0 and the -1 check below does not catch it.
-			int.TryParse(value.Substring("MISSION_".Length), out result);
+			int.TryParse(idText.Substring("MISSION_".Length), out missionId);
 
-			if (result == -1)
+			if (missionId == -1)
 			{
 				continue;
 			}
 
 			// Rows with Status 0, or with no Status (the default is 0), are left out.
-			int valueInt = cSVSheet.GetValueInt(i, "Status", 0);
+			int status = sheet.GetValueInt(i, "Status", 0);
 
-			if (valueInt == 0)
+			if (status == 0)
 			{
 				continue;
 			}
 
 			Mission mission = new Mission();
-			mission.Id = result;
-			mission.Nb01Min = cSVSheet.GetValueInt(i, "Nb01Min", 1);
-			mission.Nb01Max = cSVSheet.GetValueInt(i, "Nb01Max", 1);
-			string value2 = cSVSheet.GetValue(i, "TypeValue");
+			mission.Id = missionId;
+			mission.Nb01Min = sheet.GetValueInt(i, "Nb01Min", 1);
+			mission.Nb01Max = sheet.GetValueInt(i, "Nb01Max", 1);
+			string typeValue = sheet.GetValue(i, "TypeValue");
 
 			// ONE maps to 0 and COMPARE maps to 2. Any other text, including an empty cell, maps
 			// to 1.
-			if (value2 == "ONE")
+			if (typeValue == "ONE")
 			{
 				mission.QuestTypeValue = 0;
 			}
-			else if (value2 == "COMPARE")
+			else if (typeValue == "COMPARE")
 			{
 				mission.QuestTypeValue = 2;
 			}
@@ -103,35 +103,35 @@ public class MissionConfig : Singleton<MissionConfig>
 				mission.QuestTypeValue = 1;
 			}
 
-			mission.FormatText = cSVSheet.GetValue(i, "FormatText");
-			mission.slot = cSVSheet.GetValueInt(i, "SlotQuest", 0);
-			mission.reward = cSVSheet.GetValueInt(i, "Reward", 0);
-			string value3 = cSVSheet.GetValue(i, "TypeQuest");
+			mission.FormatText = sheet.GetValue(i, "FormatText");
+			mission.slot = sheet.GetValueInt(i, "SlotQuest", 0);
+			mission.reward = sheet.GetValueInt(i, "Reward", 0);
+			string typeQuest = sheet.GetValue(i, "TypeQuest");
 
 			// An unknown TypeQuest leaves typeMission at its default of 0, which is the same as
 			// NONE.
-			if (value3 == "NONE")
+			if (typeQuest == "NONE")
 			{
 				mission.typeMission = 0;
 			}
 
-			if (value3 == "MULTI")
+			if (typeQuest == "MULTI")
 			{
 				mission.typeMission = 1;
 			}
 
-			if (value3 == "LIMIT")
+			if (typeQuest == "LIMIT")
 			{
 				mission.typeMission = 2;
 			}
 
-			if (value3 == "ONE")
+			if (typeQuest == "ONE")
 			{
 				mission.typeMission = 3;
 			}
 
-			mission.bonus = cSVSheet.GetValueInt(i, "Bonus", 0);
-			mission.typeReward = cSVSheet.GetValueInt(i, "TypeReward", 0);
+			mission.bonus = sheet.GetValueInt(i, "Bonus", 0);
+			mission.typeReward = sheet.GetValueInt(i, "TypeReward", 0);
 			missions.Add(mission);
 		}
 
@@ -173,8 +173,8 @@ public class MissionConfig : Singleton<MissionConfig>
 
 	public List<MissionInfo> MissionsInfoOfType(int type, DifficultMisison difficult)
 	{
-		List<MissionInfo> list = new List<MissionInfo>();
-		list.Clear();
+		List<MissionInfo> typeMissions = new List<MissionInfo>();
+		typeMissions.Clear();
 
 		if (m_missionConfigs.Count > 0)
 		{
@@ -182,12 +182,12 @@ public class MissionConfig : Singleton<MissionConfig>
 			{
 				if (m_missionConfigs[i].type == type && m_missionConfigs[i].difficult == difficult)
 				{
-					list.Add(m_missionConfigs[i]);
+					typeMissions.Add(m_missionConfigs[i]);
 				}
 			}
 		}
 
-		return list;
+		return typeMissions;
 	}
 
 	/// <summary>
@@ -199,36 +199,36 @@ public class MissionConfig : Singleton<MissionConfig>
 		m_missionConfigs.Clear();
 		m_missionForNewbie.Clear();
 
-		CSVSheet cSVSheet = new CSVSheet();
-		cSVSheet.LoadResource("missionTarget");
+		CSVSheet sheet = new CSVSheet();
+		sheet.LoadResource("missionTarget");
 
-		for (int i = 1; i < cSVSheet.NumberRow; i++)
+		for (int i = 1; i < sheet.NumberRow; i++)
 		{
-			int valueInt = cSVSheet.GetValueInt(i, "Enable", 0);
+			int enable = sheet.GetValueInt(i, "Enable", 0);
 
-			if (valueInt != 1)
+			if (enable != 1)
 			{
 				continue;
 			}
 
 			MissionInfo missionInfo = new MissionInfo();
-			missionInfo.id = cSVSheet.GetValueInt(i, "Id", 0);
-			missionInfo.type = cSVSheet.GetValueInt(i, "Type", 0);
-			missionInfo.typeName = cSVSheet.GetValue(i, "TypeName");
-			missionInfo.description = cSVSheet.GetValue(i, "Description");
-			missionInfo.target1 = cSVSheet.GetValueInt(i, "1*", 0);
-			missionInfo.target2 = cSVSheet.GetValueInt(i, "2*", 0);
-			missionInfo.target3 = cSVSheet.GetValueInt(i, "3*", 0);
-			missionInfo.shorcutDetail = cSVSheet.GetValue(i, "Shortcut");
+			missionInfo.id = sheet.GetValueInt(i, "Id", 0);
+			missionInfo.type = sheet.GetValueInt(i, "Type", 0);
+			missionInfo.typeName = sheet.GetValue(i, "TypeName");
+			missionInfo.description = sheet.GetValue(i, "Description");
+			missionInfo.target1 = sheet.GetValueInt(i, "1*", 0);
+			missionInfo.target2 = sheet.GetValueInt(i, "2*", 0);
+			missionInfo.target3 = sheet.GetValueInt(i, "3*", 0);
+			missionInfo.shorcutDetail = sheet.GetValue(i, "Shortcut");
 			missionInfo.doing = 0;
 			missionInfo.isFinish = false;
 			missionInfo.currentTarget = 1;
 			missionInfo.detailDescript = missionInfo.description;
 			missionInfo.detailProgress = missionInfo.description;
-			missionInfo.nameIcon = cSVSheet.GetValue(i, "Icon");
-			string value = cSVSheet.GetValue(i, "Difficult");
+			missionInfo.nameIcon = sheet.GetValue(i, "Icon");
+			string difficultText = sheet.GetValue(i, "Difficult");
 
-			switch (value)
+			switch (difficultText)
 			{
 				case "Easy":
 					missionInfo.difficult = DifficultMisison.Easy;
@@ -247,11 +247,11 @@ public class MissionConfig : Singleton<MissionConfig>
 					break;
 			}
 
-			string value2 = cSVSheet.GetValue(i, "Bonus");
+			string bonusName = sheet.GetValue(i, "Bonus");
 
 			// These bonus names map to enum members with different names, for example TORNADO to
 			// Tsunami and GHOST to Dragon. The mapping is as written.
-			switch (value2)
+			switch (bonusName)
 			{
 				case "DRAGON":
 					missionInfo.bonusType = BonusType.GiantZ;
@@ -287,12 +287,12 @@ public class MissionConfig : Singleton<MissionConfig>
 			}
 
 			missionInfo.reward = 0;
-			missionInfo.reward1 = cSVSheet.GetValueInt(i, "Reward", 0);
-			missionInfo.reward2 = cSVSheet.GetValueInt(i, "Reward2", 0);
-			missionInfo.reward3 = cSVSheet.GetValueInt(i, "Reward3", 0);
-			string value3 = cSVSheet.GetValue(i, "TypeReward");
+			missionInfo.reward1 = sheet.GetValueInt(i, "Reward", 0);
+			missionInfo.reward2 = sheet.GetValueInt(i, "Reward2", 0);
+			missionInfo.reward3 = sheet.GetValueInt(i, "Reward3", 0);
+			string rewardType = sheet.GetValue(i, "TypeReward");
 
-			switch (value3)
+			switch (rewardType)
 			{
 				case "GOLD":
 					missionInfo.typeReward = TypeFortuneReward.Gold;
@@ -309,9 +309,9 @@ public class MissionConfig : Singleton<MissionConfig>
 
 			// Newbie missions also go into the main list, so the same object is reachable from
 			// both lists.
-			int valueInt2 = cSVSheet.GetValueInt(i, "Newbie", 0);
+			int newbie = sheet.GetValueInt(i, "Newbie", 0);
 
-			if (valueInt2 == 1)
+			if (newbie == 1)
 			{
 				m_missionForNewbie.Add(missionInfo);
 			}
