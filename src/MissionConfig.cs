@@ -92,15 +92,15 @@ public class MissionConfig : Singleton<MissionConfig>
 			// to 1.
 			if (typeValue == "ONE")
 			{
-				mission.QuestTypeValue = 0;
+				mission.QuestTypeValue = (int)QuestTypeValue.ONE;
 			}
 			else if (typeValue == "COMPARE")
 			{
-				mission.QuestTypeValue = 2;
+				mission.QuestTypeValue = (int)QuestTypeValue.COMPARE;
 			}
 			else
 			{
-				mission.QuestTypeValue = 1;
+				mission.QuestTypeValue = (int)QuestTypeValue.ADD;
 			}
 
 			mission.FormatText = sheet.GetValue(i, "FormatText");

@@ -108,7 +108,7 @@ public class QuestMgr : MonoBehaviour
             if (questDetail.id == questId)
             {
                 //Check to see if this quest has the set type value 2. request in ingame
-                if (LocalPlayerProfile.Instance.gameData.activeQuests[i].setTypeValue == 2)
+                if (LocalPlayerProfile.Instance.gameData.activeQuests[i].setTypeValue == (int)QuestTypeValue.COMPARE)
                 {
                     bool isTrigger = false;
                     // The event value is on the left. With maxProcess 30, Bigger fires for 31,
