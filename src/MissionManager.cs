@@ -141,13 +141,13 @@ public class MissionManager : Singleton<MissionManager>
     /// </summary>
     public string FormatTime(int time)
     {
-        float num = Mathf.Floor((float)(time / 60));
-        float num2 = Mathf.Floor(num / 60f);
-        string str = num2.ToString("00");
-        float num3 = num - num2 * 60f;
-        string str2 = num3.ToString("00");
-        string str3 = (time % 60).ToString("00");
-        return str + ":" + str2 + ":" + str3;
+        float totalMinutes = Mathf.Floor((float)(time / 60));
+        float hours = Mathf.Floor(totalMinutes / 60f);
+        string hoursText = hours.ToString("00");
+        float minutes = totalMinutes - hours * 60f;
+        string minutesText = minutes.ToString("00");
+        string secondsText = (time % 60).ToString("00");
+        return hoursText + ":" + minutesText + ":" + secondsText;
     }
 
     private void BackToMainMenu()

@@ -888,8 +888,8 @@ public class QuestMgr : MonoBehaviour
              * Quest id 193:  Die from dustbin 300m 3 times in a row.
              */
             case "game_dustbin":
-                int distance3 = (int)list[0];
-                Trigger(193, distance3);
+                int distanceGameDustbin = (int)list[0];
+                Trigger(193, distanceGameDustbin);
                 break;
 
             default:

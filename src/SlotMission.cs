@@ -169,16 +169,16 @@ public class SlotMission : MonoBehaviour
     /// </summary>
     private void CountHat()
     {
-        IAPGroup c = null;
+        IAPGroup hatShop = null;
         List<IAPGroup> IAPs = IAPManager.GetInstance().IAPs;
         coinHat.Clear();
         videoHat.Clear();
         tokenHat.Clear();
         countOwnCoinHat = countOwnTokenHat = countOwnVideoHat = 0;
-        c = IAPs.Find(group => group.name == "HATSHOP");
-        coinHat.AddRange(c.items.FindAll(item => item.virtualPrice[0].amount > 0));
-        tokenHat.AddRange(c.items.FindAll(item => item.virtualPrice[1].amount > 0));
-        videoHat.AddRange(c.items.FindAll(item => item.virtualPrice[2].amount > 0));
+        hatShop = IAPs.Find(group => group.name == "HATSHOP");
+        coinHat.AddRange(hatShop.items.FindAll(item => item.virtualPrice[0].amount > 0));
+        tokenHat.AddRange(hatShop.items.FindAll(item => item.virtualPrice[1].amount > 0));
+        videoHat.AddRange(hatShop.items.FindAll(item => item.virtualPrice[2].amount > 0));
         for (int i = 0; i < coinHat.Count; i++)
         {
             if (LocalPlayerProfile.Instance.gameData.ownedHats[i])
@@ -290,10 +290,10 @@ public class SlotMission : MonoBehaviour
 
                 // The saved id must still exist in the mission data, because the result is used
                 // without a null check.
-                Mission mIt = MissionDataManager.Instance.FindMission(idCurMis);
-                mIt.progress = processCurMis;
-                mIt.maxProgress = maxProcessCurMis;
-                curMissionInSlot = mIt;
+                Mission savedMission = MissionDataManager.Instance.FindMission(idCurMis);
+                savedMission.progress = processCurMis;
+                savedMission.maxProgress = maxProcessCurMis;
+                curMissionInSlot = savedMission;
             }
             // slot must be set before ShowMisison and UpdateProgress, which index the saved arrays
             // with it.
