@@ -44,7 +44,7 @@ public class BundleRewardMovement : Singleton_Template<BundleRewardMovement>
         //Initialize and add the rwguested particle objects
         for (int i = 0; i < number; i++)
         {
-            obj = Instantiate(sourceObject) as GameObject;
+            obj = Instantiate(sourceObject);
             obj.SetActive(false);
             instantiatedObjects[sourceID].Add(obj);
             if (hidePoolInHierarchy)

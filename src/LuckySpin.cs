@@ -72,7 +72,6 @@ public class LuckySpin : MonoBehaviour
         // Draw in 1 to the last total, matched against totals so each slot gets its weight.
         int randomValue = GLRandom.Range(1 , RatioPrizeSum[totalPrize-1] + 1);
         int prizeIndex = 0;
-        prizeIndex = 0;
         while(randomValue > RatioPrizeSum[prizeIndex])
         {
             prizeIndex++;
@@ -90,7 +89,6 @@ public class LuckySpin : MonoBehaviour
         // settling on the prize angle.
         toAngle = 360 * randomCircle + toAngle;
 
-        Vector3 toVector = new Vector3(0,0,toAngle);
         spinning = true;
         LeanTween.rotateZ(circleHandle , toAngle , 3.5f).setEaseOutCirc().setOnComplete(()=>{
             btnSpin.GetComponent<Image>().sprite = btnActive;
@@ -122,8 +120,7 @@ public class LuckySpin : MonoBehaviour
             bool triggerTokenIsShow = UIManager.GetUiElements("Trigger_Token" , "MontersRun")[0].isVisible;
             if(triggerTokenIsShow)
             {
-                UIElement e = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.Trigger_Token);
-                Singleton<DialogManager>.Instance.HideDialog(e);
+                Singleton<DialogManager>.Instance.HideDialog(Singleton<DialogManager>.Instance.FindDialog(DialogIndex.Trigger_Token));
             }
             Singleton<DialogManager>.Instance.HideDialog(GetComponent<UIElement>());
             MusicManager.instance.RunSoundBG();
