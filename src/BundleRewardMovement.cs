@@ -564,12 +564,12 @@ public class BounceAnim : IAnimTween
 
     /// <summary>
     /// Each bounce halves distance, quarters height and halves duration. Starting from 0.8, 2 and
-    /// 0.4, three bounces give 0.4/0.5/0.2, 0.2/0.125/0.1 and 0.1/0.03125/0.05. time must not start
+    /// 0.4, three bounces give 0.4/0.5/0.2, 0.2/0.125/0.1 and 0.1/0.03125/0.05. bouncesLeft must not start
     /// below zero, or the zero check is never reached.
     /// </summary>
-    private void RecuirceBounce(GameObject gameObject, int time, float bounceDistance, float height, float duration, int direction, Action doneBouceCallback)
+    private void RecuirceBounce(GameObject gameObject, int bouncesLeft, float bounceDistance, float height, float duration, int direction, Action doneBouceCallback)
     {
-        if (time == 0)
+        if (bouncesLeft == 0)
         {
             if (doneBouceCallback != null)
             {
@@ -585,7 +585,7 @@ public class BounceAnim : IAnimTween
 
         UtilityHandler.MoveDOTweenSpline(gameObject, bounceWorldAnimPos, height, UtilityHandler.Direction_Define.LEFT, duration, Ease.Linear, () =>
         {
-            RecuirceBounce(gameObject, time - 1, bounceDistance, height, duration, direction, doneBouceCallback);
+            RecuirceBounce(gameObject, bouncesLeft - 1, bounceDistance, height, duration, direction, doneBouceCallback);
         });
     }
 }

@@ -103,13 +103,13 @@ public class FadeWinDialog : MonoBehaviour
                     ResetDialog();
                     DialogManager.Instance.HideDialog(dialog);
                     DoozyUI.UIElement reward = DialogManager.Instance.FindDialog(DialogIndex.Reward);
-                    UITokenReward okReward = reward.GetComponent<UITokenReward>();
+                    UITokenReward tokenReward = reward.GetComponent<UITokenReward>();
                     
-                    okReward.InitReward(missionPass);
+                    tokenReward.InitReward(missionPass);
 
                     // Remove-then-add keeps SwitchMainMenu registered once across repeated wins.
-                    okReward.callback -= SwitchMainMenu;
-                    okReward.callback += SwitchMainMenu;
+                    tokenReward.callback -= SwitchMainMenu;
+                    tokenReward.callback += SwitchMainMenu;
 
                     fade.SetActive(false);
                 });

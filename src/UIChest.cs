@@ -175,11 +175,11 @@ public class UIChest : Singleton<UIChest> {
                     Singleton<DialogManager>.Instance.HideDialog(GetComponent<DoozyUI.UIElement> (), true);
                 });
 
-                Vector2 moveVector2 = new Vector2(buffPos1.x, buffPos1.y);
-                moveVector2.y -= 200;
-                moveVector2.x += (spriteWidth + marginX);
+                Vector2 spriteMove2 = new Vector2(buffPos1.x, buffPos1.y);
+                spriteMove2.y -= 200;
+                spriteMove2.x += (spriteWidth + marginX);
 
-                LeanTween.move(buffRewardSprite2.rectTransform, moveVector2, 1f);
+                LeanTween.move(buffRewardSprite2.rectTransform, spriteMove2, 1f);
             });
 
         } else {
