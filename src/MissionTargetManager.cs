@@ -50,7 +50,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	/// Last value the animated counter reached; the next tween starts from here so the number
 	/// doesn't jump back to zero.
 	/// </summary>
-	private float val;
+	private float lastCounterValue;
 
 	public MissionInfo CurrentMissionTarget
 	{
@@ -188,7 +188,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		CurrentMissionTarget.currentTarget = 1;
 		CurrentMissionTarget.isFinish = false;
 		missionData.CreateMissionTarget(difficult);
-		val = 0f;
+		lastCounterValue = 0f;
 		timeCount = 0;
 		timeCountBonus = 0;
 		isRunLessMeter = false;
@@ -210,33 +210,31 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		}
 		if (menuView == null)
 		{
-			UIElement view = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu);
-			menuView = view.GetComponent<MainMenuView>();
+			menuView = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>();
 		}
 		if (ingameView == null)
 		{
-			UIElement view2 = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = view2.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		if (CurrentMissionTarget != null)
 		{
 			menuView.missionTarget.typeName.text = CurrentMissionTarget.typeName;
-			string text = CurrentMissionTarget.detailDescript;
+			string description = CurrentMissionTarget.detailDescript;
 			// Only one "%d" target is substituted; a currentTarget outside 1..3 leaves the raw
 			// template.
 			switch (CurrentMissionTarget.currentTarget)
 			{
 			case 1:
-				text = text.Replace("%d", CurrentMissionTarget.target1.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target1.ToString());
 				break;
 			case 2:
-				text = text.Replace("%d", CurrentMissionTarget.target2.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target2.ToString());
 				break;
 			case 3:
-				text = text.Replace("%d", CurrentMissionTarget.target3.ToString());
+				description = description.Replace("%d", CurrentMissionTarget.target3.ToString());
 				break;
 			}
-			menuView.missionTarget.description.text = text;
+			menuView.missionTarget.description.text = description;
 			menuView.missionTarget.costRefresh.text = "12";
 			// Listeners are cleared first because this method runs on every mission change and
 			// would otherwise stack purchase handlers.
@@ -288,7 +286,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 
 	public void RebootMission()
 	{
-		val = 0f;
+		lastCounterValue = 0f;
 		timeCount = 0;
 		timeCountBonus = 0;
 		isRunLessMeter = false;
@@ -325,16 +323,16 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			isStop = false;
 			switch (type)
 			{
-			case 3:
+			case (int)MissionTrigger.RUN_S:
 				// Only one counting coroutine may run; this also stops GetMonsterNoDieInS.
 				StopAllCoroutines();
 				StartCoroutine(RunCountTime());
 				break;
-			case 1:
+			case (int)MissionTrigger.RUN_METER:
 				StopAllCoroutines();
 				StartCoroutine(RunMeter());
 				break;
-			case 5:
+			case (int)MissionTrigger.RUN_S_BONUS:
 				// Counts only while the active bonus matches the one this mission asks for.
 				if (CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
@@ -342,67 +340,62 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					StartCoroutine(RunBonus());
 				}
 				break;
-			case 2:
+			case (int)MissionTrigger.RUN_LESS_METER:
 				StopAllCoroutines();
 				StartCoroutine(RunLessMeter());
 				break;
-			case 4:
+			case (int)MissionTrigger.RUN_S_LESS:
 				StopAllCoroutines();
 				StartCoroutine(RunLessTime());
 				break;
-			case 6:
+			case (int)MissionTrigger.GET_MONSTER:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 7:
+			case (int)MissionTrigger.GET_MONSTER_BONUS:
 				if (isGetMonsterBonus && CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
 					CurrentMissionTarget.doing++;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 8:
+			case (int)MissionTrigger.COLL_COIN:
 				if (data != null)
 				{
 					// data must be a boxed int here; any other type throws on unboxing.
-					int num3 = (int)data;
-					CurrentMissionTarget.doing += num3;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 9:
+			case (int)MissionTrigger.COLL_COIN_BONUS:
 				if (data != null && isColCoinBonus && CurrentMissionTarget.bonusType == Gameplay.Instance.bonusCheckMission)
 				{
-					int num = (int)data;
-					CurrentMissionTarget.doing += num;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 10:
+			case (int)MissionTrigger.COLL_COIN_ANY_BONUS:
 				// Counts only while some bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission != 0)
 				{
-					int num2 = (int)data;
-					CurrentMissionTarget.doing += num2;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 11:
+			case (int)MissionTrigger.COLL_COIN_PERFECT:
 				// Counts only when no bonus is active.
 				if (data != null && Gameplay.Instance.bonusCheckMission == BonusType.None)
 				{
-					int num4 = (int)data;
-					CurrentMissionTarget.doing += num4;
+					CurrentMissionTarget.doing += (int)data;
 					DoMission(CurrentMissionTarget.doing);
 				}
 				break;
-			case 37:
+			case (int)MissionTrigger.GET_MONSTER_NODIE_S:
 				if (isCountGainMonster)
 				{
 					if (data != null)
 					{
-						DateTime dateTime = (DateTime)data;
-						TimeSpan timeSpan = DateTime.UtcNow.Subtract(dateTime);
+						TimeSpan timeSpan = DateTime.UtcNow.Subtract((DateTime)data);
 						// A timestamp older than 5 seconds ends the counting window.
 						if (timeSpan.TotalSeconds > 5.0)
 						{
@@ -418,23 +411,23 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					StopCoroutine("GetMonsterNoDieInS");
 				}
 				break;
-			case 12:
+			case (int)MissionTrigger.GET_BONUS_1G:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 13:
+			case (int)MissionTrigger.JUMP_OBSTACLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 14:
+			case (int)MissionTrigger.JUMP_HOLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 15:
+			case (int)MissionTrigger.DESTROY_BOMB_1G:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
-			case 16:
+			case (int)MissionTrigger.DESTROY_VEHICLE:
 				CurrentMissionTarget.doing++;
 				DoMission(CurrentMissionTarget.doing);
 				break;
@@ -472,8 +465,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				float currenMoveXSpeed = Gameplay.Instance.GetCurrenMoveXSpeed();
 				// Distance is estimated as seconds times the current speed, e.g. 10 s at 7.5 gives
 				// 75.
-				float num = (float)timeCount * currenMoveXSpeed;
-				DoMission((int)num);
+				float distance = (float)timeCount * currenMoveXSpeed;
+				DoMission((int)distance);
 			}
 			if (isStop)
 			{
@@ -510,8 +503,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				{
 					timeCount++;
 					float currenMoveXSpeed = Gameplay.Instance.GetCurrenMoveXSpeed();
-					float num = (float)timeCount * currenMoveXSpeed;
-					DoMission((int)num);
+					float distance = (float)timeCount * currenMoveXSpeed;
+					DoMission((int)distance);
 				}
 			}
 			else
@@ -560,13 +553,11 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	{
 		if (ingameView == null)
 		{
-			UIElement view = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = view.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		if (fadeWinDialog == null)
 		{
-			Component component = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.FadeWin);
-			fadeWinDialog = component.GetComponent<FadeWinDialog>();
+			fadeWinDialog = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.FadeWin).GetComponent<FadeWinDialog>();
 		}
 		int maxTarget = 0;
 		// Copied to locals so the tween callbacks use the text of the stage they started in.
@@ -578,10 +569,10 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		case 1:
 		{
 			maxTarget = CurrentMissionTarget.target1;
-			// Distance types animate the counter from val; the other types set text at once.
-			if (type == 2 || type == 1)
+			// Distance types animate the counter from lastCounterValue; the other types set text at once.
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					// The remaining amount is maxTarget minus the animated value, e.g. target 500
@@ -589,7 +580,7 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
@@ -600,8 +591,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 			ingameView.detailPreview.text = detailProgress.Replace("%d", maxTarget.ToString());
 			// Bar fill fraction, e.g. 300 of 500 gives 0.6; a target of 0 divides to infinity or
 			// NaN.
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -627,15 +618,15 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 		case 2:
 		{
 			maxTarget = CurrentMissionTarget.target2;
-			if (type == 2 || type == 1)
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
@@ -643,8 +634,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				ingameView.currentDoing.text = CurrentMissionTarget.doing.ToString();
 				ingameView.detailMission.text = shorcutDetail.Replace("%d", (maxTarget - CurrentMissionTarget.doing).ToString());
 			}
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -670,15 +661,15 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				CurrentMissionTarget.doing = CurrentMissionTarget.target3;
 			}
 			maxTarget = CurrentMissionTarget.target3;
-			if (type == 2 || type == 1)
+			if (type == (int)MissionTrigger.RUN_LESS_METER || type == (int)MissionTrigger.RUN_METER)
 			{
-				LeanTween.value(val, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
+				LeanTween.value(lastCounterValue, CurrentMissionTarget.doing, 1f).setOnUpdate(delegate(float value)
 				{
 					ingameView.currentDoing.text = ((int)value).ToString();
 					ingameView.detailMission.text = shorcutDetail.Replace("%d", ((int)((float)maxTarget - value)).ToString());
 				}).setOnComplete((Action)delegate
 				{
-					val = CurrentMissionTarget.doing;
+					lastCounterValue = CurrentMissionTarget.doing;
 				});
 			}
 			else
@@ -686,8 +677,8 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 				ingameView.currentDoing.text = CurrentMissionTarget.doing.ToString();
 				ingameView.detailMission.text = shorcutDetail.Replace("%d", (maxTarget - CurrentMissionTarget.doing).ToString());
 			}
-			float num2 = (float)CurrentMissionTarget.doing / (float)maxTarget;
-			LeanTween.value(ingameView.progressPreview.fillAmount, num2, 1f).setOnUpdate(delegate(float value)
+			float fillFraction = (float)CurrentMissionTarget.doing / (float)maxTarget;
+			LeanTween.value(ingameView.progressPreview.fillAmount, fillFraction, 1f).setOnUpdate(delegate(float value)
 			{
 				ingameView.progressPreview.fillAmount = value;
 			});
@@ -745,18 +736,15 @@ public class MissionTargetManager : Singleton<MissionTargetManager>
 	{
 		if (igmDialog == null)
 		{
-			Component component = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.IGM);
-			igmDialog = component.GetComponent<IGMDialog>();
+			igmDialog = Singleton<DialogManager>.Instance.FindDialog(DialogIndex.IGM).GetComponent<IGMDialog>();
 		}
 		if (mainMenuView == null)
 		{
-			Component component2 = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu);
-			mainMenuView = component2.GetComponent<MainMenuView>();
+			mainMenuView = Singleton<ViewManager>.Instance.FindView(ViewIndex.MainMenu).GetComponent<MainMenuView>();
 		}
 		if (ingameView == null)
 		{
-			Component component3 = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame);
-			ingameView = component3.GetComponent<IngameView>();
+			ingameView = Singleton<ViewManager>.Instance.FindView(ViewIndex.InGame).GetComponent<IngameView>();
 		}
 		string nameIcon = CurrentMissionTarget.nameIcon;
 		// Matched by sprite name, so every icon name must equal a sprite name in missionIcon; no

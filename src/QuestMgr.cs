@@ -108,7 +108,7 @@ public class QuestMgr : MonoBehaviour
             if (questDetail.id == questId)
             {
                 //Check to see if this quest has the set type value 2. request in ingame
-                if (LocalPlayerProfile.Instance.gameData.activeQuests[i].setTypeValue == 2)
+                if (LocalPlayerProfile.Instance.gameData.activeQuests[i].setTypeValue == (int)QuestTypeValue.COMPARE)
                 {
                     bool isTrigger = false;
                     // The event value is on the left. With maxProcess 30, Bigger fires for 31,
@@ -888,8 +888,8 @@ public class QuestMgr : MonoBehaviour
              * Quest id 193:  Die from dustbin 300m 3 times in a row.
              */
             case "game_dustbin":
-                int distance3 = (int)list[0];
-                Trigger(193, distance3);
+                int distanceGameDustbin = (int)list[0];
+                Trigger(193, distanceGameDustbin);
                 break;
 
             default:
