@@ -12,7 +12,7 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
   	DateTime m_dtLastTimeCheckWifi;
 	public string checkInternetUrl = "http://www.google.com";
 	private void Awake(){
-		StartCoroutine(f_Private_CheckWifi());
+		StartCoroutine(CheckInternet());
 	}
 
 	void LateUpdate(){
@@ -22,11 +22,11 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 			// This stamp uses local time, but the coroutine overwrites it with UTC right away, so
 			// the interval is measured in UTC.
 			m_dtLastTimeCheckWifi = DateTime.Now;
-			StartCoroutine(f_Private_CheckWifi());
+			StartCoroutine(CheckInternet());
 		}
 	}
 
-	IEnumerator f_Private_CheckWifi(Action<bool> cb = null){
+	IEnumerator CheckInternet(Action<bool> cb = null){
 
 		// A loading popup shows only for explicit checks that have a callback. Periodic checks
 		// stay silent.
@@ -64,6 +64,6 @@ public class InternetConntectionWatcher : Singleton_Template<InternetConntection
 	}
 
 	public void CheckInternetImmediately(Action<bool> cb){
-		StartCoroutine(f_Private_CheckWifi(cb));
+		StartCoroutine(CheckInternet(cb));
 	}
 }
