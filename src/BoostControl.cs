@@ -99,7 +99,6 @@ public class BoostControl : Singleton<BoostControl>
                 }
             }
             currentBoost.isRunBoost = true;
-            int getBoost = currentBoost.boost;
             // When the countdown ends, only the first button is shown again and the save records
             // 0.
             currentBoost.CountDown(() =>
@@ -252,8 +251,7 @@ public class BoostControl : Singleton<BoostControl>
     public void SetVisiblePanelStatus(bool isvisible)
     {
         // Fades the status panel by alpha only, so it keeps its layout and raycast state.
-        UIElement uIControllers = UIManager.GetUiElements("MainMenu_status", "MontersRun")[0];
-        uIControllers.CanvasGroup.alpha = isvisible ? 1 : 0;
+        UIManager.GetUiElements("MainMenu_status", "MontersRun")[0].CanvasGroup.alpha = isvisible ? 1 : 0;
     }
 
     /// <summary>
@@ -265,24 +263,23 @@ public class BoostControl : Singleton<BoostControl>
     {
         panel_status = Singleton<MainMenuView>.Instance.panelStatus;
 
-        var tmpView = ViewManager.Instance.FindView(ViewIndex.InGame);
-        Transform panelBoost = tmpView.transform.Find("StatusBoost");
+        var inGameView = ViewManager.Instance.FindView(ViewIndex.InGame);
+        Transform panelBoost = inGameView.transform.Find("StatusBoost");
 
 
-        Transform[] dt = panelBoost.GetComponentsInChildren<Transform>();
-        foreach(var item in dt)
+        foreach(var item in panelBoost.GetComponentsInChildren<Transform>())
         {
             // A name of length 0 makes Substring throw.
-            string strReplace = item.name.Substring(0, item.name.Length - 1);
-            if (strReplace == "status_x")
+            string namePrefix = item.name.Substring(0, item.name.Length - 1);
+            if (namePrefix == "status_x")
             {
                 boostItemObject.Add(item);
             }
         }
 
 
-        var tmpView1 = ViewManager.Instance.FindView(ViewIndex.MainMenu);
-        Transform playBoost = tmpView1.transform.Find("BoostFrame");       
+        var mainMenuView = ViewManager.Instance.FindView(ViewIndex.MainMenu);
+        Transform playBoost = mainMenuView.transform.Find("BoostFrame");       
         boostBtn = playBoost.GetComponentsInChildren<Button>();        
 
         for (int i = 0; i < boostBtn.Length; i++)
@@ -296,12 +293,11 @@ public class BoostControl : Singleton<BoostControl>
             });
         }
 
-        Transform uiBoost = tmpView1.transform.Find("panel_status");
-        Transform[] ui = uiBoost.GetComponentsInChildren<Transform>();
-        foreach (var item in ui)
+        Transform uiBoost = mainMenuView.transform.Find("panel_status");
+        foreach (var item in uiBoost.GetComponentsInChildren<Transform>())
         {
-            string strReplace = item.name.Substring(0, item.name.Length - 1);
-            if (strReplace == "status_x")
+            string namePrefix = item.name.Substring(0, item.name.Length - 1);
+            if (namePrefix == "status_x")
             {
                 boostUI.Add(item);
             }
