@@ -193,12 +193,10 @@ public class HatSlotViewHolder : CellViewsHolder
     void CheckUnlockHatByMission(HatSlot slot)
     {
         // The price amount is used as a quest-group id here, not as a cost.
-        var isLocked = MissionScreen.Instance.DoneGroupQuestById(slot.currency.amount);
-        int countMission = 3;
-        int amount = Data.currency.amount;
-        Sprite sprite = Data.hatSprite;
+        var isQuestGroupDone = MissionScreen.Instance.DoneGroupQuestById(slot.currency.amount);
+        int missionCount = 3;
 
-        if (isLocked)
+        if (isQuestGroupDone)
         {
             // Done quests own the hat, as a purchase does, so that EquipHat takes it.
             LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex] = true;
@@ -207,7 +205,7 @@ public class HatSlotViewHolder : CellViewsHolder
         }
         else
         {
-            txtCountMission.text = countMission.ToString();
+            txtCountMission.text = missionCount.ToString();
             lockMission.gameObject.SetActive(true);
             this.countMission.gameObject.SetActive(true);
         }
@@ -216,15 +214,15 @@ public class HatSlotViewHolder : CellViewsHolder
     void CheckUnlockHatByAds(HatSlot data)
     {
         // Count of videos already watched for this hat, kept in saved common data.
-        var sAds = LocalPlayerProfile.Instance.gameData.commonData.watchAdsTimeOfHat[hatIndex];
+        var watchedAds = LocalPlayerProfile.Instance.gameData.commonData.watchAdsTimeOfHat[hatIndex];
         LeanTween.scale(txtCountAds.rectTransform, new Vector3(2, 2, 1), 0.2f).setOnComplete(() =>
         {
             LeanTween.scale(txtCountAds.rectTransform, new Vector3(1, 1, 1), 0.2f);
         });
         // Remaining videos, e.g. price 5 with 3 watched shows "2".
-        txtCountAds.text = (data.currency.amount - sAds).ToString();
+        txtCountAds.text = (data.currency.amount - watchedAds).ToString();
         // Owned or enough videos watched both count as unlocked.
-        if (sAds >= data.currency.amount || LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex])
+        if (watchedAds >= data.currency.amount || LocalPlayerProfile.Instance.gameData.ownedHats[hatIndex])
         {
             iconHat.material = null;
             lockAds.gameObject.SetActive(false);
