@@ -54,23 +54,23 @@ public class UIHatCoinsShopScrollViewAdapter : GridAdapter<GridParams, HatSlotVi
         SIS.IAPCurrency currency = coinHat[index].virtualPrice[0];
         // This is the index in the whole HATSHOP group, not in coinHat, so a hat keeps the same
         // hatIndex in both grids.
-        int curindex = hatGroup.items.IndexOf (coinHat[index]);
+        int hatIndex = hatGroup.items.IndexOf (coinHat[index]);
 
         var model = new HatSlot() {
             currency = currency,
             hatSprite = coinHat[index].icon,
             hatID = coinHat[index].id,
-            hatIndex = curindex
+            hatIndex = hatIndex
             
         };
         return model;
     }
 
     void InitShop() {
-        List<IAPGroup> IAPs = SIS.IAPManager.GetInstance().IAPs; 
+        List<IAPGroup> groups = SIS.IAPManager.GetInstance().IAPs; 
         // A group named HATSHOP must exist. List.Find returns null otherwise, and the next line
         // throws.
-        hatGroup = IAPs.Find(group => group.name == "HATSHOP");
+        hatGroup = groups.Find(group => group.name == "HATSHOP");
         
         // Every item needs at least one virtualPrice entry. Only positive amounts count as coin
         // hats.

@@ -53,21 +53,21 @@ public class UIHatMissionShopScrollViewAdapter : GridAdapter<GridParams, HatSlot
         // Index 3 must stay in step with the filter in InitShop.
         SIS.IAPCurrency currency = missionsHat[index].virtualPrice[3];
         // This is the position in the full HATSHOP list, shared with the coin grid.
-        int curindex = hatGroup.items.IndexOf (missionsHat[index]);
+        int hatIndex = hatGroup.items.IndexOf (missionsHat[index]);
 
         var model = new HatSlot() {
             currency = currency,
             hatSprite = missionsHat[index].icon,
             hatID = missionsHat[index].id,
-            hatIndex = curindex
+            hatIndex = hatIndex
             
         };
         return model;
     }
 
     void InitShop() {
-        List<IAPGroup> IAPs = SIS.IAPManager.GetInstance().IAPs; 
-        hatGroup = IAPs.Find(group => group.name == "HATSHOP");
+        List<IAPGroup> groups = SIS.IAPManager.GetInstance().IAPs; 
+        hatGroup = groups.Find(group => group.name == "HATSHOP");
 
         // Every item needs at least four virtualPrice entries. Only positive amounts (a quest group)
         // count as mission hats.

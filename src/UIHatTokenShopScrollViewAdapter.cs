@@ -75,8 +75,8 @@ public class UIHatTokenShopScrollViewAdapter : GridAdapter<GridParams, HatSlotVi
 
     void InitShop()
     {
-        var list = IAPManager.GetInstance().IAPs;
-        hatGroup = list.Find(group => group.name == "HATSHOP");
+        var groups = IAPManager.GetInstance().IAPs;
+        hatGroup = groups.Find(group => group.name == "HATSHOP");
         // Only items with a positive amount in price slot 1 are shown; an empty result leaves the
         // grid empty.
         tokenHat.AddRange(hatGroup.items.FindAll(item => item.virtualPrice[1].amount > 0));

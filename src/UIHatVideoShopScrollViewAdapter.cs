@@ -65,8 +65,8 @@ public class UIHatVideoShopScrollViewAdapter : GridAdapter<GridParams, HatSlotVi
 
     void InitShop()
     {
-        var list = IAPManager.GetInstance().IAPs;
-        hatGroup = list.Find(group => group.name == "HATSHOP");
+        var groups = IAPManager.GetInstance().IAPs;
+        hatGroup = groups.Find(group => group.name == "HATSHOP");
         // Only hats with a positive slot 2 amount appear; an empty result adds nothing.
         videosHat.AddRange(hatGroup.items.FindAll(item => item.virtualPrice[2].amount > 0));
         if (videosHat.Count > 0)
