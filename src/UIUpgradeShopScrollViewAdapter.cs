@@ -90,7 +90,7 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
             itemIndex = itemIndex,
             currency = currency,
             icon = filterIAPItem[index].icon,
-            hatID = filterIAPItem[index].id,
+            upgradeID = filterIAPItem[index].id,
             name = filterIAPItem[index].title,
             description = filterIAPItem[index].description
         };
@@ -101,8 +101,8 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
     {
         // Adds zero items, so the lazy list is touched once before the real count is known.
         this.LazyAddItems(0);
-        List<SIS.IAPGroup> list = SIS.IAPManager.GetInstance().IAPs;
-        upgradeGroup = list.Find((group) => { return group.name == "UPGRADESHOP"; });
+        List<SIS.IAPGroup> groups = SIS.IAPManager.GetInstance().IAPs;
+        upgradeGroup = groups.Find((group) => { return group.name == "UPGRADESHOP"; });
         filterIAPItem.Clear();
         if (upgradeGroup != null)
         {

@@ -8,7 +8,7 @@ public class UpgradeSlot
     /// Position in the full upgrade IAP group, not in the filtered list.
     /// </summary>
     public int itemIndex;      // index in model data
-    public string hatID;
+    public string upgradeID;
     /// <summary>
     /// Null when the item has no positive price, which means it is free or already owned.
     /// </summary>

@@ -207,9 +207,9 @@ public class UpgradeSlotViewHolder : CellViewsHolder
                     imgCondition_Portrail[i].sprite = conditionSprite;
                     imgCondition_Landscape[i].sprite = conditionSprite;
 
-                    string index = Singleton<UpgradeConfig>.Instance.FindUpgrade(conditionList[i]).nameUpgrade;
+                    string upgradeID = Singleton<UpgradeConfig>.Instance.FindUpgrade(conditionList[i]).nameUpgrade;
                   
-                    string title = SIS.IAPManager.GetIAPObject(index).title;
+                    string title = SIS.IAPManager.GetIAPObject(upgradeID).title;
 
 
                     InfoInShop.instance.nameCondition_Portrail[i].text = title.ToString();
@@ -229,24 +229,24 @@ public class UpgradeSlotViewHolder : CellViewsHolder
                 }
             }
         }
-        // Two numbers are read from the end of the hat id. number1 is the last character. number2
-        // is the two characters that begin four places from the end, or the single character three
-        // from the end when those two characters do not parse as a number.
-        string str = Data.hatID;
-        int number1 = int.Parse(str.Substring(str.Length - 1));
-        string twoDigits = str.Substring(str.Length - 4, 2);
-        int number2 = 0;
+        // Two numbers are read from the end of the upgrade id. orderUpgrade is the last character.
+        // indexUpgrade is the two characters that begin four places from the end, or the single
+        // character three from the end when those two characters do not parse as a number.
+        string id = Data.upgradeID;
+        int orderUpgrade = int.Parse(id.Substring(id.Length - 1));
+        string twoDigits = id.Substring(id.Length - 4, 2);
+        int indexUpgrade = 0;
         try
         {
-            number2 = int.Parse(twoDigits);
+            indexUpgrade = int.Parse(twoDigits);
         }
         catch
         {
-            number2 = int.Parse(str.Substring(str.Length - 3, 1));
+            indexUpgrade = int.Parse(id.Substring(id.Length - 3, 1));
         }
         
        
-        m_adapter.shopView.ShowUpgrade(number2,number1);
+        m_adapter.shopView.ShowUpgrade(indexUpgrade,orderUpgrade);
 
     }
     public void ShowSelectBorder(bool visible)
