@@ -52,8 +52,7 @@ public class UITrigger_Ads : MonoBehaviour
         {
             // Takes the first match, so at least one such element must exist or this throws.
             UIElement element = UIManager.GetUiElements("Shop", "MontersRun")[0];
-            bool isVisible = element.isVisible;
-            if(isVisible)
+            if(element.isVisible)
             {
                 element.GetComponent<UIShop>().blockTouch = false;
             }

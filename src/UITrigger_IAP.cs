@@ -78,9 +78,7 @@ public class UITrigger_IAP : MonoBehaviour
         DialogManager.Instance.HideDialog(GetComponent<UIElement>(), true);
         UIElement shop = UIManager.GetUiElements("Shop", "MontersRun")[0];
 
-        bool isVisible = shop.isVisible;
-
-        if(isVisible)
+        if(shop.isVisible)
         {
            shop.GetComponent<UIShop>().blockTouch = false;
         }

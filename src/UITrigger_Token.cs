@@ -42,8 +42,7 @@ public class UITrigger_Token : MonoBehaviour
         GetComponent<UIElement>().OnOutAnimationsStart.AddListener(() => 
         {
             UIElement element = UIManager.GetUiElements("Shop", "MontersRun")[0];
-            bool isVisible = element.isVisible;
-            if(isVisible)
+            if(element.isVisible)
             {
                 element.GetComponent<UIShop>().blockTouch = false;
             }

@@ -127,7 +127,6 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
     /// </summary>
     public void ShowUpgradeInfo(UpgradeSlotViewHolder selectSlot)
     {
-        bool boolean = true;
         if (prevSelectedSlot != null)
         {
             prevSelectedSlot.ShowSelectBorder(false);
@@ -155,7 +154,7 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
                 upgradeElement[i].conditionRequire.SetActive(true);
                 // Buying needs both the previous slot in the row owned, so the slot is not
                 // blocked, and every listed prerequisite met.
-                bool canBuy = !selectSlot.HasBlock && selectSlot.CanUpgrade == boolean;
+                bool canBuy = !selectSlot.HasBlock && selectSlot.CanUpgrade;
                 upgradeElement[i].upgradeButton.interactable = canBuy;
                 if (canBuy)
                 {

@@ -12,8 +12,7 @@ public class UpgradeConfig : Singleton<UpgradeConfig>
     /// </summary>
     void Awake()
     {
-        ConditionUpgrade[] allUpgrades = transform.GetComponentsInChildren<ConditionUpgrade>();
-        conditionUpgrades = allUpgrades;
+        conditionUpgrades = transform.GetComponentsInChildren<ConditionUpgrade>();
     }
 
     public ConditionUpgrade FindUpgrade(TypeConditionIndex typeConditionIndex)

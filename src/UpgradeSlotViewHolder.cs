@@ -38,8 +38,7 @@ public class UpgradeSlotViewHolder : CellViewsHolder
                     // A NONE entry ends the list, as in the info panel.
                     if (conditionList[i] == TypeConditionIndex.NONE)
                         break;
-                    bool value = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1];
-                    if (value == false)
+                    if (LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1] == false)
                     {
                         return false;
                     }
@@ -274,8 +273,7 @@ public class UpgradeSlotViewHolder : CellViewsHolder
             {
                 if (conditionList[i] == TypeConditionIndex.NONE)
                     break;
-                bool value = LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1];
-                if (value == false)
+                if (LocalPlayerProfile.Instance.gameData.boughtSkillUpgrades[(int)conditionList[i] - 1] == false)
                 {
                     return false;
                 }
@@ -300,8 +298,7 @@ public class UpgradeSlotViewHolder : CellViewsHolder
                     // The refill dialog opens over the shop, so touches on the shop are blocked
                     // while the shop is visible.
                     UIElement uiElement = UIManager.GetUiElements("Shop", "MontersRun")[0];
-                    bool isVisible = uiElement.isVisible;
-                    if (isVisible)
+                    if (uiElement.isVisible)
                         uiElement.GetComponent<UIShop>().blockTouch = true;
 
                     return false;
