@@ -39,23 +39,23 @@ public class UIBuff : MonoBehaviour
         else
             thisObject.SetActive(false);
 
-        List<int> listItem = new List<int>();
-        List<Sprite> listSprite = new List<Sprite>();
+        List<int> ownedBuffs = new List<int>();
+        List<Sprite> ownedSprites = new List<Sprite>();
         // Only the first five consumables count as buffs, in the order listed above; those with
         // zero stock are skipped.
         for (int i = 0; i < 5; i++)
         {
-            int buffNum = LocalPlayerProfile.Instance.gameData.consumeObjects[i];
-            if(buffNum > 0)
+            int buffCount = LocalPlayerProfile.Instance.gameData.consumeObjects[i];
+            if(buffCount > 0)
             {
-                listItem.Add(i);
-                listSprite.Add(buffSprites[i]);
+                ownedBuffs.Add(i);
+                ownedSprites.Add(buffSprites[i]);
             }
         }
         
         // Layout j has j+1 slots, so the layout is picked by count minus one; with no buffs this
         // is -1 and every layout is hidden.
-        int layoutNeeded = listItem.Count - 1;
+        int layoutNeeded = ownedBuffs.Count - 1;
 
         for (int j = 0; j < layoutList.Length; j++)
         {
@@ -63,7 +63,7 @@ public class UIBuff : MonoBehaviour
             {
                 layoutList[j].gameObject.SetActive(true);
                 activeBuffLayout = layoutList[j];
-                layoutList[j].InitItem(listItem, listSprite);
+                layoutList[j].InitItem(ownedBuffs, ownedSprites);
             }
             else
             {

@@ -26,13 +26,13 @@ public class UIBuffLayout : MonoBehaviour
     {
 
     }
-    public void InitItem(List<int> buffIndex, List<Sprite> buffSprite)
+    public void InitItem(List<int> buffIds, List<Sprite> buffSprites)
     {
-        int length = buffIndex.Count;
+        int length = buffIds.Count;
 
         for (int i = 0; i < length; i++)
         {
-            int buffId = buffIndex[i];
+            int buffId = buffIds[i];
             // Slot i of this layout takes the i-th owned buff, so the layout needs at least as
             // many children as buffs.
             Transform slot = transform.GetChild(i);
@@ -65,9 +65,9 @@ public class UIBuffLayout : MonoBehaviour
             select.gameObject.SetActive(false);
 
             Button btnItem = icon.GetComponentInChildren<Button>();
-            int buffNum = LocalPlayerProfile.Instance.gameData.consumeObjects[buffId];
-            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + buffNum.ToString();
-            icon.GetComponent<Image>().sprite = buffSprite[i];
+            int buffCount = LocalPlayerProfile.Instance.gameData.consumeObjects[buffId];
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + buffCount.ToString();
+            icon.GetComponent<Image>().sprite = buffSprites[i];
             // Each fill binds the slot to the buff it shows now.
             btnItem.onClick.RemoveAllListeners();
             btnSelect.onClick.RemoveAllListeners();
@@ -87,23 +87,23 @@ public class UIBuffLayout : MonoBehaviour
         Transform select = slot.Find("select");
         // The stock shown on screen is the working count: the leading "x" is stripped and the rest
         // parsed as a number.
-        string numStr = lblNum.GetComponent<TextMeshProUGUI>().text;
-        numStr = numStr.Substring(1, numStr.Length - 1);
-        int num = int.Parse(numStr);
+        string stockText = lblNum.GetComponent<TextMeshProUGUI>().text;
+        stockText = stockText.Substring(1, stockText.Length - 1);
+        int stock = int.Parse(stockText);
         // The select marker's state decides the toggle: deselecting gives one back, selecting
         // takes one away.
         if (select.gameObject.activeSelf)
         {
             SelectedBuff.Remove(indexSelected);
-            num = num + 1;
-            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + num.ToString();
+            stock = stock + 1;
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + stock.ToString();
             select.gameObject.SetActive(false);
         }
         else
         {
             SelectedBuff.Add(indexSelected);
-            num = num - 1;
-            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + num.ToString();
+            stock = stock - 1;
+            lblNum.GetComponent<TextMeshProUGUI>().text = "x" + stock.ToString();
             select.gameObject.SetActive(true);
         }
     }
