@@ -33,8 +33,7 @@ public class UIBuff : MonoBehaviour
     {
         // The panel is shown or hidden by Gameplay's check, but the layouts below are filled
         // either way.
-        bool check = Gameplay.Instance.CheckBuffAndEnterGame();
-        if (check)
+        if (Gameplay.Instance.CheckBuffAndEnterGame())
             thisObject.SetActive(true);
         else
             thisObject.SetActive(false);
@@ -43,7 +42,7 @@ public class UIBuff : MonoBehaviour
         List<Sprite> ownedSprites = new List<Sprite>();
         // Only the first five consumables count as buffs, in the order listed above; those with
         // zero stock are skipped.
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < LocalPlayerProfile.CONSUME_COUNT; i++)
         {
             int buffCount = LocalPlayerProfile.Instance.gameData.consumeObjects[i];
             if(buffCount > 0)

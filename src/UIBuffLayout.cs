@@ -28,9 +28,7 @@ public class UIBuffLayout : MonoBehaviour
     }
     public void InitItem(List<int> buffIds, List<Sprite> buffSprites)
     {
-        int length = buffIds.Count;
-
-        for (int i = 0; i < length; i++)
+        for (int i = 0; i < buffIds.Count; i++)
         {
             int buffId = buffIds[i];
             // Slot i of this layout takes the i-th owned buff, so the layout needs at least as
@@ -79,10 +77,8 @@ public class UIBuffLayout : MonoBehaviour
         SelectedBuff.Clear();
     }
 
-    private void SelectBuffSlot(Transform slot, int index)
+    private void SelectBuffSlot(Transform slot, int buffId)
     {
-        int indexSelected = index;
-        Transform rect = slot.Find("Image");
         Transform lblNum = slot.Find("lblNum");
         Transform select = slot.Find("select");
         // The stock shown on screen is the working count: the leading "x" is stripped and the rest
@@ -94,14 +90,14 @@ public class UIBuffLayout : MonoBehaviour
         // takes one away.
         if (select.gameObject.activeSelf)
         {
-            SelectedBuff.Remove(indexSelected);
+            SelectedBuff.Remove(buffId);
             stock = stock + 1;
             lblNum.GetComponent<TextMeshProUGUI>().text = "x" + stock.ToString();
             select.gameObject.SetActive(false);
         }
         else
         {
-            SelectedBuff.Add(indexSelected);
+            SelectedBuff.Add(buffId);
             stock = stock - 1;
             lblNum.GetComponent<TextMeshProUGUI>().text = "x" + stock.ToString();
             select.gameObject.SetActive(true);
