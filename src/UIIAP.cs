@@ -66,37 +66,37 @@ public class UIIAP : MonoBehaviour
 
             for (int i = 0; i < group.items.Count; ++i)
             {
-                IAPObject obj = group.items[i];
+                IAPObject iapObject = group.items[i];
                 // Skips ids already registered with ShopManager so the same pack is not
                 // instantiated twice.
-                if (ShopManager.GetInstance().IAPItems.ContainsKey(obj.id))
+                if (ShopManager.GetInstance().IAPItems.ContainsKey(iapObject.id))
                     continue;
                 GameObject panelObj = GameObject.Instantiate(shopContainer.prefab);
                 panelObj.transform.SetParent(shopContainer.parent.transform, false);
                 panelObj.GetComponent<RectTransform>().anchoredPosition = Vector2.zero;
                 // Names are zero-padded, e.g. index 7 gives "IAPItem 007".
                 panelObj.name = ("IAPItem " + string.Format("{0:000}", itemCurrencyNameCount + i));
-                IAPItem cs = panelObj.GetComponent<IAPItem>();
-                if (cs == null)
+                IAPItem iapItem = panelObj.GetComponent<IAPItem>();
+                if (iapItem == null)
                     continue;
-                ShopManager.GetInstance().IAPItems.Add(obj.id, cs);
-                List<string> purchasingKeys = IAPManager.GetIAPUpgrades(obj.id);
+                ShopManager.GetInstance().IAPItems.Add(iapObject.id, iapItem);
+                List<string> purchasingKeys = IAPManager.GetIAPUpgrades(iapObject.id);
                 if (purchasingKeys != null && purchasingKeys.Count > 0)
                 {
                     for (int j = 0; j < purchasingKeys.Count; ++j)
                     {
                         // Upgrade ids point to the same item so purchases of any stage update this
                         // panel.
-                        ShopManager.GetInstance().IAPItems.Add(purchasingKeys[j], cs);
+                        ShopManager.GetInstance().IAPItems.Add(purchasingKeys[j], iapItem);
                     }
-                    string nextUpgrade = IAPManager.GetNextUpgrade(obj.id);
+                    string nextUpgrade = IAPManager.GetNextUpgrade(iapObject.id);
                     if (!string.IsNullOrEmpty(nextUpgrade))
                     {
                         // An item with upgrades shows its next upgrade stage.
-                        obj = IAPManager.GetIAPObject(nextUpgrade);
+                        iapObject = IAPManager.GetIAPObject(nextUpgrade);
                     }
                 }
-                cs.Init(obj);
+                iapItem.Init(iapObject);
             }
         }
         allIAPitem = GetComponentsInChildren<IAPItem>();
@@ -126,11 +126,11 @@ public class UIIAP : MonoBehaviour
             {
                 if (!reward)
                     return;
-                FortuneReward data = new FortuneReward();
+                FortuneReward prize = new FortuneReward();
                 // A finished video grants 50 gold through the reward dialog.
-                data.reward = 50;
-                data.typeFortune = TypeFortuneReward.Gold;
-                UITokenReward.Instance.InitReward(data);
+                prize.reward = 50;
+                prize.typeFortune = TypeFortuneReward.Gold;
+                UITokenReward.Instance.InitReward(prize);
                 Singleton<DialogManager>.Instance.ShowDialog(DialogIndex.Reward);
             });
         });
@@ -139,9 +139,9 @@ public class UIIAP : MonoBehaviour
     {
         Singleton<DialogManager>.Instance.HideDialog(this.GetComponent<DoozyUI.UIElement>());
     }
-    public void BuyCoinPack(int id)
+    public void BuyCoinPack(int packIndex)
     {
-        switch ((IAP_PACK)id)
+        switch ((IAP_PACK)packIndex)
         {
             case IAP_PACK.coins:
                 LocalPlayerProfile.Instance.gameData.gold += 2000;

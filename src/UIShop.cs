@@ -52,10 +52,10 @@ public class UIShop : MonoBehaviour
         {
             if (!reward)
                 return;
-            FortuneReward f = new FortuneReward();
-            f.reward = 50;
-            f.typeFortune = TypeFortuneReward.Gold;
-            UITokenReward.Instance.InitReward(f);
+            FortuneReward prize = new FortuneReward();
+            prize.reward = 50;
+            prize.typeFortune = TypeFortuneReward.Gold;
+            UITokenReward.Instance.InitReward(prize);
             DialogManager.Instance.ShowDialog(DialogIndex.Reward);
         });
 
