@@ -108,7 +108,7 @@ public class UIIAP : MonoBehaviour
             {
                 allIAPitem[i].buyButton.GetComponent<Image>().sprite = btnSprite[i];
                 allIAPitem[i].description.color = textColor[i];
-                if (i == 3)
+                if (i == (int)IAP_PACK.coin_ads)
                 {
                     // The fourth item hides its price because it is paid with a video.
                     allIAPitem[i].price[0].gameObject.SetActive(false); 
@@ -120,7 +120,7 @@ public class UIIAP : MonoBehaviour
         if (hasAddedAdsListener)
             return;
         hasAddedAdsListener = true;
-        allIAPitem[3].buyButton.GetComponent<Button>().onClick.AddListener(() =>
+        allIAPitem[(int)IAP_PACK.coin_ads].buyButton.GetComponent<Button>().onClick.AddListener(() =>
         {
             AdsManager.Instance.ShowRewardedAds((bool reward) =>
             {
