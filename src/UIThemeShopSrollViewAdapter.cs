@@ -63,16 +63,16 @@ public class UIThemeShopSrollViewAdapter : SRIA<ThemeParams, ThemeSlotViewHolder
         // IndexOf returns the first match, so this equals index unless the same item is listed
         // twice.
         int realIndex = themeGroup.items.IndexOf(themeGroup.items[index]);
-        ThemeSlot p = new ThemeSlot() {
+        ThemeSlot model = new ThemeSlot() {
 
             index = realIndex,
             currency = currency,
             icon = themeGroup.items[index].icon,
-            themeIndex = themeGroup.items[index].id,
+            themeID = themeGroup.items[index].id,
             price = currency.amount,
             name = themeGroup.items[index].title
         };
-        return p;
+        return model;
     }
 
     public void InitShop() {

@@ -12,14 +12,14 @@ using UnityEngine.Events;
 using UnityEngine.UI;
 
 /// <summary>
-/// Model for one theme. index is the item's position in the group, and themeIndex holds the item id
+/// Model for one theme. index is the item's position in the group, and themeID holds the item id
 /// string.
 /// </summary>
 public class ThemeSlot
 {
     public int index;
     public Sprite icon;
-    public string themeIndex;
+    public string themeID;
 
     public string name;
     public int price;
@@ -103,19 +103,19 @@ public class ThemeSlotViewHolder : BaseItemViewsHolder
         LocalStatisticsTracker.Instance.TriggerAction(LocalStatisticsTracker.COLLECT_ACTION.SHOP_BUY_THEME, Data.currency.amount);
     }
 
-    public void UpdateViews(ThemeSlot p, UIThemeShopSrollViewAdapter theme)
+    public void UpdateViews(ThemeSlot model, UIThemeShopSrollViewAdapter adapter)
     {
 
         // Assigned first because CheckUnlockTheme and ShowSelectBorder read themeIndex.
-        themeIndex = p.index;
-        lbName.text = p.name;
-        price.text = p.price.ToString("N0", new System.Globalization.CultureInfo("en-US"));
-        themeBG.sprite = p.icon;
+        themeIndex = model.index;
+        lbName.text = model.name;
+        price.text = model.price.ToString("N0", new System.Globalization.CultureInfo("en-US"));
+        themeBG.sprite = model.icon;
         //check to see if player unlock theme
 
-        CheckUnlockTheme(p);
-        Data = p;
-        themeShopAdapter = theme;
+        CheckUnlockTheme(model);
+        Data = model;
+        themeShopAdapter = adapter;
     }
 
     public void ShowSelectBorder(bool visible)
@@ -128,9 +128,9 @@ public class ThemeSlotViewHolder : BaseItemViewsHolder
         {
             RectTransform rect = selectBorder.GetComponent<RectTransform>();
             Image img = selectBorder.GetComponent<Image>();
-            Color temp = img.color;
-            temp.a = 1;
-            img.color = temp;
+            Color color = img.color;
+            color.a = 1;
+            img.color = color;
             
             LeanTween.alpha(rect, 0, 0.3f).setOnComplete(() =>
             {
