@@ -46,16 +46,16 @@ public class InfoInShop : MonoBehaviour
     /// <summary>
     /// Types not listed here leave every panel exactly as it was.
     /// </summary>
-    public void ShowInfo(TypeShop typeHat, int idHat)
+    public void ShowInfo(TypeShop typeShop, int id)
     {
-        switch (typeHat)
+        switch (typeShop)
         {
             case TypeShop.Upgrade:
-                ShowUpgrade(idHat);
+                ShowUpgrade(id);
                 break;
 
             case TypeShop.Mission:
-                ShowMission(idHat);
+                ShowMission(id);
                 break;
 
             case TypeShop.ConditionUpgrade:
@@ -68,7 +68,7 @@ public class InfoInShop : MonoBehaviour
     /// This shows the mission panel and fills one entry for each quest in the group with the given
     /// id.
     /// </summary>
-    private void ShowMission(int idHat)
+    private void ShowMission(int groupQuestId)
     {
         panel_Mission.SetActive(true);
         panel_Upgrade_Portrail.SetActive(false);
@@ -77,7 +77,7 @@ public class InfoInShop : MonoBehaviour
         panel_ConditionUpgrade_Landscape.SetActive(false);
 
         List<QuestDetail> questDetails = new List<QuestDetail>();
-        var groupQuest = Simple_Utility_Template.Singleton_Template<MissionScreen>.Instance.GroupQuestByID(idHat);
+        var groupQuest = Simple_Utility_Template.Singleton_Template<MissionScreen>.Instance.GroupQuestByID(groupQuestId);
         for (int i = 0; i < groupQuest.Count; i++)
         {
             // The details are built with 0 as the second argument for every quest.
@@ -93,7 +93,7 @@ public class InfoInShop : MonoBehaviour
         }
     }
 
-    private void ShowUpgrade(int idHat)
+    private void ShowUpgrade(int id)
     {
         panel_Mission.SetActive(false);
         panel_Upgrade_Portrail.SetActive(true);

@@ -103,7 +103,7 @@ public class SpineAvatarPool : MonoBehaviour
         }
     }
 
-    public SkeletonAnimation New(string spineName, Transform pr = null)
+    public SkeletonAnimation New(string spineName, Transform parent = null)
     {
         if (!samples.ContainsKey(spineName))
         {
@@ -133,11 +133,11 @@ public class SpineAvatarPool : MonoBehaviour
         if (iSearchIndex != -1)
         {
             spinObject = m_pools[iSearchIndex].skeletonAnimation;
-            spinObject.transform.SetParent(pr != null ? pr : m_unsedHolder, false);
+            spinObject.transform.SetParent(parent != null ? parent : m_unsedHolder, false);
         }
         else
         {
-            spinObject = Instantiate(sample, pr != null ? pr : m_unsedHolder);
+            spinObject = Instantiate(sample, parent != null ? parent : m_unsedHolder);
             iSearchIndex = m_pools.Count;
             m_pools.Add(new SpineInfo(spinObject, spineName));
         }
