@@ -372,9 +372,8 @@ public class ShopView : MonoBehaviour
         Vector2 btnPauseSize = btn.sizeDelta;
         Debug.LogError("btnPauseSize: " + btnPauseSize);
         //Neu nhu tinh toan ma vao button thi return true, nguoc lai thi return false
-        bool result = localPos.x >= 0 && localPos.x <= btnPauseSize.x
+        return localPos.x >= 0 && localPos.x <= btnPauseSize.x
                   && localPos.y >= 0 && localPos.y <= btnPauseSize.y;
-        return result;
     }
 
     IEnumerator WaitEndAnimNinja(float time, Ninja_Lv1_Trigger shuriken)
