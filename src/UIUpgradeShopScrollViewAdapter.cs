@@ -90,7 +90,7 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
             itemIndex = itemIndex,
             currency = currency,
             icon = filterIAPItem[index].icon,
-            hatID = filterIAPItem[index].id,
+            upgradeID = filterIAPItem[index].id,
             name = filterIAPItem[index].title,
             description = filterIAPItem[index].description
         };
@@ -101,8 +101,8 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
     {
         // Adds zero items, so the lazy list is touched once before the real count is known.
         this.LazyAddItems(0);
-        List<SIS.IAPGroup> list = SIS.IAPManager.GetInstance().IAPs;
-        upgradeGroup = list.Find((group) => { return group.name == "UPGRADESHOP"; });
+        List<SIS.IAPGroup> groups = SIS.IAPManager.GetInstance().IAPs;
+        upgradeGroup = groups.Find((group) => { return group.name == "UPGRADESHOP"; });
         filterIAPItem.Clear();
         if (upgradeGroup != null)
         {
@@ -127,7 +127,6 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
     /// </summary>
     public void ShowUpgradeInfo(UpgradeSlotViewHolder selectSlot)
     {
-        bool boolean = true;
         if (prevSelectedSlot != null)
         {
             prevSelectedSlot.ShowSelectBorder(false);
@@ -155,7 +154,7 @@ public class UIUpgradeShopScrollViewAdapter : GridAdapter<GridParams, UpgradeSlo
                 upgradeElement[i].conditionRequire.SetActive(true);
                 // Buying needs both the previous slot in the row owned, so the slot is not
                 // blocked, and every listed prerequisite met.
-                bool canBuy = !selectSlot.HasBlock && selectSlot.CanUpgrade == boolean;
+                bool canBuy = !selectSlot.HasBlock && selectSlot.CanUpgrade;
                 upgradeElement[i].upgradeButton.interactable = canBuy;
                 if (canBuy)
                 {
