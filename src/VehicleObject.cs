@@ -207,10 +207,10 @@ public class VehicleObject : BaseObject
         if (m_value >= m_maxValue && (!IsFlipping))
         {
             m_value = m_maxValue;
+            // A DragonObject hitter takes the ghost flip path instead of the regular one.
+            bool isDragon = typeof(DragonObject).IsInstanceOfType(hitByObject);
             if (hitByObject != null)
             {
-                // A DragonObject hitter takes the ghost flip path instead of the regular one.
-                bool isDragon = typeof(DragonObject).IsInstanceOfType(hitByObject);
                 if (isDragon)
                 {
                     if (dataBinding != null)
@@ -236,7 +236,7 @@ public class VehicleObject : BaseObject
             IsFlipping = true;
             boxCollider2D.enabled = false;
             // Analytic (a ghost's flip has been counted by FlipByGhost)
-            if (!typeof(DragonObject).IsInstanceOfType(hitByObject))
+            if (!isDragon)
             {
                 if (car_ID < 2)
                 {
